@@ -1,0 +1,6 @@
+using UnityEngine;
+using ExitGames.Client.Photon;
+
+public class StoreKitListener : MenuBaseScreen
+{
+}

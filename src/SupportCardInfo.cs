@@ -1,0 +1,118 @@
+using System;
+using UnityEngine;
+
+public class SupportCardInfo : MenuBaseScreen , IMenuScreen
+{
+    public string CardName
+    {
+        get;
+        set;
+    }
+
+	private UIButton m_cardImage;
+	private UIButton m_selectedFrame;
+	private UIButton m_tickMark;
+	private UIButton m_badge;
+    
+    private void Awake()
+    { 
+        base.Awake();
+        GetAllHandler();
+    }
+
+    // Use this for initialization
+    private void Start()
+    {
+        base.Start();
+    }
+
+    // Update is called once per frame
+    private void Update()
+    {
+        base.Update();
+    }
+
+    #region Implementing IMenuStates
+
+    public void GetAllHandler()
+    {
+        m_cardImage = transform.Find("card_image").GetComponent<UIButton>();
+        m_selectedFrame = transform.Find("card_image/selected_frame").GetComponent<UIButton>();
+        m_tickMark = transform.Find("card_image/check_button").GetComponent<UIButton>();
+        m_badge = transform.Find("card_image/badge").GetComponent<UIButton>();
+    }
+
+    public void UpdateCardStatusInfo()
+    {
+     	if(SupportCardManager.Instance.OwnedCards.Contains(CardName))
+            ChangeLayersRecursively(m_tickMark.transform, "GUI");
+        else
+            ChangeLayersRecursively(m_tickMark.transform, "HideGUI");
+
+        ChangeLayersRecursively(m_badge.transform, "HideGUI");
+        ChangeLayersRecursively(m_selectedFrame.transform, "HideGUI");
+    }
+
+    public void SetBoughtCardStatus()
+    {
+        ChangeLayersRecursively(m_tickMark.transform, "GUI");
+    }
+
+    public void EnableBadge(bool enable)
+    {
+        if (enable)
+            ChangeLayersRecursively(m_badge.transform, "GUI");
+        else
+            ChangeLayersRecursively(m_badge.transform, "HideGUI");
+    }
+
+    public UIButton GetClickableButton()
+    {
+        return m_cardImage;
+    }
+
+    public void EnableFrame(bool enable)
+    {
+        if (enable)
+            ChangeLayersRecursively(m_selectedFrame.transform, "GUI");
+        else
+            ChangeLayersRecursively(m_selectedFrame.transform, "HideGUI");
+    }
+
+    public void SetBasicInfo(SupportCardData card)
+    {
+        CardName = card.CardName;
+        gameObject.name = CardName;
+        m_cardImage.GetComponent<Renderer>().material.mainTexture = Resources.Load("support_cards/" + CardName) as Texture;
+        m_cardImage.GetComponent<Renderer>().material.SetTexture("_AlphaTex", Resources.Load("support_cards/" + CardName + "_Alpha") as Texture);
+    }
+
+    public void ShowScreen(bool immidiate = false)
+    {
+    }
+
+    public bool HideScreen(bool immidiate = false)
+    {
+        return true;
+    }
+
+    public void UpdateScreen()
+    {
+    }
+
+    public string BackScreenName()
+    {
+        return string.Empty;
+    }
+
+    #endregion
+
+    private void ChangeLayersRecursively(Transform trans, string layerName)
+    {
+        trans.gameObject.layer = LayerMask.NameToLayer(layerName);
+        foreach (Transform child in trans)
+        {
+            ChangeLayersRecursively(child, layerName);
+        }
+    }
+}
