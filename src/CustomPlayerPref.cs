@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CustomPlayerPref
 {
-	public static int GetInt ( string key, int defaultVal)
+	public static int GetInt ( string key, int defaultVal = 0)
 	{
 		int result = defaultVal;
 		// Always get value from playerpref

@@ -13,7 +13,7 @@ public class GameCurrency
         m_iSocialCurrency = 0;
     }
 
-    public GameCurrency(int gems, int gold, int socialCurrency)
+    public GameCurrency(int gems, int gold, int socialCurrency = 0)
     {
         m_iGems = gems;
         m_iGold = gold;

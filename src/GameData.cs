@@ -7,7 +7,8 @@ using UnityEngine;
 public enum eValueType{
     TYPE_INT,
     TYPE_FLOAT,
-    TYPE_STRING
+    TYPE_STRING,
+    TYPE_NONE
 
 }
 

@@ -11,6 +11,12 @@ public class Globals
 
 	public const string GoldSymbol = "∞ ";
 
+	public const string GEM_PREFIX = GemSymbol;
+
+	public const string GOLD_PREFIX = GoldSymbol;
+
+	public const string MENU_MAP_SCREEN = "MapScreen";
+
 	public const string NewItem = "‡ ";
 
 	public const string ResearchSymbol = "~";

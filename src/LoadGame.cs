@@ -135,13 +135,13 @@ public class LoadGame : MenuBaseScreen {
     private void LoadLevel()
     {
         m_loaderObject.SetActive(true);
-        // FTUE is checked first because its stage picks the scene. STAGE_0 gives the tutorial
+        // FTUE is checked first because its stage picks the scene. START_STAGE gives the tutorial
         // fight; any other stage gives the garage, named grade1_garage_ld on LD devices.
         FTUE.Instance.CheckVersionFTUE();
 
         string level = string.Empty;
 
-        if (FTUE.Instance.CurrentStageFTUE == FTUEStage.STAGE_0)
+        if (FTUE.Instance.CurrentStageFTUE == eFTUE_STAGE.START_STAGE)
         {
             LoadTutorialFight();
         }

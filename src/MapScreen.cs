@@ -116,7 +116,7 @@ public class MapScreen : MenuBaseScreen, IMenuScreen
         }
         else
         {
-            if (Globals.FightResult == eFightresult.WIN_KO)
+            if (Globals.FightResult == eFightResult.WIN)
             {
                 CheckRestrictionNode();
             }

@@ -307,7 +307,7 @@ public class MenuController : MenuBaseScreen
             case "GarageScreen":
                 Globals.MusicVol = Globals.Global_MusicVolume;
 
-                if (AudioManager.acBGMusic != null && Globals.MusicSetting != eSoundSetting.Off)
+                if (AudioManager.acBGMusic != null && Globals.MusicSetting != eToggle.DISABLED)
                 {
                     StartCoroutine(AudioManager.UpdateVolumeSmoothlyForClip(AudioManager.acBGMusic.name, Globals.Global_MusicVolume, 1.5f));
                 }
@@ -330,7 +330,7 @@ public class MenuController : MenuBaseScreen
             case "MapScreen":
                 Globals.MusicVol = Globals.MapScreen_MusicVolume;
 
-                if (AudioManager.acBGMusic != null && Globals.MusicSetting != eSoundSetting.Off)
+                if (AudioManager.acBGMusic != null && Globals.MusicSetting != eToggle.DISABLED)
                 {
                     StartCoroutine(AudioManager.UpdateVolumeSmoothlyForClip(AudioManager.acBGMusic.name, Globals.MapScreen_MusicVolume, 1.5f));
                 }

@@ -39,7 +39,7 @@ public class NPCManager : TorriMexBehaviour
 
         m_infoBubble = this.transform.Find("Generic").GetComponent<InfoBubble>();
 
-        if (CustomPlayerPref.HasKey("_kDoneShowingPlayerNPC") && CustomPlayerPref.GetInt("_kDoneShowingPlayerNPC") == 1 && FTUE.Instance.CurrentStageFTUE != FTUE.StageFTUE.Fture_Home)
+        if (CustomPlayerPref.HasKey("_kDoneShowingPlayerNPC") && CustomPlayerPref.GetInt("_kDoneShowingPlayerNPC") == 1 && FTUE.Instance.CurrentStageFTUE != eFTUE_STAGE.START_STAGE)
         {
             doneShowingPlayerNPC = true;
         }     
@@ -107,7 +107,7 @@ public class NPCManager : TorriMexBehaviour
         get { return m_infoBubble.IsVisibe; }
     }
 
-    public static void ShowPlayerSupportCharacter(string title, string msg, InfoBubble.eCallOfAction callOfAtion, Action callback)
+    public static void ShowPlayerSupportCharacter(string title, string msg, InfoBubble.eCallOfAction callOfAtion = InfoBubble.eCallOfAction.None, Action callback = null)
     {
         CustomPlayerPref.SetInt("_kDoneShowingPlayerNPC", 1);
 

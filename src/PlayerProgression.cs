@@ -95,13 +95,13 @@ public class PlayerProgression {
 
 	public eGotFullStarReward GetStarReward(int levelNum)
 	{
-		int iReward = CustomPlayerPref.GetInt(Key_PlayerGotStarReward + levelNum.ToString(), (int)eGotFullStarReward.No);
+		int iReward = CustomPlayerPref.GetInt(Key_PlayerGotStarReward + levelNum.ToString(), (int)eGotFullStarReward.NO);
 		return (eGotFullStarReward)iReward;
 	}
 
 	public void SaveStarReward(int levelNum)
 	{
-		CustomPlayerPref.SetInt(Key_PlayerGotStarReward + levelNum.ToString(), (int)eGotFullStarReward.Yes);
+		CustomPlayerPref.SetInt(Key_PlayerGotStarReward + levelNum.ToString(), (int)eGotFullStarReward.YES);
 	}
 
 	public int PlayerTotalStarCount() 

@@ -400,9 +400,9 @@ public class RobotInfoPopUp : MenuBaseScreen, IMenuScreen
         int heavyDamageCoins = (int)(m_robotInfo.Stats.HeavyDamage.UpgradedValue * SupportCardManager.Instance.GetAllCardsBonus(m_robotName, eCardCategory.HEAVYDAMAGE));
         int lightDamageCoins = (int)(m_robotInfo.Stats.LightDamage.UpgradedValue * SupportCardManager.Instance.GetAllCardsBonus(m_robotName, eCardCategory.LIGHTDAMAGE));
 
-        healthVal.Text = m_robotInfo.Stats.Health.UpgradedValue + Globals.ResearchBonusColor + " +~" + healthCoins;
-        lightVal.Text = m_robotInfo.Stats.LightDamage.UpgradedValue + Globals.ResearchBonusColor + " +~" + lightDamageCoins;
-        heavyVal.Text = m_robotInfo.Stats.HeavyDamage.UpgradedValue + Globals.ResearchBonusColor + " +~" + heavyDamageCoins;
+        healthVal.Text = m_robotInfo.Stats.Health.UpgradedValue.ToString() + Globals.ResearchBonusColor + " +~" + healthCoins;
+        lightVal.Text = m_robotInfo.Stats.LightDamage.UpgradedValue.ToString() + Globals.ResearchBonusColor + " +~" + lightDamageCoins;
+        heavyVal.Text = m_robotInfo.Stats.HeavyDamage.UpgradedValue.ToString() + Globals.ResearchBonusColor + " +~" + heavyDamageCoins;
       
         goldAmount.Text = "∞ " + m_robotInfo.Price.Gold.ToString("###,###");
         instantGemsAmount.Text = "‰ " + m_robotInfo.Price.Gems.ToString("###,###");
@@ -459,9 +459,9 @@ public class RobotInfoPopUp : MenuBaseScreen, IMenuScreen
         int healthCoins = (int)(m_robotInfo.Stats.Health.UpgradedValue * SupportCardManager.Instance.GetAllCardsBonus(m_robotName, eCardCategory.HEALTH));
         int heavyDamageCoins = (int)(m_robotInfo.Stats.HeavyDamage.UpgradedValue * SupportCardManager.Instance.GetAllCardsBonus(m_robotName, eCardCategory.HEAVYDAMAGE));
         int lightDamageCoins = (int)(m_robotInfo.Stats.LightDamage.UpgradedValue * SupportCardManager.Instance.GetAllCardsBonus(m_robotName, eCardCategory.LIGHTDAMAGE));
-        healthVal.Text = m_robotInfo.Stats.Health.UpgradedValue + Globals.ResearchBonusColor + " +~" + healthCoins;
-        lightVal.Text = m_robotInfo.Stats.LightDamage.UpgradedValue + Globals.ResearchBonusColor + " +~" + lightDamageCoins;
-        heavyVal.Text = m_robotInfo.Stats.HeavyDamage.UpgradedValue + Globals.ResearchBonusColor + " +~" + heavyDamageCoins;
+        healthVal.Text = m_robotInfo.Stats.Health.UpgradedValue.ToString() + Globals.ResearchBonusColor + " +~" + healthCoins;
+        lightVal.Text = m_robotInfo.Stats.LightDamage.UpgradedValue.ToString() + Globals.ResearchBonusColor + " +~" + lightDamageCoins;
+        heavyVal.Text = m_robotInfo.Stats.HeavyDamage.UpgradedValue.ToString() + Globals.ResearchBonusColor + " +~" + heavyDamageCoins;
 
         UserData.Instance.DeliverRobot(m_robotName);
 

@@ -16,7 +16,7 @@ public class Tips : TorriMexBehaviour
 	{
 		int random_tip = UnityEngine.Random.Range(1, m_iTotalTipsCount);
 		m_tips.Text = MenuBaseScreen.GetTextByTextID("game_tips_" + random_tip);
-		if (!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE < FTUE.FirstTimeUserEscortStage.DEFENCE_SELECTION)
+		if (!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE < eFTUE_STAGE.INTRO_HIT_LIST)
 		{
 			m_tips.Text = MenuBaseScreen.GetTextByTextID("npc_learn_fight_taunt");
 		}

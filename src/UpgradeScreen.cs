@@ -378,7 +378,7 @@ public class UpgradeScreen : MenuBaseScreen, IMenuScreen
 		m_stRating.Text = "†" + UserData.Instance.SelectedRobot.Stats.Rating.ToString();
 		m_ratingBar.Value = (1f/UserData.Instance.SelectedRobot.Stats.MaxRating*UserData.Instance.SelectedRobot.Stats.Rating);
 		
-		if(UserData.Instance.SelectedRobot.UniqueAbility.Status == Robot.RobotAbility.eAbilityStatus.Locked)
+		if(UserData.Instance.SelectedRobot.UniqueAbility.Status == eAbilityStatus.LOCK)
 		{
 			m_uniqueAbility.controlIsEnabled = false;
 		}
@@ -1525,7 +1525,7 @@ public class UpgradeScreen : MenuBaseScreen, IMenuScreen
 	private void UniqueAbilityDelegate(IUIObject obj)
 	{
 		if(UISFXHelper.uiSfxDict.Count > 0){ AudioManager.PlayClip( UISFXHelper.uiSfxDict["_UI_BUTTON_TAP_QUICK"], Globals.SFXVol, false, "amtag_SFX" ); }
-		if(UserData.Instance.SelectedRobot.UniqueAbility.Status == Robot.RobotAbility.eAbilityStatus.Locked)
+		if(UserData.Instance.SelectedRobot.UniqueAbility.Status == eAbilityStatus.LOCK)
 		{
 			HelpBubble.ShowBubble (obj.transform.position, InfoBubble.eBubbleAlignement.BottomRight, GetTextById(UserData.Instance.SelectedRobot.UniqueAbility.AbilityType.ToString().ToLower() + "_name"), string.Format(GetTextById("locked_ability_text"), UserData.Instance.SelectedRobot.RatingToUnlcokUniqueAbility), 4f);
 		}

@@ -1,0 +1,7 @@
+namespace Prime31
+{
+	public class FacebookEventListener
+	{
+		public static bool openSession = false;
+	}
+}

@@ -1,0 +1,13 @@
+public enum eAbilityStatus
+{
+	NA,
+	Disable,
+	Inactive,
+	ReadyToActive,
+	Activating,
+	Active,
+	Off,
+	LOCK,
+	SUSPENDED,
+	UNUSEABLE
+}

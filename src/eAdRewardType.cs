@@ -1,0 +1,6 @@
+public enum eAdRewardType
+{
+	None,
+	Energy,
+	Gems
+}

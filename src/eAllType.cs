@@ -1,0 +1,5 @@
+public enum eAllType
+{
+	NONE,
+	ALL
+}

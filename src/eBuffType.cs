@@ -1,0 +1,6 @@
+public enum eBuffType
+{
+	Health,
+	LightAttack,
+	HeavyAttack
+}

@@ -1,0 +1,9 @@
+public enum eCardCategory
+{
+	NONE,
+	HEALTH,
+	LIGHTDAMAGE,
+	HEAVYDAMAGE,
+	COINS,
+	ENERGY
+}

@@ -1,0 +1,9 @@
+public enum eCardStatus
+{
+	NONE,
+	LOCKED,
+	BUY,
+	DELIVERING,
+	DELIVERED,
+	OWNED
+}

@@ -1,0 +1,7 @@
+public enum eDailyReward
+{
+	GOLD,
+	GEMS,
+	RESEARCH_CARD,
+	ROBOT
+}

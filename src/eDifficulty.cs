@@ -1,0 +1,8 @@
+public enum eDifficulty
+{
+	NONE,
+	EASY,
+	MEDIUM,
+	HARD,
+	EXTREME
+}

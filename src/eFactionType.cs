@@ -1,0 +1,8 @@
+public enum eFactionType
+{
+	NONE,
+	AMERICA,
+	ASIA,
+	AFRICA,
+	Warbear
+}

@@ -1,0 +1,5 @@
+public enum eFightControlType
+{
+	Joystick,
+	TapSwipe
+}

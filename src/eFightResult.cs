@@ -1,0 +1,6 @@
+public enum eFightResult
+{
+	NONE,
+	WIN,
+	LOOSE
+}

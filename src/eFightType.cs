@@ -1,0 +1,9 @@
+public enum eFightType
+{
+	KO,
+	ROUND,
+	TIME,
+	SURVIVE,
+	BOSS,
+	TUTORIAL
+}

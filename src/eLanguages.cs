@@ -1,0 +1,14 @@
+public enum eLanguages
+{
+	None,
+	English,
+	French,
+	Spanish,
+	German,
+	Italian,
+	Russian,
+	Japanese,
+	Portuguese,
+	Hindi,
+	Persian
+}

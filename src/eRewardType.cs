@@ -1,0 +1,8 @@
+public enum eRewardType
+{
+	NONE,
+	GOLD,
+	GEMS,
+	SUPPORTCARD,
+	ROBOT
+}

@@ -1,0 +1,8 @@
+public enum eRobotStage
+{
+	LOCKED,
+	BUILD,
+	DELIVERY,
+	OWNED,
+	SELECTED
+}

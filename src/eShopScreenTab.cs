@@ -1,0 +1,6 @@
+public enum eShopScreenTab
+{
+	GEMS,
+	GOLD,
+	ROBOTS
+}

@@ -1,0 +1,5 @@
+public enum eToggle
+{
+	ENABLED,
+	DISABLED
+}

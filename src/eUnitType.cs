@@ -1,0 +1,5 @@
+public enum eUnitType
+{
+	Player,
+	Opponent
+}

@@ -1,0 +1,7 @@
+public enum eUpgradeType
+{
+	None,
+	Health,
+	LightDamage,
+	HeavyDamage
+}

@@ -1,0 +1,43 @@
+// Stand-in for the EZ GUI kit: UIStateToggleBtn, a button that steps through named states when tapped
+using System;
+
+public class UIStateToggleBtn : AutoSpriteControlBase
+{
+	// State names as a scene sets them; the last one is the disabled look and is skipped when tapping.
+	public string[] states = { "Unnamed", "Disabled" };
+	int m_curState;
+
+	public int StateNum
+	{
+		get { return m_curState; }
+	}
+
+	public string StateName
+	{
+		get { return states[m_curState]; }
+	}
+
+	public void SetState(int stateIndex)
+	{
+		m_curState = stateIndex;
+	}
+
+	// Does nothing when no state has that name.
+	public void SetToggleState(string stateName)
+	{
+		int i = Array.IndexOf(states, stateName);
+		if (i >= 0)
+			m_curState = i;
+	}
+
+	public override void OnInput(ref POINTER_INFO ptr)
+	{
+		if (deleted || !m_controlIsEnabled || IsHidden())
+			return;
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
+		{
+			m_curState = (m_curState + 1) % (states.Length - 1);
+			CallChangeDelegate();
+		}
+	}
+}

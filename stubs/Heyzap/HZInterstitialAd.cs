@@ -1,0 +1,29 @@
+// Stand-in for the Heyzap ads SDK: an interstitial ad, shown and hidden at once
+namespace Heyzap
+{
+	public static class HZInterstitialAd
+	{
+		public delegate void AdDisplayListener(string adState, string adTag);
+
+		private static AdDisplayListener s_listener;
+
+		public static void SetDisplayListener(AdDisplayListener listener)
+		{
+			s_listener = listener;
+		}
+
+		public static bool IsAvailable()
+		{
+			return HeyzapAds.Started;
+		}
+
+		public static void Show()
+		{
+			if (s_listener != null)
+			{
+				s_listener("show", null);
+				s_listener("hide", null);
+			}
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for the Prime31 Play Game Services plugin: GPGQuestMilestone, only passed to event handlers here
+namespace Prime31
+{
+	public class GPGQuestMilestone
+	{
+	}
+}

@@ -1,0 +1,38 @@
+// Stand-in for the Unity engine: Application, scene loading, the save folder and the device's state (offline)
+using System;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        internal static string s_loadedLevelName = "";
+        internal static int s_loadedLevel;
+
+        // Destroys what DontDestroyOnLoad did not keep and has the host build the scene, at the end of the frame.
+        public static void LoadLevel(string name) { Engine.LoadLevel(name); }
+        public static AsyncOperation LoadLevelAsync(string name) { return Engine.LoadLevel(name); }
+
+        public static string loadedLevelName { get { return s_loadedLevelName; } }
+        public static int loadedLevel { get { return s_loadedLevel; } }
+
+        public static string persistentDataPath { get { return Engine.SaveFolder; } }
+
+        // No network here.
+        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        public static int targetFrameRate { get; set; }
+
+        // This build is not the published one, so it is not genuine.
+        public static bool genuineCheckAvailable { get { return true; } }
+        public static bool genuine { get { return false; } }
+
+        public static void OpenURL(string url) { Console.WriteLine("Application.OpenURL: " + url); }
+
+        public static void Quit()
+        {
+            Engine.SendToAll("OnApplicationQuit", false, null);
+            Engine.QuitRequested = true;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine: the base of the uGUI controls that can be interacted with
+namespace UnityEngine.UI
+{
+	public class Selectable : MonoBehaviour
+	{
+		public bool interactable = true;
+	}
+}
