@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class ChristmasPackPopupScreen : PopupBase, IMenuScreen
 {
-    private const string ProductID = "ironkill.christmaspack2015";
-    private const string OfferProductID = "ironkill.christmaspack2015offer";
+    private const string ProductID = "christmaspack2015";
+    private const string OfferProductID = "christmaspack2015offer";
 
     private UIButton m_buyButton;
     private UIButton m_cancelButton;

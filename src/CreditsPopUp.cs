@@ -43,6 +43,8 @@ public class CreditsPopUp : PopupBase, IMenuScreen
         {
             AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_HOME_EXIT"], Globals.SFXVol, false, "amtag_SFX");
         }
+        // Opening the credits hid the user-data bar; the settings popup is shown with it.
+        MenuControllerObject.UserDataScreenObject.ShowScreen(false);
         MenuControllerObject.ShowPopupScreen("SettingsPopupScreen");
     }
 }

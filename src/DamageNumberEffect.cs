@@ -1,12 +1,12 @@
 /*
  * A floating damage number of the fight HUD. ShowNumber puts the number at the given spot, shows it
- * and hides it again after ShowTime seconds; a new number restarts the time.
+ * and hides it again a second later; a new number restarts the time.
  */
 using UnityEngine;
 
 public class DamageNumberEffect : MonoBehaviour
 {
-    public float ShowTime = 1.0f;
+    private const float SHOW_TIME = 1.0f;
 
     public void ShowNumber(Vector3 pos, float damage)
     {
@@ -15,7 +15,7 @@ public class DamageNumberEffect : MonoBehaviour
         GetComponent<SpriteText>().Text = ((int)damage).ToString();
 
         CancelInvoke("Hide");
-        Invoke("Hide", ShowTime);
+        Invoke("Hide", SHOW_TIME);
     }
 
     private void Hide()

@@ -60,13 +60,9 @@ public class InGameMenuController : TorriMexBehaviour
         m_notiMgr = GameObject.Find("NotificationManager").GetComponent<NotificationManager>();
         m_specialCam = GameObject.Find("SpecialCamera").GetComponent<SpecialCameraNew>();
         m_inputManager = GameObject.Find("ControlSystem").transform.Find("BC/InputManager").GetComponent<InputManager>();
-        m_pauseScreen = GameObject.Find("PauseScreen").GetComponent<PauseScreen>();
         m_specialQTE = transform.Find("special_qte").GetComponent<SpecialQTE>();
         m_hud = transform.Find("HUD").gameObject;
         m_timerText = transform.Find("HUD/timer").GetComponent<SpriteText>();
-        transform.Find("HUD/pause_button").GetComponent<UIButton>().SetValueChangedDelegate(PauseButtonDelegate);
-
-        m_pauseScreen.HideScreen(true);
         m_timerText.Text = Mathf.CeilToInt(Globals.FightTime).ToString();
         m_timerText.gameObject.SetActive(HasTimer);
 
@@ -95,6 +91,11 @@ public class InGameMenuController : TorriMexBehaviour
         gameCamera.Point2 = opponent.transform;
 
         StartCoroutine(OpenDoorAndStartFight());
+
+        // the pause screen waits hidden for the HUD's pause button
+        m_pauseScreen = GameObject.Find("PauseScreen").GetComponent<PauseScreen>();
+        m_pauseScreen.HideScreen(true);
+        transform.Find("HUD/pause_button").GetComponent<UIButton>().SetValueChangedDelegate(PauseButtonDelegate);
     }
 
     protected override void Update()
@@ -129,6 +130,8 @@ public class InGameMenuController : TorriMexBehaviour
             sm.transform.localRotation = Quaternion.identity;
             sm.SpecialCam = m_specialCam;
             sm.SPQTE = qte;
+            // HealthManager.Start may run before StateManager.Start, which also sets the side
+            sm.HealthMgr.UnitType = sm.UnitType;
             sm.HealthMgr.HealthBar = hud.Find("health_bar").GetComponent<UIProgressBar>();
             sm.HealthMgr.LowHealthBar = hud.Find("low_health_bar").GetComponent<UIProgressBar>();
             sm.AbilityMgr.AbilityBar = hud.Find("ability_bar").GetComponent<UIProgressBar>();
@@ -220,8 +223,16 @@ public class InGameMenuController : TorriMexBehaviour
         m_hud.SetActive(true);
     }
 
+    /// <summary>
+    /// A knockout ends the exchange also when a special move dealt it, which leaves the fighters
+    /// ready to fight.
+    /// </summary>
     public void Knockout()
     {
+        DisableTime();
+        m_playerSquad.ActiveSquadMember.IsReadyToFight = false;
+        m_opponentSquad.ActiveSquadMember.IsReadyToFight = false;
+
         m_notiMgr.ShowKnockout(null);
     }
 

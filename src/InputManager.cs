@@ -58,13 +58,14 @@ public class InputManager : TorriMexBehaviour
         bool uniqueAbility = m_uniqueAbility.IsPressed;
         bool specialMove = m_specialMove.IsPressed;
 
-        if (specialMove)
-            ExecuteRevenge();
-        else if (commonAbility)
-            ActivateAbility(true);
-        else if (uniqueAbility)
-            ActivateAbility(false);
-        else if (lightAttack)
+        if (specialMove && ExecuteRevenge())
+            return;
+        if (commonAbility && ActivateAbility(true))
+            return;
+        if (uniqueAbility && ActivateAbility(false))
+            return;
+
+        if (lightAttack)
             RequestMove("lightattack");
         else if (heavyAttack)
             RequestMove("heavyattack");
@@ -74,7 +75,8 @@ public class InputManager : TorriMexBehaviour
 
     private void RequestMove(string stateName)
     {
-        if (m_activePlayerSM == null || m_activePlayerSM.IsReadyToFight == false)
+        // the special move resolves only when its own clip ends
+        if (m_activePlayerSM == null || m_activePlayerSM.IsReadyToFight == false || m_activePlayerSM.IsInSpecialMove)
             return;
 
         if (m_activePlayerSM.IsReadyToAct)
@@ -83,25 +85,28 @@ public class InputManager : TorriMexBehaviour
             m_activePlayerSM.QueuedStateName = stateName;
     }
 
-    private void ExecuteRevenge()
+    private bool ExecuteRevenge()
     {
-        if (IsFreeToAct && m_activePlayerSM.RevengeMgr.IsBarFull && m_activePlayerSM.IsReadyToActivateRevenge)
-            m_activePlayerSM.ExecuteSpecialMove1();
+        if (!IsFreeToAct || !m_activePlayerSM.RevengeMgr.IsBarFull || !m_activePlayerSM.IsReadyToActivateRevenge)
+            return false;
+
+        m_activePlayerSM.ExecuteSpecialMove1();
+        return true;
     }
 
     /// <summary>
     /// The same steps as the AI's activation: the other slot loses its turn, the meter is spent and
     /// the opponent freezes while activateability plays.
     /// </summary>
-    private void ActivateAbility(bool common)
+    private bool ActivateAbility(bool common)
     {
         if (!IsFreeToAct || !m_activePlayerSM.IsReadyToActivateAbility)
-            return;
+            return false;
 
         RobotAbility ability = common ? m_activePlayerSM.MyInfo.CommonAbility : m_activePlayerSM.MyInfo.UniqueAbility;
         RobotAbility otherAbility = common ? m_activePlayerSM.MyInfo.UniqueAbility : m_activePlayerSM.MyInfo.CommonAbility;
         if (ability.Status != eAbilityStatus.ReadyToActive)
-            return;
+            return false;
 
         ability.Status = eAbilityStatus.Activating;
         if (otherAbility.Status == eAbilityStatus.ReadyToActive)
@@ -113,5 +118,7 @@ public class InputManager : TorriMexBehaviour
 
         if (UISFXHelper.uiSfxDict.Count > 0)
             AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_BTN_ABILITY_ACTIVATION"], Globals.SFXVol, false, "amtag_SFX");
+
+        return true;
     }
 }

@@ -9,7 +9,7 @@ public class SupportCardsScreen : MenuBaseScreen, IMenuScreen
 {
     public static string SelectedCardName = string.Empty;
 
-    public string BackScreen { get; set; }
+    public string BackScreen = "GarageScreen";
 
     private UIButton m_backButton;
     private UIRadioBtn m_factionRadioBtn;
@@ -33,7 +33,6 @@ public class SupportCardsScreen : MenuBaseScreen, IMenuScreen
     protected override void Awake()
     {
         base.Awake();
-        BackScreen = "GarageScreen";
         GetAllHandler();
 
         AddCardsToScrollList(SupportCardManager.Instance.FactionCards, m_factionScrollList);

@@ -43,13 +43,18 @@ namespace UnityEngine
             foreach (string part in path.Split('/'))
             {
                 if (part.Length == 0) continue;
-                t = FindChildNamed(t, part, false) ?? NewPlaceholder(part, t);
+                Transform child = FindChildNamed(t, part, false);
+                if (child == null && NotInScene.Contains(part)) return null;
+                t = child ?? NewPlaceholder(part, t);
             }
             return t;
         }
 
         // GameObject.Find: active objects only. A name that an inactive object holds gives null, as in Unity;
         // a name no object holds gives a blank placeholder there.
+        // Names that the host's scene doesn't hold and that the scripts test for null: Find answers null for them.
+        public static readonly HashSet<string> NotInScene = new HashSet<string>();
+
         internal static GameObject FindGameObject(string name)
         {
             bool rootOnly = name.StartsWith("/");
@@ -68,6 +73,7 @@ namespace UnityEngine
                 if (FindPath(go.transform, parts, 1, false) != null) return null;
                 if (start == null && go.activeInHierarchy) start = go.transform;
             }
+            if (start == null && NotInScene.Contains(parts[0])) return null;
             if (start == null) start = NewPlaceholder(parts[0], null);
             return FindOrMakePath(start, string.Join("/", parts, 1, parts.Length - 1)).m_gameObject;
         }
@@ -187,9 +193,21 @@ namespace UnityEngine
             return n;
         }
 
+        // The host builds a scene's objects inside this: Awake and OnEnable wait until every object of it is there.
+        public static void BuildScene(Action build)
+        {
+            List<GameObject> before = Roots;
+            s_building++;
+            try { build(); }
+            finally { s_building--; }
+            foreach (GameObject root in Roots)
+                if (!before.Contains(root) && root.activeInHierarchy) Activate(root);
+        }
+
         // What Unity's deserializer leaves in a scene object's fields: its null serialized fields get placeholders
-        // (a child placeholder object named after the field for GameObject/Component types, a blank asset otherwise),
-        // null strings become "", null arrays and lists empty, null plain serializable classes a new instance.
+        // (a child placeholder object named after the field for GameObject and engine component types, a blank asset
+        // otherwise; fields of a script type stay null), null strings become "", null arrays and lists empty, null
+        // plain serializable classes a new instance.
         public static void FillSerializedFields(Component component)
         {
             FillFields(component, component.GetType(), component.transform);
@@ -217,7 +235,8 @@ namespace UnityEngine
             if (IsList(t)) return Activator.CreateInstance(t);
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                if (s_fillDepth > 3) return null;
+                // Only engine types: a field of a script's type is a link the scene would set, or null.
+                if (s_fillDepth > 3 || t.Namespace != typeof(GameObject).Namespace) return null;
                 Transform child = NewPlaceholder(name, owner);
                 if (t == typeof(GameObject)) return child.m_gameObject;
                 return child.m_gameObject.GetComponent(t);

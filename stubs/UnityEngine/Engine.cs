@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -180,20 +182,30 @@ namespace UnityEngine
         {
             return !type.IsAbstract && !type.IsInterface && !type.ContainsGenericParameters && type != typeof(Transform)
                 && type != typeof(GameObject) && typeof(Object).IsAssignableFrom(type)
-                && type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
-                    | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+                && (typeof(Component).IsAssignableFrom(type) || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public
+                    | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null);
         }
 
-        // The [RequireComponent] types first; Awake and OnEnable at once on an active object.
-        internal static Component AddComponent(GameObject go, Type type, bool lifecycle)
+        static readonly HashSet<Type> s_adding = new HashSet<Type>();
+
+        // The [RequireComponent] types first; Awake and OnEnable at once on an active object. A component that the
+        // placeholder rule gives (fill) gets its serialized fields filled; one that code adds keeps them as they are.
+        internal static Component AddComponent(GameObject go, Type type, bool lifecycle, bool fill = false)
         {
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type required in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (required != null && go.GetComponent(required) == null) AddComponent(go, required, true);
-            Component c = (Component)Activator.CreateInstance(type, true);
+            s_adding.Add(type);
+            try
+            {
+                foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+                    foreach (Type required in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                        if (required != null && !s_adding.Contains(required) && !go.m_components.Exists(x => required.IsInstanceOfType(x)))
+                            AddComponent(go, required, true);
+            }
+            finally { s_adding.Remove(type); }
+            Component c = (Component)(type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type));
             c.m_gameObject = go;
             go.m_components.Add(c);
-            if (go.IsPlaceholder) FillSerializedFields(c);
+            if (fill) FillSerializedFields(c);
             if (lifecycle && !go.m_isAsset && s_building == 0 && go.activeInHierarchy)
             {
                 Awaken(c);
@@ -269,6 +281,7 @@ namespace UnityEngine
             s_pendingLoads.Clear();
             foreach (GameObject root in Roots)
                 if (!root.m_keepOnLoad) DestroyNow(root);
+            Resources.UnloadAll();
             if (!s_levelIndex.ContainsKey(name)) s_levelIndex[name] = s_levelIndex.Count;
             Application.s_loadedLevelName = name;
             Application.s_loadedLevel = s_levelIndex[name];

@@ -60,7 +60,7 @@ namespace UnityEngine
         {
             foreach (Component c in m_components)
                 if (type.IsInstanceOfType(c)) return c;
-            if (IsPlaceholder && Engine.CanCreate(type)) return AddComponent(type);
+            if (IsPlaceholder && Engine.CanCreate(type)) return Engine.AddComponent(this, type, true, true);
             return null;
         }
 
@@ -87,7 +87,7 @@ namespace UnityEngine
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             if (all.Length > 0) return all[0];
-            if (IsPlaceholder && Engine.CanCreate(typeof(T))) return (T)(object)AddComponent(typeof(T));
+            if (IsPlaceholder && Engine.CanCreate(typeof(T))) return (T)(object)Engine.AddComponent(this, typeof(T), true, true);
             return default(T);
         }
 

@@ -47,6 +47,9 @@ namespace UnityEngine
             return files.Find(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase));
         }
 
+        // A level load unloads the assets, as Unity's does with those no object holds (clips come back without events).
+        internal static void UnloadAll() { s_loaded.Clear(); }
+
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
@@ -64,6 +67,7 @@ namespace UnityEngine
             Object made = Make(path, type);
             if (made == null) return null;
             made.name = Path.GetFileName(path);
+            if (made is AnimationClip) made.name = made.name.Substring(made.name.IndexOf('@') + 1);
             loaded.Add(made);
             return Match(made, type);
         }

@@ -1,0 +1,127 @@
+// The start: the scene table. For each scene the game loads, the root objects that carry the game's scripts and
+// that the scripts find by name, and the inspector values only a scene holds. Children that the scripts find by
+// path are left to the engine stand-in's blank placeholders.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scenes
+{
+	// "path:Component,Component"; a path with '/' puts the object under the one named before it.
+	static readonly string[] Splash =
+	{
+		"SplashManager:SplashManager", "loader:SpriteText", "FileSystem:FileSystem", "CustomTapjoy:CustomTapjoy",
+		"CustomHeyzap:CustomHeyzap", "UISFXHelper:UISFXHelper", "AudioManager:AudioManager",
+		"CustomLocalNotificationManager:CustomLocalNotificationManager", "ProductionSettings:ProductionSettings",
+	};
+
+	static readonly string[] Intro =
+	{
+		"LoadGame:LoadGame", "Google Play Menu:GooglePlayLoginMenu", "loader:SpriteText",
+		"GPEventListener:GPEventListener", "GenericPopup:GenericPopup",
+	};
+
+	static readonly string[] Loading = { "LoadLevel:LoadLevel", "tips:SpriteText,Tips" };
+
+	static readonly string[] Garage =
+	{
+		"GarageUI", "GarageCamera:Camera,UltimateOrbitCamera",
+		"GUICamera:Camera", "RobotShopCamera", "ShopCamera", "UserDataBar:UserDataScreen", "GarageScreen:GarageScreen",
+		"PhotoMode:PhotoMode", "MapScreen:MapScreen,FacebookOnMap,EventHandlerOnMap,RestrictionModeManager",
+		"UpgradeScreen:UpgradeScreen", "RobotCardsScreen:RobotCardsScreen", "SupportCardsScreen:SupportCardsScreen",
+		"OneTimeDealScreen:OneTimeDealScreen", "SettingsPopupScreen:SettingsPopupScreen",
+		"AchievementsPopupScreen:AchievementsPopupScreen", "StarterPackPopUpScreen:StarterPackPopupScreen",
+		"DynamicRobotPackPopUpScreen:DynamicRobotPackPopupScreen", "ChristmasPackPopUpScreen:ChristmasPackPopupScreen",
+		"PayoutPopupScreen:PayoutPopupScreen", "ShopPopupScreen:ShopPopupScreen", "LanguagePopUp:LanguagePopUp",
+		"EnergyRefillPopUp:EnergyRefillPopUp", "CreditsPopup:CreditsPopUp", "HelpPopUp:HelpPopUp",
+		"LeagueFightInfoPopupScreen:LeagueFightInfoPopupScreen", "LeagueFightResultScreen:LeagueFightResultScreen",
+		"BuffPopUpScreen:BuffPopupScreen", "FightModePopup:FightModePopupScreen", "InAppSuccessPopup:InAppSuccessPopup",
+		"DailyRewardCollectionPopup:DailyRewardCollectionPopUp",
+		"ExhibitionFightPopUpScreen:ExhibitionFightPopupScreen", "ExhibitionFightResultScreen:ExhibitionFightResultScreen",
+		"EventFightInfoPopupScreen:EventFightInfoPopupScreen", "EventFightResultScreen:EventFightResultScreen",
+		"SpecialEventFightInfoPopupScreen:SpecialEventFightInfoPopupScreen",
+		"SpecialEventFightResultScreen:SpecialEventFightResultScreen",
+		"RestrictionFightInfoPopupScreen:RestrictionFightInfoPopupScreen",
+		"RestrictedFightResultScreen:RestrictedFightResultScreen", "RedeemCodePopUp:RedeemCodePopUp",
+		"PhotoSharePopUp:PhotoSharePopUp", "LevelUpPopUp:LevelUpPopup", "RateUsPopup:RateUsPopUp",
+		"EventRewardScreen:EventRewardScreen", "FriendTaunt:FriendTaunt", "BuildUpdateInfo:BuildUpdateInfo",
+		"IntermediatePopUp:IntermediatePopup", "LeagueChampionshipFeedback:ChampionshipFeedback",
+		"DailyRewardPopUpScreen:DailyRewardPopUp", "GameStopFeedback:GameStopFeedback", "map_Directional light:Light",
+		"GenericPopup:GenericPopup", "NPCManager:NPCManager", "HelpBubble:HelpBubble",
+		"ShowAchievementNotification:ShowAchievementNotification", "DoorSlider:DoorSlider",
+		"EffectManager:EffectManager", "UIManager:UIManager", "HelpBubble/Generic:InfoBubble",
+		"GarageUI/MenuController:MenuController",
+	};
+
+	static readonly string[] Arena =
+	{
+		"IGMController:InGameMenuController", "NotificationManager:NotificationManager", "PlayerSquad:SquadManager",
+		"OpponentSqaud:SquadManager", "UIManager:UIManager", "EffectManager:EffectManager",
+		"Main Camera:Camera,CameraShake,GameCamera", "ControlSystem:ControlSystem", "PauseScreen:PauseScreen",
+		"DoorSlider:DoorSlider", "FightTutorial:FightTutorial", "low_health_effect:Blink", "GenericPopup:GenericPopup",
+	};
+
+	static readonly string[] ArenaNames =
+	{
+		"special_event_arena", "grade1_isa_junkyard", "grade1_pac_shipyard", "grade1_apr_chinastreet",
+		"grade2_isa_fallenstatue", "grade1_pac_oilrig", "grade1_apr_templeruins", "christmas_arena",
+	};
+
+	static string[] RootsOf(string scene)
+	{
+		string name = scene.EndsWith("_ld") ? scene.Substring(0, scene.Length - 3) : scene;
+		switch (name)
+		{
+			case "Splash": return Splash;
+			case "InitialSplashOrIntro": return Intro;
+			case "Loading": return Loading;
+			case "grade1_garage": return Garage;
+		}
+		return Array.IndexOf(ArenaNames, name) >= 0 ? Arena : null;
+	}
+
+	// Engine.SceneBuilder: builds the scene's roots; Awake runs once all of them are there, as in a loaded scene.
+	public static void Build(string scene)
+	{
+		string[] roots = RootsOf(scene);
+		if (roots == null) { Debug.LogError("Scene '" + scene + "' couldn't be loaded: no such scene."); return; }
+		Engine.NotInScene.Clear();
+		if (roots != Garage) Engine.NotInScene.Add("MenuController");
+		if (roots == Arena) Engine.NotInScene.Add("mark1");
+		Engine.BuildScene(() =>
+		{
+			Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+			foreach (string entry in roots)
+			{
+				string[] parts = entry.Split(':');
+				string path = parts[0];
+				int slash = path.LastIndexOf('/');
+				GameObject go = new GameObject(path.Substring(slash + 1));
+				if (slash > 0) go.transform.parent = made[path.Substring(0, slash)].transform;
+				made[path] = go;
+				if (parts.Length < 2) continue;
+				foreach (string typeName in parts[1].Split(','))
+				{
+					Component c = go.AddComponent(Array.Find(typeof(Scenes).Assembly.GetTypes(), t => t.Name == typeName));
+					SetInspectorValues(c);
+					Engine.FillSerializedFields(c);
+				}
+			}
+		});
+	}
+
+	// Values that only the scene holds.
+	static void SetInspectorValues(Component c)
+	{
+		if (c is SplashManager) ((SplashManager)c).CheatEnabled = false;
+		else if (c is EffectManager)
+		{
+			((EffectManager)c).EffectDatabase = Resources.Load<TextAsset>("data/effects");
+			((EffectManager)c).LODlevel = EffectManager.LODLevel.low;
+		}
+		else if (c is Camera && c.gameObject.name == "Main Camera") c.gameObject.tag = "MainCamera";
+		else if (c is SquadManager && c.name == "OpponentSqaud") c.transform.position = new Vector3(0f, 0f, 1.6f);
+		else if (c is DailyRewardCollectionPopUp)
+			for (int day = 1; day <= 7; day++) ((DailyRewardCollectionPopUp)c).m_dayList.Add(c.transform.Find("day" + day).gameObject);
+	}
+}
