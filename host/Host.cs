@@ -13,6 +13,7 @@ public static class Host
 	{
 		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.SceneBuilder = Scenes.Build;
+		Engine.SceneContent = Scenes.SetInspectorValues;
 		Application.LoadLevel("Splash");
 		Engine.Frame();
 		string line;
@@ -104,13 +105,13 @@ public static class Host
 			else if (c is UIProgressBar) text.AppendLine(path + mark + ": bar " + ((UIProgressBar)c).Value.ToString("0.00"));
 			else if (c is AutoSpriteControlBase && ((AutoSpriteControlBase)c).controlIsEnabled) text.AppendLine(path + mark + ": button");
 		}
-		List<string> names = new List<string>();
-		foreach (Transform child in node) names.Add(child.name);
+		Dictionary<string, int> count = new Dictionary<string, int>(), seen = new Dictionary<string, int>();
+		foreach (Transform child in node) count[child.name] = count.ContainsKey(child.name) ? count[child.name] + 1 : 1;
 		foreach (Transform child in node)
 		{
-			int index = names.IndexOf(child.name);
-			string name = names.LastIndexOf(child.name) == index ? child.name : child.name + "#" + names.FindAll(n => n == child.name).Count;
-			names[names.IndexOf(child.name)] = null;
+			int index = seen.ContainsKey(child.name) ? seen[child.name] : 0;
+			seen[child.name] = index + 1;
+			string name = count[child.name] > 1 ? child.name + "#" + index : child.name;
 			if (child.gameObject.activeSelf) Show(child, path + "/" + name, text);
 		}
 	}

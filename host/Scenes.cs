@@ -49,7 +49,7 @@ public static class Scenes
 		"DailyRewardPopUpScreen:DailyRewardPopUp", "GameStopFeedback:GameStopFeedback", "map_Directional light:Light",
 		"GenericPopup:GenericPopup", "NPCManager:NPCManager", "HelpBubble:HelpBubble",
 		"ShowAchievementNotification:ShowAchievementNotification", "DoorSlider:DoorSlider",
-		"EffectManager:EffectManager", "UIManager:UIManager", "HelpBubble/Generic:InfoBubble",
+		"EffectManager:EffectManager", "UIManager:UIManager", "HelpBubble/Generic:Slice3Pupup,InfoBubble",
 		"GarageUI/MenuController:MenuController",
 	};
 
@@ -103,15 +103,15 @@ public static class Scenes
 				foreach (string typeName in parts[1].Split(','))
 				{
 					Component c = go.AddComponent(Array.Find(typeof(Scenes).Assembly.GetTypes(), t => t.Name == typeName));
-					SetInspectorValues(c);
 					Engine.FillSerializedFields(c);
 				}
 			}
 		});
 	}
 
-	// Values that only the scene holds.
-	static void SetInspectorValues(Component c)
+	// Engine.SceneContent: values and children that only the scene or a prefab holds, for a component of a scene
+	// root or one that a placeholder gets; children the scripts find by path are left to placeholders.
+	public static void SetInspectorValues(Component c)
 	{
 		if (c is SplashManager) ((SplashManager)c).CheatEnabled = false;
 		else if (c is EffectManager)
@@ -121,6 +121,17 @@ public static class Scenes
 		}
 		else if (c is Camera && c.gameObject.name == "Main Camera") c.gameObject.tag = "MainCamera";
 		else if (c is SquadManager && c.name == "OpponentSqaud") c.transform.position = new Vector3(0f, 0f, 1.6f);
+		else if (c is GameCamera)
+		{
+			// the fighters are made by InGameMenuController, which hands them to the camera; the scene links none
+			((GameCamera)c).Point1 = null;
+			((GameCamera)c).Point2 = null;
+		}
+		else if (c is MapScreen)
+			for (int level = 0; level < MapScreenManager.Instance.MapDataList.Count; level++) c.transform.Find("BC/map/map_areas/nodes/node" + level);
+		else if (c is UpgradeScreen || c is GarageScreen) c.transform.Find("faction_image");
+		else if (c is RobotCardsScreen) c.transform.Find("CR/RobotInfoPopUp/faction_image");
+		else if (c is EnergyMeter) c.transform.Find("energyPos");
 		else if (c is DailyRewardCollectionPopUp)
 			for (int day = 1; day <= 7; day++) ((DailyRewardCollectionPopUp)c).m_dayList.Add(c.transform.Find("day" + day).gameObject);
 	}

@@ -1,6 +1,7 @@
 // Stand-in for the EZ GUI kit: SpriteRoot, the base of every sprite (colour, size, texture kept as values)
 using UnityEngine;
 
+[KitComponent]
 public class SpriteRoot : MonoBehaviour
 {
 	public Color color = Color.white;

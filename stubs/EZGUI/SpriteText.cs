@@ -2,6 +2,7 @@
 using System;
 using UnityEngine;
 
+[KitComponent]
 public class SpriteText : MonoBehaviour
 {
 	public string text = "";

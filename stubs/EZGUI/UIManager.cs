@@ -1,6 +1,7 @@
 // Stand-in for the EZ GUI kit: UIManager, the scene's input dispatcher (ray mode and touch settings as values)
 using UnityEngine;
 
+[KitComponent]
 public class UIManager : MonoBehaviour
 {
 	public enum RAY_ACTIVE_STATE

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+[KitComponent]
 public class UIScrollList : MonoBehaviour
 {
 	List<UIListItemContainer> m_items = new List<UIListItemContainer>();

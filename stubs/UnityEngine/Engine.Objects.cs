@@ -193,6 +193,9 @@ namespace UnityEngine
             return n;
         }
 
+        // The host's values and children that only a scene or prefab holds, for each component that gets filled in.
+        public static Action<Component> SceneContent;
+
         // The host builds a scene's objects inside this: Awake and OnEnable wait until every object of it is there.
         public static void BuildScene(Action build)
         {
@@ -205,12 +208,13 @@ namespace UnityEngine
         }
 
         // What Unity's deserializer leaves in a scene object's fields: its null serialized fields get placeholders
-        // (a child placeholder object named after the field for GameObject and engine component types, a blank asset
-        // otherwise; fields of a script type stay null), null strings become "", null arrays and lists empty, null
+        // (a child placeholder object named after the field for GameObject, engine and kit components, a blank asset
+        // otherwise; fields of a game script's type stay null), null strings become "", null arrays and lists empty, null
         // plain serializable classes a new instance.
         public static void FillSerializedFields(Component component)
         {
             FillFields(component, component.GetType(), component.transform);
+            if (SceneContent != null) SceneContent(component);
         }
 
         static void FillFields(object target, Type type, Transform owner)
@@ -235,8 +239,8 @@ namespace UnityEngine
             if (IsList(t)) return Activator.CreateInstance(t);
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                // Only engine types: a field of a script's type is a link the scene would set, or null.
-                if (s_fillDepth > 3 || t.Namespace != typeof(GameObject).Namespace) return null;
+                // Only engine and kit types: a field of a game script's type is a link the scene would set, or null.
+                if (s_fillDepth > 3 || (t.Namespace != typeof(GameObject).Namespace && !t.IsDefined(typeof(KitComponent), true))) return null;
                 Transform child = NewPlaceholder(name, owner);
                 if (t == typeof(GameObject)) return child.m_gameObject;
                 return child.m_gameObject.GetComponent(t);

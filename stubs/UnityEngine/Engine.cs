@@ -211,6 +211,8 @@ namespace UnityEngine
                 Awaken(c);
                 if (go.activeInHierarchy) Enable(c);
             }
+            else if (fill && lifecycle && !go.m_isAsset && s_building == 0)
+                Awaken(c); // stands for a component of the loaded scene, which woke while its screen was still shown
             return c;
         }
 
