@@ -45,7 +45,11 @@ public static class Host
 				GameObject go = Find(rest);
 				AutoSpriteControlBase[] controls = go == null ? new AutoSpriteControlBase[0] : go.GetComponents<AutoSpriteControlBase>();
 				if (controls.Length == 0) { Console.WriteLine("no control at " + rest); return; }
-				foreach (AutoSpriteControlBase control in controls) control.Tap();
+				try
+				{
+					foreach (AutoSpriteControlBase control in controls) control.Tap();
+				}
+				catch (Exception e) { Console.WriteLine("Exception: " + e); } // as Unity logs an input handler's
 				Engine.Frame();
 				break;
 			case "type":

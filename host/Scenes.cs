@@ -110,7 +110,8 @@ public static class Scenes
 	}
 
 	// Engine.SceneContent: values and children that only the scene or a prefab holds, for a component of a scene
-	// root or one that a placeholder gets; children the scripts find by path are left to placeholders.
+	// root, one that a placeholder gets, or a placeholder prefab's Transform; children the scripts find by path are
+	// left to placeholders, those they search for by name are made here.
 	public static void SetInspectorValues(Component c)
 	{
 		if (c is SplashManager) ((SplashManager)c).CheatEnabled = false;
@@ -127,11 +128,18 @@ public static class Scenes
 			((GameCamera)c).Point1 = null;
 			((GameCamera)c).Point2 = null;
 		}
+		else if (c is AbilityUIController)
+		{
+			// the two children that the ability display shows while the ability is active
+			c.transform.Find("ability_bar/bar");
+			c.transform.GetChild(1);
+		}
 		else if (c is MapScreen)
 			for (int level = 0; level < MapScreenManager.Instance.MapDataList.Count; level++) c.transform.Find("BC/map/map_areas/nodes/node" + level);
 		else if (c is UpgradeScreen || c is GarageScreen) c.transform.Find("faction_image");
 		else if (c is RobotCardsScreen) c.transform.Find("CR/RobotInfoPopUp/faction_image");
 		else if (c is EnergyMeter) c.transform.Find("energyPos");
+		else if (c is Transform && c.name.EndsWith("_lo")) c.transform.Find("camera_node"); // a robot prefab
 		else if (c is DailyRewardCollectionPopUp)
 			for (int day = 1; day <= 7; day++) ((DailyRewardCollectionPopUp)c).m_dayList.Add(c.transform.Find("day" + day).gameObject);
 	}

@@ -68,6 +68,7 @@ namespace UnityEngine
             if (made == null) return null;
             made.name = Path.GetFileName(path);
             if (made is AnimationClip) made.name = made.name.Substring(made.name.IndexOf('@') + 1);
+            if (made is GameObject && Engine.SceneContent != null) Engine.SceneContent(((GameObject)made).transform);
             loaded.Add(made);
             return Match(made, type);
         }
