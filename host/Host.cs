@@ -99,6 +99,15 @@ public static class Host
 		return text.ToString();
 	}
 
+	// An energy meter shows its full slots on the GUI layer: "lit/slots".
+	static string Lit(Transform slots)
+	{
+		int lit = 0;
+		foreach (Transform slot in slots)
+			if (slot.gameObject.layer == LayerMask.NameToLayer("GUI")) lit++;
+		return lit + "/" + slots.childCount;
+	}
+
 	static void Show(Transform node, string path, StringBuilder text)
 	{
 		string mark = node.gameObject.IsPlaceholder ? " (placeholder)" : "";
@@ -108,6 +117,7 @@ public static class Host
 			else if (c is UITextField) text.AppendLine(path + mark + ": field \"" + ((UITextField)c).Text + "\"");
 			else if (c is UIProgressBar) text.AppendLine(path + mark + ": bar " + ((UIProgressBar)c).Value.ToString("0.00"));
 			else if (c is AutoSpriteControlBase && ((AutoSpriteControlBase)c).controlIsEnabled) text.AppendLine(path + mark + ": button");
+			if (c is EnergyMeter) text.AppendLine(path + mark + ": energy " + Lit(((EnergyMeter)c).GetEnergyBarPosition()));
 		}
 		Dictionary<string, int> count = new Dictionary<string, int>(), seen = new Dictionary<string, int>();
 		foreach (Transform child in node) count[child.name] = count.ContainsKey(child.name) ? count[child.name] + 1 : 1;

@@ -50,7 +50,7 @@ public static class Scenes
 		"GenericPopup:GenericPopup", "NPCManager:NPCManager", "HelpBubble:HelpBubble",
 		"ShowAchievementNotification:ShowAchievementNotification", "DoorSlider:DoorSlider",
 		"EffectManager:EffectManager", "UIManager:UIManager", "HelpBubble/Generic:Slice3Pupup,InfoBubble",
-		"GarageUI/MenuController:MenuController",
+		"GarageUI/MenuController:MenuController", "shop", "shop/robot_shop:RobotRotation",
 	};
 
 	static readonly string[] Arena =
@@ -137,7 +137,11 @@ public static class Scenes
 		else if (c is MapScreen)
 			for (int level = 0; level < MapScreenManager.Instance.MapDataList.Count; level++) c.transform.Find("BC/map/map_areas/nodes/node" + level);
 		else if (c is UpgradeScreen || c is GarageScreen) c.transform.Find("faction_image");
-		else if (c is RobotCardsScreen) c.transform.Find("CR/RobotInfoPopUp/faction_image");
+		else if (c is RobotCardsScreen)
+		{
+			c.transform.Find("CR/RobotInfoPopUp/faction_image");
+			c.transform.Find("BC/bottom_bar/tier1_button").GetComponent<UIRadioBtn>().Value = true; // the tier the scene shows first
+		}
 		else if (c is EnergyMeter) c.transform.Find("energyPos");
 		else if (c is Transform && c.name.EndsWith("_lo")) c.transform.Find("camera_node"); // a robot prefab
 		else if (c is DailyRewardCollectionPopUp)

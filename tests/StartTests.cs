@@ -11,4 +11,28 @@ public class StartTests
 		Assert.Contains("Google Play Menu/first_time_screen/new_user (placeholder): button", output);
 		Assert.DoesNotContain("Exception", output);
 	}
+
+	[Fact]
+	public void NewUserGoesToTheTutorialFight()
+	{
+		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 3; show");
+
+		Assert.Contains("[special_event_arena_ld]", Game.LastScreen(output));
+		Assert.Contains("IGMController/HUD/player/health_bar", Game.LastScreen(output));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void AfterTheTutorialTheGarageShowsItsButtonsAndThePlayersMoney()
+	{
+		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 5; show", Game.AfterTutorial);
+		string screen = Game.LastScreen(output);
+
+		Assert.Contains("[grade1_garage_ld]", screen);
+		Assert.Contains("GarageScreen/BC/bottom_bar/play_button (placeholder): button", screen);
+		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"50,000\"", screen);
+		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"10\"", screen);
+		Assert.Contains("energy 5/5", screen);
+		Assert.DoesNotContain("Exception", output);
+	}
 }

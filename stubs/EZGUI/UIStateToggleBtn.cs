@@ -30,6 +30,12 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 			m_curState = i;
 	}
 
+	// The kit applies the starting state when the control starts, and that reports a change to the delegate.
+	void Start()
+	{
+		CallChangeDelegate();
+	}
+
 	public override void OnInput(ref POINTER_INFO ptr)
 	{
 		if (deleted || !m_controlIsEnabled || IsHidden())

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application, scene loading, the save folder and the device's state (offline)
+// Stand-in for the Unity engine: Application, scene loading, the save folder and the device's state (offline unless GAME_ONLINE=1)
 using System;
 
 namespace UnityEngine
@@ -17,8 +17,11 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { return Engine.SaveFolder; } }
 
-        // No network here.
-        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+        // No network here; GAME_ONLINE=1 reports a connection (as on a phone on Wi-Fi), though every WWW still fails.
+        public static NetworkReachability internetReachability
+        {
+            get { return Environment.GetEnvironmentVariable("GAME_ONLINE") == "1" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
+        }
 
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static int targetFrameRate { get; set; }
