@@ -48,6 +48,7 @@ public static class Scenes
 		"IntermediatePopUp:IntermediatePopup", "LeagueChampionshipFeedback:ChampionshipFeedback",
 		"DailyRewardPopUpScreen:DailyRewardPopUp", "GameStopFeedback:GameStopFeedback", "map_Directional light:Light",
 		"GenericPopup:GenericPopup", "NPCManager:NPCManager", "HelpBubble:HelpBubble",
+		"FacebookEventListener:FacebookEventListener", "TwitterEventListener:TwitterEventListener",
 		"ShowAchievementNotification:ShowAchievementNotification", "DoorSlider:DoorSlider",
 		"EffectManager:EffectManager", "UIManager:UIManager", "HelpBubble/Generic:Slice3Pupup,InfoBubble",
 		"GarageUI/MenuController:MenuController", "shop", "shop/robot_shop:RobotRotation",
@@ -122,6 +123,7 @@ public static class Scenes
 		}
 		else if (c is Camera && c.gameObject.name == "Main Camera") c.gameObject.tag = "MainCamera";
 		else if (c is SquadManager && c.name == "OpponentSqaud") c.transform.position = new Vector3(0f, 0f, 1.6f);
+		else if (c is PauseScreen) ((PauseScreen)c).m_inGameHelpScreen = c.transform.Find("InGameHelp").GetComponent<InGameHelp>(); // the help panel it opens
 		else if (c is GameCamera)
 		{
 			// the fighters are made by InGameMenuController, which hands them to the camera; the scene links none

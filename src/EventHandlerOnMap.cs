@@ -54,7 +54,7 @@ public class EventHandlerOnMap : MenuBaseScreen
 
     public void ShowScreen()
     {
-        m_eventButtonInfo.ShowEvent(); Debug.Log("DBG event " + EventManager.Instance.IsEventAssigned + " " + EventManager.Instance.IsAllFightCompletes + " " + PlayerProgression.Instance.CurrentProgressionLevel + " " + m_eventButton.gameObject.activeSelf + " " + EventManager.Instance.CurrentEventDataList.Count);
+        m_eventButtonInfo.ShowEvent();
 
         SpecialEventManager.Instance.UpdateSpecialEvnetStatus();
         m_specialEventButton.gameObject.SetActive(FTUE.Instance.IsFTUEComplete && SpecialEventManager.Instance.IsSpecialEventGoingOn &&

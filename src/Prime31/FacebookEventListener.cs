@@ -1,7 +1,37 @@
 namespace Prime31
 {
-	public class FacebookEventListener
+	public class FacebookEventListener : MenuBaseScreen
 	{
 		public static bool openSession = false;
+
+		void OnEnable()
+		{
+			FacebookManager.sessionOpenedEvent += sessionOpenedEvent;
+		}
+
+
+		void OnDisable()
+		{
+			FacebookManager.sessionOpenedEvent -= sessionOpenedEvent;
+		}
+
+		void sessionOpenedEvent()
+		{
+			openSession = true;
+			FacebookScript.Instance.SetRequest(delegate {
+				MenuControllerObject.UserDataScreenObject.SetPlayerFBName();
+			});
+
+			if (MenuControllerObject.CurrentPopUpScreen == MenuControllerObject.SettingScreen)
+			{
+				MenuControllerObject.SettingScreen.FBLogIn();
+			}
+			else if (MenuControllerObject.RobotsCardsScreen.RobotInfoContainer.gameObject.activeInHierarchy
+				&& !string.IsNullOrEmpty(FreeRobotGiveAway.Instance.GiveAwayRobotName)
+				&& UserData.Instance.ClickedRobotName == FreeRobotGiveAway.Instance.GiveAwayRobotName)
+			{
+				MenuControllerObject.RobotsCardsScreen.RobotInfoContainer.OwnedRobotUsingFacebook();
+			}
+		}
 	}
 }

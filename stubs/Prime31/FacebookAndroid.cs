@@ -21,6 +21,8 @@ namespace Prime31
 		{
 			s_sessionValid = true;
 			Debug.Log("Facebook: logged in with " + string.Join(", ", permissions));
+			if (FacebookManager.sessionOpenedEvent != null)
+				FacebookManager.sessionOpenedEvent();
 		}
 
 		public static void logout()

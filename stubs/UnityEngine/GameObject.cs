@@ -60,7 +60,8 @@ namespace UnityEngine
         {
             foreach (Component c in m_components)
                 if (type.IsInstanceOfType(c)) return c;
-            if (IsPlaceholder && Engine.CanCreate(type)) return Engine.AddComponent(this, type, true, true);
+            // A placeholder gets a blank one; its collider is a box, as on the kit's controls.
+            if (IsPlaceholder && Engine.CanCreate(type)) return Engine.AddComponent(this, type == typeof(Collider) ? typeof(BoxCollider) : type, true, true);
             return null;
         }
 
@@ -87,7 +88,7 @@ namespace UnityEngine
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             if (all.Length > 0) return all[0];
-            if (IsPlaceholder && Engine.CanCreate(typeof(T))) return (T)(object)Engine.AddComponent(this, typeof(T), true, true);
+            if (IsPlaceholder && Engine.CanCreate(typeof(T))) return (T)(object)GetComponent(typeof(T));
             return default(T);
         }
 
