@@ -1,0 +1,40 @@
+using System.Text;
+using Xunit;
+
+public class LeagueFightTests
+{
+	const string ToTheFight = "wait 10; tap Google Play Menu/first_time_screen/new_user; wait 5; tap GarageScreen/BC/bottom_bar/play_button; wait 3; "
+		+ "tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button; wait 2; tap LeagueFightInfoPopupScreen/fightinfo/fight_button; wait 6";
+
+	static string LightAttacks(int count)
+	{
+		StringBuilder taps = new StringBuilder();
+		for (int i = 0; i < count; i++) taps.Append("; tap ControlSystem/BC/InputManager/light_attack; wait 0.4");
+		return taps.ToString();
+	}
+
+	[Fact]
+	public void TheirLightAttacksWinALeagueFightAndItsGoldIsPaidOnContinue()
+	{
+		string output = Game.Play(ToTheFight + "; show" + LightAttacks(40) + "; wait 20; show; tap LeagueFightResultScreen/fightresult/continue_button; wait 3; show", Game.AfterTutorial);
+
+		Assert.Contains("[grade1_isa_junkyard_ld]", output);
+		Assert.Contains("IGMController/HUD/opponent/health_bar (placeholder): bar 1.00", output);
+		string result = output.Substring(output.IndexOf("[grade1_garage_ld]", output.IndexOf("grade1_isa_junkyard_ld")));
+		Assert.Contains("fight_reward/reward_gold (placeholder): \"∞ 500", result);
+		Assert.Contains("LeagueFightResultScreen/fightresult/continue_button (placeholder): button", result);
+		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"50,500\"", Game.LastScreen(output));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void APlayerWhoDoesNotFightLosesAndIsOfferedARetry()
+	{
+		string output = Game.Play(ToTheFight + "; wait 120; show", Game.AfterTutorial);
+		string screen = Game.LastScreen(output);
+
+		Assert.Contains("[grade1_garage_ld]", screen);
+		Assert.Contains("LeagueFightResultScreen/fightresult/lose/retry_button (placeholder): button", screen);
+		Assert.DoesNotContain("Exception", output);
+	}
+}
