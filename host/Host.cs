@@ -65,8 +65,13 @@ public static class Host
 				}
 				Console.WriteLine("no text field at " + rest);
 				break;
+			case "back":
+				// the phone's back key, which Unity reports as Escape
+				Input.s_keysNext.Add(KeyCode.Escape);
+				Engine.Frame();
+				break;
 			default:
-				Console.WriteLine("commands: tap <path>, type <path> <text>, wait <seconds>, show, quit");
+				Console.WriteLine("commands: tap <path>, type <path> <text>, back, wait <seconds>, show, quit");
 				break;
 		}
 	}

@@ -48,7 +48,7 @@ public static class Scenes
 		"IntermediatePopUp:IntermediatePopup", "LeagueChampionshipFeedback:ChampionshipFeedback",
 		"DailyRewardPopUpScreen:DailyRewardPopUp", "GameStopFeedback:GameStopFeedback", "map_Directional light:Light",
 		"GenericPopup:GenericPopup", "NPCManager:NPCManager", "HelpBubble:HelpBubble",
-		"FacebookEventListener:FacebookEventListener", "TwitterEventListener:TwitterEventListener",
+		"FacebookEventListener:FacebookEventListener", "TwitterEventListener:TwitterEventListener", "NewsCast:NewsCast",
 		"ShowAchievementNotification:ShowAchievementNotification", "DoorSlider:DoorSlider",
 		"EffectManager:EffectManager", "UIManager:UIManager", "HelpBubble/Generic:Slice3Pupup,InfoBubble",
 		"GarageUI/MenuController:MenuController", "shop", "shop/robot_shop:RobotRotation",

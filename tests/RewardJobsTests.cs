@@ -103,11 +103,12 @@ public class RewardJobsTests
 	}
 
 	[Fact]
-	public void LevelUpAfterEnoughXPShowsTheLevelUpPopupAndPaysItsGems()
+	public void LevelUpAfterEnoughXPShowsTheLevelUpPopupPaysItsGemsAndASharePaysGold()
 	{
-		string output = Game.Play(ToGarage + "tap GarageScreen/BC/bottom_bar/robot_button; wait 2; "
+		const string Share = "tap LevelUpPopUp/level_up/share/facebook_button; wait 2; ";
+		string output = Online(ToGarage + "tap GarageScreen/BC/bottom_bar/robot_button; wait 2; "
 			+ "tap RobotCardsScreen/BC/Cards/tier1_list/RobotCardContainer(Clone)#1/coyote/card_image; wait 1; "
-			+ "tap RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/instant_build/instant_build_button; wait 3; show",
+			+ "tap RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/instant_build/instant_build_button; wait 3; " + Share + Share + "show",
 			Save(", \"BalanceGems\": 200"));
 
 		string screen = Game.LastScreen(output);
@@ -115,6 +116,7 @@ public class RewardJobsTests
 		Assert.Contains("LevelUpPopUp/level_up/level_up_tag/level_numbers/level_number (placeholder): \"2\"", screen);
 		Assert.Contains("LevelUpPopUp/level_up/level_up_reward (placeholder): \"‰5\"", screen);
 		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"55\"", screen);
+		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"50,005\"", screen);
 		Assert.DoesNotContain("Exception", output);
 	}
 
@@ -144,7 +146,7 @@ public class RewardJobsTests
 			Save());
 
 		Assert.DoesNotContain("Billing: purchase", output);
-		Assert.Contains("GenericPopup/title (placeholder): \"No connection\"", Game.LastScreen(output));
+		Assert.Contains("GenericPopup/title (placeholder): \"No internet connection\"", Game.LastScreen(output));
 		Assert.DoesNotContain("Exception", output);
 	}
 
