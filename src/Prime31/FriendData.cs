@@ -8,6 +8,7 @@ namespace Prime31
 		public class User
 		{
 			public string id;
+			public string name;
 			public FacebookFriendData.Picture picture;
 		}
 
