@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -87,7 +88,7 @@ public static class Host
 		{
 			string[] parts = name.Split('#');
 			List<Transform> named = nodes.FindAll(t => t.name == parts[0]);
-			found = parts.Length > 1 ? named[int.Parse(parts[1])] : named.Find(t => t.gameObject.activeInHierarchy) ?? named.Find(t => true);
+			found = parts.Length > 1 ? named.ElementAtOrDefault(int.Parse(parts[1])) : named.Find(t => t.gameObject.activeInHierarchy) ?? named.Find(t => true);
 			if (found == null) return null;
 			nodes = new List<Transform>();
 			foreach (Transform child in found) nodes.Add(child);

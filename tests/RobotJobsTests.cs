@@ -124,19 +124,21 @@ public class RobotJobsTests
 	}
 
 	[Fact]
-	public void ThreeWonFightsBringAOneTimeDealAtHalfTheGemPrice()
+	public void WonFightsBringAOneTimeDealThatBuysTheRobotForGems()
 	{
+		// after more than two fights in a session each won fight offers the deal with a chance of 80%
 		string attacks = string.Concat(Enumerable.Repeat("; tap ControlSystem/BC/InputManager/light_attack; wait 0.3", 40));
 		string fight = "; tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button; wait 2; tap " + Fight + "fight_button; wait 6"
-			+ attacks + "; wait 200; tap LeagueFightResultScreen/fightresult/continue_button; wait 5";
-		string output = Game.Play(Garage + "; tap GarageScreen/BC/bottom_bar/play_button; wait 2" + fight + fight + fight
-			+ "; tap NPCManager/Generic/trans; wait 3; show; tap OneTimeDealScreen/CR/RobotInfo/deal/deal_button; wait 2; show",
+			+ attacks + "; wait 60; tap LeagueFightResultScreen/fightresult/continue_button; wait 5; tap NPCManager/Generic/trans; wait 3";
+		string output = Game.Play(Garage + "; tap GarageScreen/BC/bottom_bar/play_button; wait 2" + string.Concat(Enumerable.Repeat(fight, 5))
+			+ "; show; tap OneTimeDealScreen/CR/RobotInfo/deal/deal_button; wait 2; show",
 			Save(", \"BalanceGems\": 500, \"sumoistnoodleHealthUpgradeStage\": 5, \"sumoistnoodleLightDamageUpgradeState\": 5, \"sumoistnoodleHeavyDamageUpgradeState\": 5"));
 
-		Assert.Contains("OneTimeDealScreen/CR/RobotInfo/deal/deal_button/gems_amount (placeholder): \"‰ 75\"", output);
+		Assert.Contains("OneTimeDealScreen/CR/RobotInfo/deal/offer/offer_text (placeholder): \"50% OFF\"", output);
 		string screen = Screen(output);
-		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"432\"", screen); // 502 less 75, plus 5 for the level-up
+		Assert.DoesNotContain("OneTimeDealScreen/CR/RobotInfo/deal/deal_button", screen);
 		Assert.Contains("OneTimeDealScreen/CR/RobotInfo/upgrade_panel/select_button (placeholder): button", screen);
+		Assert.DoesNotContain("UserDataBar/TR/gems/value (placeholder): \"502\"", screen);
 	}
 
 	[Fact]
@@ -211,6 +213,16 @@ public class RobotJobsTests
 		string screen = Screen(Game.Play(Garage + "; tap GarageScreen/BR/energy; wait 1; tap EnergyRefillPopUp/energy/tweet_button; wait 1; show", LowEnergy, null, "GAME_ONLINE", "1"));
 
 		Assert.Contains("EnergyRefillPopUp/energy/energy_bg (placeholder): energy 3/5", screen);
+	}
+
+	[Fact]
+	public void InvitingFacebookFriendsForEnergyAddsOneBarAfterTheLogin()
+	{
+		string output = Game.Play(Garage + "; tap GarageScreen/BR/energy; wait 1; tap EnergyRefillPopUp/energy/facebook_invite_btn; wait 1; show; "
+			+ "tap EnergyRefillPopUp/energy/facebook_invite_btn; wait 1; show", LowEnergy, null, "GAME_ONLINE", "1");
+
+		Assert.Contains("EnergyRefillPopUp/energy/energy_bg (placeholder): energy 2/5", output); // the first tap only logs in
+		Assert.Contains("EnergyRefillPopUp/energy/energy_bg (placeholder): energy 3/5", Screen(output));
 	}
 
 	[Fact]

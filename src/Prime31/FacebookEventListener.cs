@@ -7,12 +7,14 @@ namespace Prime31
 		void OnEnable()
 		{
 			FacebookManager.sessionOpenedEvent += sessionOpenedEvent;
+			FacebookManager.appInviteSucceededEvent += appInviteSucceededEvent;
 		}
 
 
 		void OnDisable()
 		{
 			FacebookManager.sessionOpenedEvent -= sessionOpenedEvent;
+			FacebookManager.appInviteSucceededEvent -= appInviteSucceededEvent;
 		}
 
 		void sessionOpenedEvent()
@@ -31,6 +33,15 @@ namespace Prime31
 				&& UserData.Instance.ClickedRobotName == FreeRobotGiveAway.Instance.GiveAwayRobotName)
 			{
 				MenuControllerObject.RobotsCardsScreen.RobotInfoContainer.OwnedRobotUsingFacebook();
+			}
+		}
+
+		void appInviteSucceededEvent()
+		{
+			if (FacebookScript.Instance.EShareType == FacebookScript.ShareType.Energy)
+			{
+				FacebookScript.Instance.EShareType = FacebookScript.ShareType.None;
+				MenuControllerObject.EnergyRefillPopup.GivePlayerEnergy();
 			}
 		}
 	}

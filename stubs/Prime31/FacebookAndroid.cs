@@ -34,6 +34,8 @@ namespace Prime31
 		public static void showAppInviteDialog(string appLinkUrl, string previewImageUrl)
 		{
 			Debug.Log("Facebook: invite dialog for " + appLinkUrl);
+			if (FacebookManager.appInviteSucceededEvent != null)
+				FacebookManager.appInviteSucceededEvent();
 		}
 
 		public static void showFacebookShareDialog(Dictionary<string, object> parameters)

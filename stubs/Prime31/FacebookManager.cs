@@ -6,5 +6,6 @@ namespace Prime31
 	public static class FacebookManager
 	{
 		public static Action sessionOpenedEvent;
+		public static Action appInviteSucceededEvent;
 	}
 }
