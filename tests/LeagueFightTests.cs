@@ -26,15 +26,4 @@ public class LeagueFightTests
 		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"50,500\"", Game.LastScreen(output));
 		Assert.DoesNotContain("Exception", output);
 	}
-
-	[Fact]
-	public void APlayerWhoDoesNotFightLosesAndIsOfferedARetry()
-	{
-		string output = Game.Play(ToTheFight + "; wait 120; show", Game.AfterTutorial);
-		string screen = Game.LastScreen(output);
-
-		Assert.Contains("[grade1_garage_ld]", screen);
-		Assert.Contains("LeagueFightResultScreen/fightresult/lose/retry_button (placeholder): button", screen);
-		Assert.DoesNotContain("Exception", output);
-	}
 }

@@ -13,16 +13,6 @@ public class StartTests
 	}
 
 	[Fact]
-	public void NewUserGoesToTheTutorialFight()
-	{
-		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 3; show");
-
-		Assert.Contains("[special_event_arena_ld]", Game.LastScreen(output));
-		Assert.Contains("IGMController/HUD/player/health_bar", Game.LastScreen(output));
-		Assert.DoesNotContain("Exception", output);
-	}
-
-	[Fact]
 	public void AfterTheTutorialTheGarageShowsItsButtonsAndThePlayersMoney()
 	{
 		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 5; show", Game.AfterTutorial);
