@@ -68,7 +68,7 @@ public static class Host
 				break;
 			case "back":
 				// the phone's back key, which Unity reports as Escape
-				Input.s_keysNext.Add(KeyCode.Escape);
+				Engine.PressKey(KeyCode.Escape);
 				Engine.Frame();
 				break;
 			default:
@@ -108,9 +108,9 @@ public static class Host
 	// An energy meter shows its full slots on the GUI layer: "lit/slots".
 	static string Lit(Transform slots)
 	{
-		int lit = 0;
+		int lit = 0, gui = LayerMask.NameToLayer("GUI");
 		foreach (Transform slot in slots)
-			if (slot.gameObject.layer == LayerMask.NameToLayer("GUI")) lit++;
+			if (slot.gameObject.layer == gui) lit++;
 		return lit + "/" + slots.childCount;
 	}
 

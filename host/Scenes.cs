@@ -92,6 +92,7 @@ public static class Scenes
 		Engine.BuildScene(() =>
 		{
 			Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+			Type[] types = typeof(Scenes).Assembly.GetTypes();
 			foreach (string entry in roots)
 			{
 				string[] parts = entry.Split(':');
@@ -103,7 +104,7 @@ public static class Scenes
 				if (parts.Length < 2) continue;
 				foreach (string typeName in parts[1].Split(','))
 				{
-					Component c = go.AddComponent(Array.Find(typeof(Scenes).Assembly.GetTypes(), t => t.Name == typeName));
+					Component c = go.AddComponent(Array.Find(types, t => t.Name == typeName));
 					Engine.FillSerializedFields(c);
 				}
 			}

@@ -94,23 +94,8 @@ public class ChristmasPackPopupScreen : PopupBase, IMenuScreen
 
     private void BuyButtonDelegate(IUIObject obj)
     {
-        if (UISFXHelper.uiSfxDict.Count > 0)
-        {
-            AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_MENU"], Globals.SFXVol, false, "amtag_SFX");
-        }
-
-        if (Utility.NetworkAvailability == false)
-        {
-            GenericPopup.ShowPopup(GetTextById("no_internet_found_text_heading"), GetTextById("connect_to_internet_first_text"), string.Empty,
-                GetTextById("ok_text"), GenericPopup.PopupType.Confirm, status => { }, false);
-            return;
-        }
-
         SetPrice();
-        GenericPopup.ShowPopup(GetTextById("connecting_to_appstore_heading"), GetTextById("processing_text"), string.Empty,
-            string.Empty, GenericPopup.PopupType.None, status => { }, false);
-
-        IAPManager.Instance.BuyProduct(OfferProductID, (int result) =>
+        BuyStoreProduct(OfferProductID, (int result) =>
         {
             BuyChristmasPack();
         });

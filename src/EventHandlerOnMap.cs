@@ -118,43 +118,33 @@ public class EventHandlerOnMap : MenuBaseScreen
 
     private void EventButtonDelegate(IUIObject obj)
     {
-        if (UISFXHelper.uiSfxDict.Count > 0)
-        {
-            AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_MENU"], Globals.SFXVol, false, "amtag_SFX");
-        }
-        Globals.FightCategory = eFightCategory.EVENT_FIGHT;
-        MenuControllerObject.ShowPopupScreen("EventFightPopup");
+        OpenFightPopup(eFightCategory.EVENT_FIGHT, "EventFightPopup");
     }
 
     private void SpecialEventButtonDelegate(IUIObject obj)
     {
-        if (UISFXHelper.uiSfxDict.Count > 0)
-        {
-            AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_MENU"], Globals.SFXVol, false, "amtag_SFX");
-        }
-        Globals.FightCategory = eFightCategory.SPECIAL_EVENT_FIGHT;
-        MenuControllerObject.ShowPopupScreen("SpecialEventFightPopup");
+        OpenFightPopup(eFightCategory.SPECIAL_EVENT_FIGHT, "SpecialEventFightPopup");
     }
 
     private void ExhibitionButtonDelegate(IUIObject obj)
     {
-        if (UISFXHelper.uiSfxDict.Count > 0)
-        {
-            AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_MENU"], Globals.SFXVol, false, "amtag_SFX");
-        }
-        Globals.FightCategory = eFightCategory.EXHIBITION_FIGHT;
-        MenuControllerObject.ShowPopupScreen("ExhibitionFightPopup");
+        OpenFightPopup(eFightCategory.EXHIBITION_FIGHT, "ExhibitionFightPopup");
     }
 
     private void RestrictionNodeDelegate(IUIObject obj)
+    {
+        Globals.SelectedRestrictionFight = m_restrictionNodes.IndexOf(obj.gameObject.GetComponent<UIButton>());
+        OpenFightPopup(eFightCategory.RESTRICTION_FIGHT, "RestrictionFightPopUp");
+    }
+
+    private void OpenFightPopup(eFightCategory category, string popupName)
     {
         if (UISFXHelper.uiSfxDict.Count > 0)
         {
             AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_MENU"], Globals.SFXVol, false, "amtag_SFX");
         }
-        Globals.SelectedRestrictionFight = m_restrictionNodes.IndexOf(obj.gameObject.GetComponent<UIButton>());
-        Globals.FightCategory = eFightCategory.RESTRICTION_FIGHT;
-        MenuControllerObject.ShowPopupScreen("RestrictionFightPopUp");
+        Globals.FightCategory = category;
+        MenuControllerObject.ShowPopupScreen(popupName);
     }
 
     #endregion

@@ -57,11 +57,15 @@ public class GameNotificationEffect : MonoBehaviour
         }
 
         m_fTime += Time.deltaTime;
-        if (m_fTime < Duration)
+        if (m_fTime >= Duration)
         {
-            return;
+            Finish();
         }
+    }
 
+    // Ends the effect now: hides the object when asked and calls back.
+    protected void Finish()
+    {
         m_bRunning = false;
         if (m_bDisableOnComplete)
         {

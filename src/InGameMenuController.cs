@@ -36,7 +36,6 @@ public class InGameMenuController : TorriMexBehaviour
 
     private bool m_isTimerOn = false;
     private float m_timeLeft = 0f;
-    private int m_round = 0;
     private int m_playerRoundWins = 0;
     private int m_opponentRoundWins = 0;
 
@@ -162,8 +161,7 @@ public class InGameMenuController : TorriMexBehaviour
         if (DoorSlider.Instance != null)
             doorTime = DoorSlider.Instance.OpenTheDoor();
 
-        if (AudioManager.Instance != null)
-            StartCoroutine(AudioManager.Instance.PlayBgMusic(Globals.MusicFadeInDuration_FightScene, doorTime));
+        StartCoroutine(AudioManager.Instance.PlayBgMusic(Globals.MusicFadeInDuration_FightScene, doorTime));
 
         yield return new WaitForSeconds(doorTime);
         DoorOpened = true;
@@ -278,13 +276,11 @@ public class InGameMenuController : TorriMexBehaviour
 
     private void NextRound()
     {
-        m_round++;
-
         ResetSquad(m_playerSquad);
         ResetSquad(m_opponentSquad);
         ShowHUD();
 
-        m_notiMgr.ShowNextRound(m_round, StartFight);
+        m_notiMgr.ShowNextRound(m_playerRoundWins + m_opponentRoundWins, StartFight);
     }
 
     private void ResetSquad(SquadManager squad)

@@ -46,13 +46,9 @@ public class RobotCardContainerInfo : MenuBaseScreen
 
     public void UpdateCardStatusInfo()
     {
-        if (UserData.Instance.OwnedRobots.Contains(RobotName))
-            Utility.ChangeLayersRecursively(m_tickMark.transform, Globals.ShowMenuLayerName);
-        else
-            Utility.ChangeLayersRecursively(m_tickMark.transform, Globals.HideMenuLayerName);
-
-        Utility.ChangeLayersRecursively(m_badge.transform, Globals.HideMenuLayerName);
-        Utility.ChangeLayersRecursively(m_selectedFrame.transform, Globals.HideMenuLayerName);
+        Utility.ChangeLayersRecursively(m_tickMark.transform, UserData.Instance.OwnedRobots.Contains(RobotName) ? Globals.ShowMenuLayerName : Globals.HideMenuLayerName);
+        EnableBadge(false);
+        EnableFrame(false);
     }
 
     public void SetBoughtCardStatus()

@@ -46,6 +46,7 @@ public class ShopPopupScreen : PopupBase, IMenuScreen
         m_robotsScrollList = transform.Find("shop/robots_list").GetComponent<UIScrollList>();
         m_offerObject = transform.Find("shop/offer").gameObject;
         m_offerCountDown = transform.Find("shop/offer/count_down_time").GetComponent<TimeCountDown>();
+        m_offerCountDown.UpdateScreen = this;
         m_itemPrefab = Resources.Load("menu_prefabs/ShopItemContainer") as GameObject;
 
         m_trans.SetValueChangedDelegate(CloseButtonDelegate);
@@ -156,7 +157,6 @@ public class ShopPopupScreen : PopupBase, IMenuScreen
             offer = true;
             m_offerCountDown.TargetTime = IAPOfferManager.Instance.GetRobotOfferEndDateTime();
         }
-        m_offerCountDown.UpdateScreen = this;
         m_offerObject.SetActive(offer);
     }
 
@@ -192,23 +192,8 @@ public class ShopPopupScreen : PopupBase, IMenuScreen
 
     private void BuyButtonDelegate(IUIObject obj)
     {
-        if (UISFXHelper.uiSfxDict.Count > 0)
-        {
-            AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_MENU"], Globals.SFXVol, false, "amtag_SFX");
-        }
-
-        if (Utility.NetworkAvailability == false)
-        {
-            GenericPopup.ShowPopup(GetTextById("no_internet_found_text_heading"), GetTextById("connect_to_internet_first_text"), string.Empty,
-                GetTextById("ok_text"), GenericPopup.PopupType.Confirm, status => { }, false);
-            return;
-        }
-
         string productId = obj.transform.parent.parent.name;
-        GenericPopup.ShowPopup(GetTextById("connecting_to_appstore_heading"), GetTextById("processing_text"), string.Empty,
-            string.Empty, GenericPopup.PopupType.None, status => { }, false);
-
-        IAPManager.Instance.BuyProduct(productId, (int amount) =>
+        BuyStoreProduct(productId, (int amount) =>
         {
             PurchaseSuccessful(productId, amount);
         });

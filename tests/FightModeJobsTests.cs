@@ -169,7 +169,7 @@ public class FightModeJobsTests
 			+ Attack + "show; tap LeagueFightResultScreen/fightresult/continue_button; wait 5; " + Npc + Npc
 			+ "tap UserDataBar/TL/player_stats/player_payout; wait 3; tap PayoutPopupScreen/payout/details/collect/collect_button; wait 3; show; " + Npc + Npc
 			+ "tap PayoutPopupScreen/payout/bg/close_button; wait 3; show; " + Npc
-			+ "tap MapScreen/BC/map/map_areas/nodes/node2/round_fight(Clone)/fight_button; wait 2; tap LeagueFightInfoPopupScreen/fightinfo/fight_button; wait 5; "
+			+ "tap MapScreen/BC/map/map_areas/nodes/node2/default_fight(Clone)/fight_button; wait 2; tap LeagueFightInfoPopupScreen/fightinfo/fight_button; wait 5; "
 			+ Attack + Attack + "tap LeagueFightResultScreen/fightresult/continue_button; wait 5; " + Npc + Npc + "show; "
 			+ "tap UpgradeScreen/BC/Cards/parts_list/light_damage/holder/button; wait 2; "
 			+ "tap UpgradeScreen/CR/upgrade/upgrade_panel/light_damage/upgrade_detail/buy/price_button; wait 3; "

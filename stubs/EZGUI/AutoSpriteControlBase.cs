@@ -5,7 +5,6 @@ public class AutoSpriteControlBase : SpriteRoot, IUIObject
 {
 	protected bool m_controlIsEnabled = true;
 	protected bool deleted;
-	protected bool m_hidden;
 	protected EZValueChangedDelegate changeDelegate;
 
 	public virtual bool controlIsEnabled
@@ -14,9 +13,10 @@ public class AutoSpriteControlBase : SpriteRoot, IUIObject
 		set { m_controlIsEnabled = value; }
 	}
 
+	// Nothing hides a control here.
 	public bool IsHidden()
 	{
-		return m_hidden;
+		return false;
 	}
 
 	public void SetValueChangedDelegate(EZValueChangedDelegate del)

@@ -1,4 +1,4 @@
-// Stand-in for the EZ GUI kit: SpriteRoot, the base of every sprite (colour, size, texture kept as values)
+// Stand-in for the EZ GUI kit: SpriteRoot, the base of every sprite (colour and width kept as values)
 using UnityEngine;
 
 [KitComponent]
@@ -6,8 +6,6 @@ public class SpriteRoot : MonoBehaviour
 {
 	public Color color = Color.white;
 	public float width;
-	public float height;
-	public Texture2D texture;
 
 	public Color Color
 	{
@@ -19,14 +17,13 @@ public class SpriteRoot : MonoBehaviour
 		color = c;
 	}
 
+	// Only the width is read back; the height and texture only change what is drawn.
 	public void SetSize(float w, float h)
 	{
 		width = w;
-		height = h;
 	}
 
 	public void SetTexture(Texture2D tex)
 	{
-		texture = tex;
 	}
 }

@@ -7,7 +7,6 @@ public class SpriteText : MonoBehaviour
 {
 	public string text = "";
 	public TextAsset font;
-	public Material fontMaterial;
 	public float characterSize = 1f;
 	public float maxWidth;
 	public Color color = Color.white;
@@ -28,10 +27,10 @@ public class SpriteText : MonoBehaviour
 		color = c;
 	}
 
+	// The material only changes what is drawn.
 	public void SetFont(TextAsset newFont, Material mat)
 	{
 		font = newFont;
-		fontMaterial = mat;
 	}
 
 	public void SetCharacterSize(float size)

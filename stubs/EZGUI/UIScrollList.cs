@@ -1,5 +1,4 @@
-// Stand-in for the EZ GUI kit: UIScrollList, an ordered list of items with a scroll position 0..1
-using System;
+// Stand-in for the EZ GUI kit: UIScrollList, an ordered list of items
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,16 +6,10 @@ using UnityEngine;
 public class UIScrollList : MonoBehaviour
 {
 	List<UIListItemContainer> m_items = new List<UIListItemContainer>();
-	float m_scrollPos;
 
 	public int Count
 	{
 		get { return m_items.Count; }
-	}
-
-	public float ScrollPosition
-	{
-		get { return m_scrollPos; }
 	}
 
 	// The item becomes a child of the list, as EZ GUI parents it under the list.
@@ -47,15 +40,12 @@ public class UIScrollList : MonoBehaviour
 		m_items.Clear();
 	}
 
+	// Scrolling only moves what is drawn; nothing reads the scroll position here.
 	public void ScrollListTo(float pos)
 	{
-		m_scrollPos = Math.Clamp(pos, 0f, 1f);
 	}
 
 	public void ScrollToItem(UIListItemContainer item, float scrollTime)
 	{
-		int i = m_items.IndexOf(item);
-		if (i >= 0)
-			m_scrollPos = m_items.Count > 1 ? i / (float)(m_items.Count - 1) : 0f;
 	}
 }

@@ -7,16 +7,6 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 	public string[] states = { "Unnamed", "Disabled" };
 	int m_curState;
 
-	public int StateNum
-	{
-		get { return m_curState; }
-	}
-
-	public string StateName
-	{
-		get { return states[m_curState]; }
-	}
-
 	public void SetState(int stateIndex)
 	{
 		m_curState = stateIndex;

@@ -18,10 +18,9 @@ namespace Prime31
 				return;
 			}
 
-			string name = Environment.GetEnvironmentVariable("GAME_PLAYER_NAME");
 			FacebookMeResult me = new FacebookMeResult();
 			me.id = "local";
-			me.first_name = string.IsNullOrEmpty(name) ? "Player" : name;
+			me.first_name = Utils.LocalPlayerName();
 			completionHandler(null, me);
 		}
 

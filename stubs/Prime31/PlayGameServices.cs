@@ -32,9 +32,8 @@ namespace Prime31
 				return;
 			}
 
-			string name = Environment.GetEnvironmentVariable("GAME_PLAYER_NAME");
 			s_player = new GPGPlayerInfo();
-			s_player.name = string.IsNullOrEmpty(name) ? "Player" : name;
+			s_player.name = Utils.LocalPlayerName();
 			Debug.Log("Play Game Services: signed in as " + s_player.name);
 			if (GPGManager.authenticationSucceededEvent != null)
 				GPGManager.authenticationSucceededEvent(s_player.name);
@@ -85,7 +84,6 @@ namespace Prime31
 				return;
 			}
 
-			Directory.CreateDirectory(Engine.SaveFolder);
 			File.WriteAllBytes(SnapshotPath(name), data);
 			if (GPGManager.saveSnapshotSucceededEvent != null)
 				GPGManager.saveSnapshotSucceededEvent();
@@ -101,22 +99,22 @@ namespace Prime31
 				return;
 			}
 
+			string path = SnapshotPath(name);
 			GPGSnapshot snapshot = new GPGSnapshot();
-			snapshot.snapshotData = File.Exists(SnapshotPath(name)) ? File.ReadAllBytes(SnapshotPath(name)) : new byte[0];
+			snapshot.snapshotData = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
 			if (GPGManager.loadSnapshotSucceededEvent != null)
 				GPGManager.loadSnapshotSucceededEvent(snapshot);
 		}
 
 		public static void deleteSnapshot(string name)
 		{
-			if (File.Exists(SnapshotPath(name)))
-				File.Delete(SnapshotPath(name));
+			File.Delete(SnapshotPath(name));
 			Debug.Log("Play Game Services: snapshot " + name + " deleted");
 		}
 
 		public static void showSnapshotList(int maxSaveGames, string title, bool allowDelete, bool allowAdd)
 		{
-			Debug.Log("Play Game Services: snapshot list \"" + title + "\": " + string.Join(", ", Directory.Exists(Engine.SaveFolder) ? Directory.GetFiles(Engine.SaveFolder, "snapshot-*.bin") : new string[0]));
+			Debug.Log("Play Game Services: snapshot list \"" + title + "\": " + string.Join(", ", Directory.GetFiles(Engine.SaveFolder, "snapshot-*.bin")));
 		}
 
 		private static string SnapshotPath(string name)

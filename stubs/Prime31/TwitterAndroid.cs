@@ -1,5 +1,4 @@
 // Stand-in for the Prime31 Twitter plugin: login state of a local user and status posts that are logged
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,10 +22,9 @@ namespace Prime31
 		// The local user's name comes from GAME_PLAYER_NAME (default "Player").
 		public static void showLoginDialog(bool useExternalBrowserForAuthentication)
 		{
-			string name = Environment.GetEnvironmentVariable("GAME_PLAYER_NAME");
 			s_loggedIn = true;
 			if (TwitterManager.loginSucceededEvent != null)
-				TwitterManager.loginSucceededEvent(string.IsNullOrEmpty(name) ? "Player" : name);
+				TwitterManager.loginSucceededEvent(Utils.LocalPlayerName());
 		}
 
 		public static void logout()

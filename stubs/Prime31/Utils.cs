@@ -10,5 +10,12 @@ namespace Prime31
 		{
 			Debug.Log(JsonConvert.SerializeObject(obj, Formatting.Indented));
 		}
+
+		// The local user's name for the sign-in stand-ins: GAME_PLAYER_NAME, default "Player".
+		internal static string LocalPlayerName()
+		{
+			string name = System.Environment.GetEnvironmentVariable("GAME_PLAYER_NAME");
+			return string.IsNullOrEmpty(name) ? "Player" : name;
+		}
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour, IEnumerable
 	{
 		public AnimationClip clip;
-		public WrapMode wrapMode;
 		public bool playAutomatically = true;
 		public AnimationCullingType cullingType;
 
@@ -16,7 +15,7 @@ namespace UnityEngine
 
 		public AnimationState this[string name]
 		{
-			get { return m_states.Find(s => !s.m_isClone && s.m_name == name); }
+			get { return m_states.Find(s => !s.IsClone && s.m_name == name); }
 		}
 
 		public bool isPlaying
@@ -48,7 +47,7 @@ namespace UnityEngine
 		{
 			if (clip == null)
 				return false;
-			AnimationState state = m_states.Find(s => !s.m_isClone && s.clip == clip);
+			AnimationState state = m_states.Find(s => !s.IsClone && s.clip == clip);
 			if (state == null)
 			{
 				AddClip(clip, clip.name);
@@ -82,9 +81,7 @@ namespace UnityEngine
 				return null;
 			AnimationState copy = new AnimationState(source.clip, name + " - Queued Clone");
 			copy.m_sourceName = name;
-			copy.m_isClone = true;
 			copy.speed = source.speed;
-			copy.wrapMode = source.wrapMode;
 			copy.m_fadeLength = fadeLength;
 			bool now = queue == QueueMode.PlayNow || !isPlaying;
 			m_states.Add(copy);
@@ -139,7 +136,7 @@ namespace UnityEngine
 			state.time = 0f;
 			state.m_weight = 0f;
 			state.m_fadeRate = 0f;
-			if (state.m_isClone)
+			if (state.IsClone)
 				m_states.Remove(state);
 		}
 
@@ -155,7 +152,7 @@ namespace UnityEngine
 				if (state.m_enabled)
 					Advance(state, dt, fired);
 			}
-			if (!m_states.Exists(s => s.m_enabled))
+			if (!isPlaying)
 			{
 				AnimationState next = m_states.Find(s => s.m_waiting);
 				if (next != null)
@@ -177,28 +174,11 @@ namespace UnityEngine
 			state.m_fresh = false;
 			state.time = now;
 
-			WrapMode mode = state.wrapMode != WrapMode.Default ? state.wrapMode
-				: state.clip.wrapMode != WrapMode.Default ? state.clip.wrapMode : wrapMode;
-			if ((mode == WrapMode.Loop || mode == WrapMode.PingPong) && length > 0f)
-			{
-				// Time keeps growing; events fire on every pass through the clip.
-				float from = prev % length;
-				int passes = (int)(now / length) - (int)(prev / length);
-				if (passes == 0)
-					Collect(state.clip, from, now % length, fresh, fired);
-				else
-				{
-					Collect(state.clip, from, length, fresh, fired);
-					Collect(state.clip, 0f, now % length, true, fired);
-				}
-			}
-			else if (now >= length)
+			// Nothing here sets a wrap mode, so a state plays its clip once and stops at its end.
+			if (now >= length)
 			{
 				Collect(state.clip, prev, length, fresh, fired);
-				if (mode == WrapMode.ClampForever)
-					state.time = length;
-				else
-					StopState(state);
+				StopState(state);
 			}
 			else
 				Collect(state.clip, prev, now, fresh, fired);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: an animation clip asset (no keys here: a length, a wrap mode and events)
+// Stand-in for the Unity engine: an animation clip asset (no keys here: a length and events)
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -10,7 +10,6 @@ namespace UnityEngine
 		// A placeholder clip (no art) lasts one second; a clip's JSON data asset may give another.
 		[JsonProperty]
 		public float length { get; internal set; } = 1f;
-		public WrapMode wrapMode;
 
 		// Kept in time order, as Unity keeps them.
 		internal readonly List<AnimationEvent> m_events = new List<AnimationEvent>();

@@ -6,13 +6,11 @@ namespace UnityEngine
 		public AnimationClip clip { get; internal set; }
 		public float time { get; internal set; }
 		public float speed = 1f;
-		public WrapMode wrapMode;
 		public float length { get { return clip.length; } }
 
 		internal string m_name;
 		// The state's own name, or for a queued clone the name of the state it was cloned from.
 		internal string m_sourceName;
-		internal bool m_isClone;
 		internal bool m_enabled;
 		// A CompleteOthers clone waiting for the other states to end.
 		internal bool m_waiting;
@@ -22,6 +20,8 @@ namespace UnityEngine
 		// Weight change per second while fading in (+) or out (-).
 		internal float m_fadeRate;
 		internal float m_fadeLength;
+
+		internal bool IsClone { get { return m_sourceName != m_name; } }
 
 		internal AnimationState(AnimationClip clip, string name)
 		{

@@ -6,14 +6,12 @@ namespace UnityEngine
     public static class Application
     {
         internal static string s_loadedLevelName = "";
-        internal static int s_loadedLevel;
 
         // Destroys what DontDestroyOnLoad did not keep and has the host build the scene, at the end of the frame.
         public static void LoadLevel(string name) { Engine.LoadLevel(name); }
         public static AsyncOperation LoadLevelAsync(string name) { return Engine.LoadLevel(name); }
 
         public static string loadedLevelName { get { return s_loadedLevelName; } }
-        public static int loadedLevel { get { return s_loadedLevel; } }
 
         public static string persistentDataPath { get { return Engine.SaveFolder; } }
 

@@ -18,7 +18,7 @@ namespace UnityEngine
         {
             public MonoBehaviour target;
             public string method;
-            public float time, repeat;
+            public float time;
         }
 
         // The first method of that name walking up from the runtime class, whatever its access
@@ -78,27 +78,15 @@ namespace UnityEngine
             return received;
         }
 
-        internal static List<Transform> Subtree(Transform root)
-        {
-            List<Transform> list = new List<Transform> { root };
-            for (int i = 0; i < list.Count; i++) list.AddRange(list[i].m_children);
-            return list;
-        }
-
         // Invoke runs on scaled time, also on disabled or inactive scripts, as in Unity.
-        internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour target, string method, float delay)
         {
-            s_invokes.Add(new Invocation { target = target, method = method, time = Time.time + delay, repeat = repeat });
+            s_invokes.Add(new Invocation { target = target, method = method, time = Time.time + delay });
         }
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
-            s_invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_invokes.Exists(i => i.target == target && (method == null || i.method == method));
+            s_invokes.RemoveAll(i => i.target == target && i.method == method);
         }
 
         static void RunInvokes()
@@ -108,7 +96,7 @@ namespace UnityEngine
                 if (!s_invokes.Contains(inv)) continue;
                 if (!Object.Alive(inv.target)) { s_invokes.Remove(inv); continue; }
                 if (inv.time > Time.time) continue;
-                if (inv.repeat > 0f) inv.time += inv.repeat; else s_invokes.Remove(inv);
+                s_invokes.Remove(inv);
                 if (!Send(inv.target, inv.method, false, null))
                     Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called.");
             }

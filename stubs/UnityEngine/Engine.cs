@@ -26,12 +26,11 @@ namespace UnityEngine
                     string dir = Environment.GetEnvironmentVariable("GAME_SAVE_DIR");
                     if (string.IsNullOrEmpty(dir))
                         dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".robotgame-save");
+                    Directory.CreateDirectory(dir);
                     s_saveFolder = dir;
                 }
-                Directory.CreateDirectory(s_saveFolder);
                 return s_saveFolder;
             }
-            set { s_saveFolder = value; }
         }
 
         // Set by Application.Quit; the host stops then.
@@ -51,7 +50,8 @@ namespace UnityEngine
         }
 
         internal static void Register(GameObject go) { s_objects.Add(go); }
-        internal static List<GameObject> LiveObjects() { return new List<GameObject>(s_objects); }
+        // The live objects themselves, not a copy: the callers only read them.
+        internal static List<GameObject> LiveObjects() { return s_objects; }
 
         internal static void MakeAsset(GameObject go)
         {
@@ -89,26 +89,14 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame();
         }
 
-        // Sends OnApplicationPause(paused) to the scripts, as a phone going to the background does.
-        public static void Pause(bool paused) { SendToAll("OnApplicationPause", true, paused); }
-
         internal static void SendToAll(string message, bool hasArg, object arg)
         {
             foreach (Component c in ActiveComponents())
                 if (Object.Alive(c)) Send(c, message, hasArg, arg);
         }
 
-        // Feeds the touch screen: these touches stay until changed (touch 0 also drives mouse button 0).
-        public static void SetTouches(params Touch[] touches) { Input.s_touches = touches; }
-
         // GetKeyDown(key) answers true during the next frame.
         public static void PressKey(KeyCode key) { Input.s_keysNext.Add(key); }
-
-        public static void SetMouse(Vector3 position, bool pressed)
-        {
-            Input.s_mousePosition = position;
-            Input.s_mousePressed = pressed;
-        }
 
         static List<Component> ActiveComponents()
         {
@@ -196,7 +184,7 @@ namespace UnityEngine
             try
             {
                 foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                    foreach (Type required in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                    foreach (Type required in new Type[] { rc.m_Type0, rc.m_Type1 })
                         if (required != null && !s_adding.Contains(required) && !go.m_components.Exists(x => required.IsInstanceOfType(x)))
                             AddComponent(go, required, true);
             }
@@ -286,7 +274,6 @@ namespace UnityEngine
             Resources.UnloadAll();
             if (!s_levelIndex.ContainsKey(name)) s_levelIndex[name] = s_levelIndex.Count;
             Application.s_loadedLevelName = name;
-            Application.s_loadedLevel = s_levelIndex[name];
             if (SceneBuilder != null) SceneBuilder(name);
             SendToAll("OnLevelWasLoaded", true, s_levelIndex[name]);
             foreach (AsyncOperation op in ops) op.m_isDone = true;

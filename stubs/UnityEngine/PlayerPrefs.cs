@@ -48,14 +48,12 @@ namespace UnityEngine
             return Prefs.ints.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue)
         {
             float value;
             return Prefs.floats.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue)
         {
             string value;

@@ -3,12 +3,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random s_random = new System.Random(0);
-
-        public static void InitState(int seed)
-        {
-            s_random = new System.Random(seed);
-        }
+        static readonly System.Random s_random = new System.Random(0);
 
         // max excluded
         public static int Range(int min, int max) { return min < max ? s_random.Next(min, max) : min; }

@@ -5,10 +5,7 @@ namespace UnityEngine
     {
         Unknown = 0,
         Portrait = 1,
-        PortraitUpsideDown = 2,
         LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
         Landscape = 3
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
         Japanese = 22,
         Portuguese = 28,
         Russian = 30,
-        Spanish = 34,
-        Unknown = 42
+        Spanish = 34
     }
 }

@@ -5,9 +5,6 @@ namespace UnityEngine
     {
         internal string m_text = "";
 
-        public TextAsset() { }
-        public TextAsset(string text) { m_text = text; }
-
         public string text { get { return m_text; } }
 
         public override string ToString() { return m_text; }

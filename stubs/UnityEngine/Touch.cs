@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Touch, one finger on the screen (the host feeds them)
+// Stand-in for the Unity engine: Touch, one finger on the screen (none here: the host taps controls)
 namespace UnityEngine
 {
     public struct Touch
