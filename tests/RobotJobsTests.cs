@@ -198,6 +198,15 @@ public class RobotJobsTests
 	}
 
 	[Fact]
+	public void WatchingAVideoForEnergyFillsTheBattery()
+	{
+		string screen = Screen(Game.Play(Garage + "; tap GarageScreen/BR/energy; wait 1; tap EnergyRefillPopUp/energy/watch_video_btn; wait 1; show", LowEnergy));
+
+		Assert.Contains("EnergyRefillPopUp/energy/energy_bg (placeholder): energy 5/5", screen);
+		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"10\"", screen);
+	}
+
+	[Fact]
 	public void RefillingAFullBatteryChargesNoGems()
 	{
 		string screen = Screen(Game.Play(Garage + "; tap GarageScreen/BR/energy; wait 1; tap EnergyRefillPopUp/energy/gems_btn; wait 1; show",
