@@ -241,6 +241,9 @@ namespace UnityEngine
             {
                 // Only engine and kit types: a field of a game script's type is a link the scene would set, or null.
                 if (s_fillDepth > 3 || (t.Namespace != typeof(GameObject).Namespace && !t.IsDefined(typeof(KitComponent), true))) return null;
+                // A component the object itself carries (say, one its [RequireComponent] asks for) is the one linked.
+                Component own = t == typeof(Transform) ? null : owner.m_gameObject.m_components.Find(t.IsInstanceOfType);
+                if (own != null) return own;
                 Transform child = NewPlaceholder(name, owner);
                 if (t == typeof(GameObject)) return child.m_gameObject;
                 return child.m_gameObject.GetComponent(t);
