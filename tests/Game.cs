@@ -6,9 +6,16 @@ using System.IO;
 // saved preferences), and what it prints.
 public static class Game
 {
-	// A save where the tutorial is done and the player owns and drives sumoistnoodle.
-	public const string AfterTutorial = "{ \"ints\": { \"FTUESTAGE\": 20, \"FTUEVERSION\": 6, \"OwnedRobotCount\": 1, \"PlayerProgressionLevel\": 1 }, "
-		+ "\"floats\": {}, \"strings\": { \"OwnedRobotItem0\": \"sumoistnoodle\", \"SelectedRobotName\": \"sumoistnoodle\" } }";
+	public const string ToGarage = "wait 10; tap Google Play Menu/first_time_screen/new_user; wait 5; ";
+
+	// A save where the tutorial is done and the player owns and drives sumoistnoodle, with more saved ints and strings.
+	public static string Save(string ints = "", string strings = "")
+	{
+		return "{ \"ints\": { \"FTUESTAGE\": 20, \"FTUEVERSION\": 6, \"OwnedRobotCount\": 1, \"PlayerProgressionLevel\": 1" + ints
+			+ " }, \"floats\": {}, \"strings\": { \"OwnedRobotItem0\": \"sumoistnoodle\", \"SelectedRobotName\": \"sumoistnoodle\"" + strings + " } }";
+	}
+
+	public static readonly string AfterTutorial = Save();
 
 	public static string Play(string input, string prefs = null, string saveFolder = null, params string[] environment)
 	{

@@ -7,16 +7,13 @@ using Xunit;
 // free gems, a stored event reward and the player-level bubble.
 public class RewardJobsTests
 {
-	const string ToGarage = "wait 10; tap Google Play Menu/first_time_screen/new_user; wait 5; ";
 	const string Payout = "UserDataBar/TL/player_stats/player_payout";
 	const string GenerationSkip = "PayoutPopupScreen/payout/missions/generation_rate/skip/skip_button";
 
 	// The tutorial is done and the one-time tier-update popup was seen, so the garage opens no popup by itself.
 	static string Save(string ints = "", string strings = "")
 	{
-		return "{ \"ints\": { \"FTUESTAGE\": 20, \"FTUEVERSION\": 6, \"OwnedRobotCount\": 1, \"PlayerProgressionLevel\": 1, \"TierUpdate\": 1"
-			+ ints + " }, \"floats\": {}, \"strings\": { \"OwnedRobotItem0\": \"sumoistnoodle\", \"SelectedRobotName\": \"sumoistnoodle\""
-			+ strings + " } }";
+		return Game.Save(", \"TierUpdate\": 1" + ints, strings);
 	}
 
 	static string Now { get { return DateTime.Now.ToString(CultureInfo.InvariantCulture); } }
@@ -44,7 +41,7 @@ public class RewardJobsTests
 	[Fact]
 	public void SalaryIsCollectedAndAContractIsSkippedWithGems()
 	{
-		string output = Game.Play(ToGarage + "tap " + Payout + "; wait 1; tap PayoutPopupScreen/payout/details/collect/collect_button; wait 1; "
+		string output = Game.Play(Game.ToGarage + "tap " + Payout + "; wait 1; tap PayoutPopupScreen/payout/details/collect/collect_button; wait 1; "
 			+ "tap " + GenerationSkip + "; wait 2; show", Save());
 
 		string screen = Game.LastScreen(output);
@@ -59,7 +56,7 @@ public class RewardJobsTests
 	[Fact]
 	public void SkippingAContractWithoutEnoughGemsOffersTheStoreInstead()
 	{
-		string output = Game.Play(ToGarage + "tap " + Payout + "; wait 1; tap " + GenerationSkip + "; wait 1; tap " + GenerationSkip + "; wait 1; show",
+		string output = Game.Play(Game.ToGarage + "tap " + Payout + "; wait 1; tap " + GenerationSkip + "; wait 1; tap " + GenerationSkip + "; wait 1; show",
 			Save(", \"BalanceGems\": 5"));
 
 		string screen = Game.LastScreen(output);
@@ -72,7 +69,7 @@ public class RewardJobsTests
 	[Fact]
 	public void DailyRewardIsCollectedOnceOnANewDay()
 	{
-		string output = Game.Play(ToGarage + "show; tap DailyRewardPopUpScreen/dailyreward/collect_button; wait 1; show; "
+		string output = Game.Play(Game.ToGarage + "show; tap DailyRewardPopUpScreen/dailyreward/collect_button; wait 1; show; "
 			+ "tap DailyRewardCollectionPopup/collect_button; wait 2; tap GarageScreen/BL/daily_reward_button; wait 1; show",
 			Save(strings: ", \"DailyWinFightTime\": \"01/01/2020 10:00:00\""));
 
@@ -88,7 +85,7 @@ public class RewardJobsTests
 	[Fact]
 	public void AchievementStarRewardIsCollected()
 	{
-		string output = Game.Play(ToGarage + "tap " + Payout + "; wait 1; tap " + GenerationSkip + "; wait 2; "
+		string output = Game.Play(Game.ToGarage + "tap " + Payout + "; wait 1; tap " + GenerationSkip + "; wait 2; "
 			+ "tap PayoutPopupScreen/payout/bg/close_button; wait 1; tap UserDataBar/TL/player_stats/achievement_button; wait 1; show; "
 			+ "tap AchievementsPopupScreen/achievements/achievement_list/AchievementCardContainer(Clone)#1/card/collect_button; wait 1; show", Save());
 
@@ -106,7 +103,7 @@ public class RewardJobsTests
 	public void LevelUpAfterEnoughXPShowsTheLevelUpPopupPaysItsGemsAndASharePaysGold()
 	{
 		const string Share = "tap LevelUpPopUp/level_up/share/facebook_button; wait 2; ";
-		string output = Online(ToGarage + "tap GarageScreen/BC/bottom_bar/robot_button; wait 2; "
+		string output = Online(Game.ToGarage + "tap GarageScreen/BC/bottom_bar/robot_button; wait 2; "
 			+ "tap RobotCardsScreen/BC/Cards/tier1_list/RobotCardContainer(Clone)#1/coyote/card_image; wait 1; "
 			+ "tap RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/instant_build/instant_build_button; wait 3; " + Share + Share + "show",
 			Save(", \"BalanceGems\": 200"));
@@ -123,7 +120,7 @@ public class RewardJobsTests
 	[Fact]
 	public void PlayerLevelButtonShowsTheLevelBubble()
 	{
-		string output = Game.Play(ToGarage + "tap UserDataBar/TL/player_stats/player_level; wait 1; show", Save());
+		string output = Game.Play(Game.ToGarage + "tap UserDataBar/TL/player_stats/player_level; wait 1; show", Save());
 
 		Assert.Contains("HelpBubble/Generic/Heading (placeholder): \"Level 1\"", Game.LastScreen(output));
 		Assert.DoesNotContain("Exception", output);
@@ -132,7 +129,7 @@ public class RewardJobsTests
 	[Fact]
 	public void GemPackPurchaseIsAskedForAndNotGranted()
 	{
-		string output = Online(ToGarage + "tap UserDataBar/TR/gems; wait 1; show; tap ShopPopupScreen/shop/gems_list/gempack1offer/item/buy_button; wait 1; show",
+		string output = Online(Game.ToGarage + "tap UserDataBar/TR/gems; wait 1; show; tap ShopPopupScreen/shop/gems_list/gempack1offer/item/buy_button; wait 1; show",
 			Save());
 
 		Assert.Contains("ShopPopupScreen/shop/gems_list/gempack1offer/item/amount (placeholder): \"‰ 66\"", output);
@@ -142,7 +139,7 @@ public class RewardJobsTests
 	[Fact]
 	public void StorePurchaseWithoutInternetIsNotAskedFor()
 	{
-		string output = Game.Play(ToGarage + "tap UserDataBar/TR/gold; wait 1; tap ShopPopupScreen/shop/gold_list/goldpack1offer/item/buy_button; wait 1; show",
+		string output = Game.Play(Game.ToGarage + "tap UserDataBar/TR/gold; wait 1; tap ShopPopupScreen/shop/gold_list/goldpack1offer/item/buy_button; wait 1; show",
 			Save());
 
 		Assert.DoesNotContain("Billing: purchase", output);
@@ -153,7 +150,7 @@ public class RewardJobsTests
 	[Fact]
 	public void StarterPackOfferGoesToTheUnpaidStore()
 	{
-		string output = Online(ToGarage + "tap UserDataBar/TR/banners/starterpack_button; wait 1; show; tap StarterPackPopUpScreen/starterpack/buy_button; wait 1; show",
+		string output = Online(Game.ToGarage + "tap UserDataBar/TR/banners/starterpack_button; wait 1; show; tap StarterPackPopUpScreen/starterpack/buy_button; wait 1; show",
 			Save(", \"IsStarterPackOfferGoingOn\": 1", ", \"StarterPackOfferTiming\": \"" + DateTime.Now.Ticks + "\""));
 
 		Assert.Contains("StarterPackPopUpScreen/starterpack/pack_contain/gems_amount (placeholder): \"100\"", output);
@@ -163,7 +160,7 @@ public class RewardJobsTests
 	[Fact]
 	public void DynamicRobotPackOfferGoesToTheUnpaidStore()
 	{
-		string output = Online(ToGarage + "tap UserDataBar/TR/banners/dynamic_robot_button; wait 1; show; tap DynamicRobotPackPopUpScreen/dynamicpack/buy_button; wait 1; show",
+		string output = Online(Game.ToGarage + "tap UserDataBar/TR/banners/dynamic_robot_button; wait 1; show; tap DynamicRobotPackPopUpScreen/dynamicpack/buy_button; wait 1; show",
 			Save(strings: ", \"dynamic_robot_one\": \"coyote_se\", \"dynamic_robot_two\": \"cleaver_se\", \"dynamic_offer_time\": \"" + Now + "\""));
 
 		Assert.Contains("DynamicRobotPackPopUpScreen/dynamicpack/robot_two_info/robot_name (placeholder): \"Cleaver Pro\"", output);
@@ -176,7 +173,7 @@ public class RewardJobsTests
 	{
 		const string FakeTime = "/usr/lib/x86_64-linux-gnu/faketime/libfaketimeMT.so.1";
 		Assert.True(File.Exists(FakeTime), "needs the Debian package faketime");
-		string output = Online(ToGarage + "tap UserDataBar/TR/banners/christmaspack_button; wait 1; show; tap ChristmasPackPopUpScreen/christmaspack/buy_button; wait 1; show",
+		string output = Online(Game.ToGarage + "tap UserDataBar/TR/banners/christmaspack_button; wait 1; show; tap ChristmasPackPopUpScreen/christmaspack/buy_button; wait 1; show",
 			Save(), "LD_PRELOAD", FakeTime, "FAKETIME", "@2015-12-20 10:00:00", "DONT_FAKE_MONOTONIC", "1");
 
 		Assert.Contains("ChristmasPackPopUpScreen/christmaspack/offer/offer_percentage (placeholder): \"75% OFF\"", output);
@@ -186,7 +183,7 @@ public class RewardJobsTests
 	[Fact]
 	public void RestorePurchasesRestoresNothing()
 	{
-		string output = Online(ToGarage + "tap GarageScreen/BL/settings_button; wait 1; tap SettingsPopupScreen/settings/restore_btn; wait 1; show", Save());
+		string output = Online(Game.ToGarage + "tap GarageScreen/BL/settings_button; wait 1; tap SettingsPopupScreen/settings/restore_btn; wait 1; show", Save());
 
 		string screen = Game.LastScreen(output);
 		Assert.Contains("Billing: nothing to restore", output);
@@ -199,7 +196,7 @@ public class RewardJobsTests
 	[Fact]
 	public void FreeGemsVideoGrantsGems()
 	{
-		string output = Game.Play(ToGarage + "tap UserDataBar/TL/free_gems_button; wait 1; show", Save());
+		string output = Game.Play(Game.ToGarage + "tap UserDataBar/TL/free_gems_button; wait 1; show", Save());
 
 		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"14\"", Game.LastScreen(output));
 		Assert.DoesNotContain("Exception", output);
@@ -208,7 +205,7 @@ public class RewardJobsTests
 	[Fact]
 	public void StoredEventRewardIsCollectedInTheGarageOnce()
 	{
-		string output = Game.Play(ToGarage + "show; tap GenericPopup/confirm_button; wait 2; show", Save(strings: ", \"EventRewardType\": \"gems\", \"EventRewardValue\": \"25\""));
+		string output = Game.Play(Game.ToGarage + "show; tap GenericPopup/confirm_button; wait 2; show", Save(strings: ", \"EventRewardType\": \"gems\", \"EventRewardValue\": \"25\""));
 
 		Assert.Contains("GenericPopup/msg1 (placeholder): \"You won ‰ 25!\"", output);
 		string screen = Game.LastScreen(output);

@@ -14,15 +14,8 @@ public class RobotJobsTests
 	const string Upgrade = "UpgradeScreen/CR/upgrade/upgrade_panel/";
 	const string Card = "SupportCardsScreen/CR/SupportCardInfoPopUp/CardInfo/upgrade_panel/";
 
-	// The after-tutorial save with more ints and strings (each given as `, "key": value`).
-	static string Save(string ints, string strings = "")
-	{
-		return "{ \"ints\": { \"FTUESTAGE\": 20, \"FTUEVERSION\": 6, \"PlayerProgressionLevel\": 1, \"OwnedRobotCount\": 1" + ints
-			+ " }, \"floats\": {}, \"strings\": { \"OwnedRobotItem0\": \"sumoistnoodle\", \"SelectedRobotName\": \"sumoistnoodle\"" + strings + " } }";
-	}
-
 	// The selected robot with 2 of 5 energy, spent just now.
-	static readonly string LowEnergy = Save(", \"BalanceEnergy_sumoistnoodle\": 2, \"GemsGivenToPlayer\": 1",
+	static readonly string LowEnergy = Game.Save(", \"BalanceEnergy_sumoistnoodle\": 2, \"GemsGivenToPlayer\": 1",
 		", \"RobotLastTime_sumoistnoodle\": \"" + DateTime.Now.ToString(CultureInfo.InvariantCulture) + "\"");
 
 	static string Screen(string output)
@@ -65,7 +58,7 @@ public class RobotJobsTests
 	[Fact]
 	public void InstantBuyingARobotSpendsGemsAndOwnsIt()
 	{
-		string screen = Screen(Game.Play(Coyote + "; tap " + Info + "instant_build/instant_build_button; wait 1; show", Save(", \"BalanceGems\": 500")));
+		string screen = Screen(Game.Play(Coyote + "; tap " + Info + "instant_build/instant_build_button; wait 1; show", Game.Save(", \"BalanceGems\": 500")));
 
 		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"355\"", screen); // less 150, plus 5 for the level-up
 		Assert.Contains(Info + "select/select_button (placeholder): button", screen);
@@ -86,7 +79,7 @@ public class RobotJobsTests
 	public void SelectingARobotInTheGarageMakesItTheOneShown()
 	{
 		string screen = Screen(Game.Play(Coyote + "; tap " + Info + "select/select_button; wait 1; show",
-			Save(", \"OwnedRobotCount\": 2", ", \"OwnedRobotItem1\": \"coyote\"")));
+			Game.Save(", \"OwnedRobotCount\": 2", ", \"OwnedRobotItem1\": \"coyote\"")));
 
 		Assert.Contains("GarageScreen/BR/logo/stats/other/rating (placeholder): \"†416\"", screen);
 	}
@@ -96,7 +89,7 @@ public class RobotJobsTests
 	{
 		string screen = Screen(Game.Play(Map + "; tap " + Fight + "panel_1/robotlist_button; wait 1; "
 			+ "tap " + Fight + "robot_list_screen/robot_list/RobotFightCard(Clone)#1/Robot_card/card_holder; wait 1; show",
-			Save(", \"OwnedRobotCount\": 2", ", \"OwnedRobotItem1\": \"coyote\"")));
+			Game.Save(", \"OwnedRobotCount\": 2", ", \"OwnedRobotItem1\": \"coyote\"")));
 
 		Assert.Contains(Fight + "panel_1/player_card/card_holder/robotname (placeholder): \"coyote\"", screen);
 	}
@@ -132,7 +125,7 @@ public class RobotJobsTests
 			+ attacks + "; wait 60; tap LeagueFightResultScreen/fightresult/continue_button; wait 5; tap NPCManager/Generic/trans; wait 3";
 		string output = Game.Play(Garage + "; tap GarageScreen/BC/bottom_bar/play_button; wait 2" + string.Concat(Enumerable.Repeat(fight, 5))
 			+ "; show; tap OneTimeDealScreen/CR/RobotInfo/deal/deal_button; wait 2; show",
-			Save(", \"BalanceGems\": 500, \"sumoistnoodleHealthUpgradeStage\": 5, \"sumoistnoodleLightDamageUpgradeState\": 5, \"sumoistnoodleHeavyDamageUpgradeState\": 5"));
+			Game.Save(", \"BalanceGems\": 500, \"sumoistnoodleHealthUpgradeStage\": 5, \"sumoistnoodleLightDamageUpgradeState\": 5, \"sumoistnoodleHeavyDamageUpgradeState\": 5"));
 
 		Assert.Contains("OneTimeDealScreen/CR/RobotInfo/deal/offer/offer_text (placeholder): \"50% OFF\"", output);
 		string screen = Screen(output);
@@ -157,7 +150,7 @@ public class RobotJobsTests
 	public void AFullUpgradeWithGemsInstallsEveryStage()
 	{
 		string screen = Screen(Game.Play(Garage + "; tap GarageScreen/BC/bottom_bar/upgrade_button; wait 2; tap UpgradeScreen/BC/bottom_bar/full_radioBtn; wait 1; "
-			+ "tap " + Upgrade + "full_upgrade/upgrade_detail/buy/price_button; wait 1; show", Save(", \"BalanceGems\": 500")));
+			+ "tap " + Upgrade + "full_upgrade/upgrade_detail/buy/price_button; wait 1; show", Game.Save(", \"BalanceGems\": 500")));
 
 		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"330\"", screen); // less 180, plus 10 for the level-up
 		Assert.Contains("full_list/Mover/heavy_damage/stage_txt (placeholder): \"5/5\"", screen);
@@ -210,7 +203,7 @@ public class RobotJobsTests
 	public void RefillingAFullBatteryChargesNoGems()
 	{
 		string screen = Screen(Game.Play(Garage + "; tap GarageScreen/BR/energy; wait 1; tap EnergyRefillPopUp/energy/gems_btn; wait 1; show",
-			Save(", \"GemsGivenToPlayer\": 1")));
+			Game.Save(", \"GemsGivenToPlayer\": 1")));
 
 		Assert.Contains("GenericPopup/confirm_button", screen);
 		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"10\"", screen);

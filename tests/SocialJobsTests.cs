@@ -5,15 +5,13 @@ using Xunit;
 // sharing, the hit list, the news ticker, quitting, and signing in to the cloud save from the first-time menu.
 public class SocialJobsTests
 {
-	const string ToGarage = "wait 10; tap Google Play Menu/first_time_screen/new_user; wait 5; ";
 	const string Settings = "tap GarageScreen/BL/settings_button; wait 1; ";
 	const string PhotoShare = "tap GarageScreen/BC/camera_button; wait 1; tap PhotoMode/BR/camera_button; wait 3; ";
 
 	// The tutorial is done and the one-time tier-update popup was seen, so the garage opens no popup by itself.
 	static string Save(string ints = "")
 	{
-		return "{ \"ints\": { \"FTUESTAGE\": 20, \"FTUEVERSION\": 6, \"OwnedRobotCount\": 1, \"PlayerProgressionLevel\": 1, \"TierUpdate\": 1"
-			+ ints + " }, \"floats\": {}, \"strings\": { \"OwnedRobotItem0\": \"sumoistnoodle\", \"SelectedRobotName\": \"sumoistnoodle\" } }";
+		return Game.Save(", \"TierUpdate\": 1" + ints);
 	}
 
 	static string Online(string input, string prefs, string saveFolder = null)
@@ -30,7 +28,7 @@ public class SocialJobsTests
 	public void MusicAndSoundEffectsTurnOffWithOneTapEach()
 	{
 		string folder = NewFolder();
-		string output = Game.Play(ToGarage + Settings + "tap SettingsPopupScreen/settings/music_toggleBtn; wait 1; "
+		string output = Game.Play(Game.ToGarage + Settings + "tap SettingsPopupScreen/settings/music_toggleBtn; wait 1; "
 			+ "tap SettingsPopupScreen/settings/sfx_toggleBtn; wait 1", Save(), folder);
 
 		string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
@@ -43,7 +41,7 @@ public class SocialJobsTests
 	public void FacebookToggleSignsInWithTheUsersNameAndOut()
 	{
 		string toggle = "tap SettingsPopupScreen/settings/facebook_toggleBtn; wait 1; show; ";
-		string output = Online(ToGarage + Settings + toggle + toggle, Save());
+		string output = Online(Game.ToGarage + Settings + toggle + toggle, Save());
 
 		int logout = output.IndexOf("Facebook: logged out");
 		Assert.Contains("player_name/name (placeholder): \"ANN\"", output.Substring(0, logout));
@@ -54,7 +52,7 @@ public class SocialJobsTests
 	[Fact]
 	public void FacebookToggleOfflineSaysThereIsNoConnection()
 	{
-		string output = Game.Play(ToGarage + Settings + "tap SettingsPopupScreen/settings/facebook_toggleBtn; wait 1; show", Save());
+		string output = Game.Play(Game.ToGarage + Settings + "tap SettingsPopupScreen/settings/facebook_toggleBtn; wait 1; show", Save());
 
 		Assert.Contains("GenericPopup/title (placeholder): \"No connection\"", Game.LastScreen(output));
 		Assert.DoesNotContain("Facebook: logged in", output);
@@ -63,7 +61,7 @@ public class SocialJobsTests
 	[Fact]
 	public void FirstTwitterLoginGivesGemsAndPostsThePendingPhoto()
 	{
-		string output = Online(ToGarage + PhotoShare + "tap PhotoSharePopUp/photoshare/twitter_button; wait 1; "
+		string output = Online(Game.ToGarage + PhotoShare + "tap PhotoSharePopUp/photoshare/twitter_button; wait 1; "
 			+ "tap PhotoSharePopUp/photoshare/bg/close_button; wait 1; tap PhotoMode/BL/home_button; wait 1; show", Save());
 
 		Assert.Contains("Twitter: posted \"My Sumoist Noodle in the garage.", output);
@@ -75,7 +73,7 @@ public class SocialJobsTests
 	public void LanguageListShowsEnglishAndChoosingItKeepsTheTexts()
 	{
 		string language = "LanguagePopUp/language/language_scroll_list/Language_container(Clone)/language_button";
-		string output = Game.Play(ToGarage + Settings + "tap SettingsPopupScreen/settings/language_btn; wait 1; show; tap " + language
+		string output = Game.Play(Game.ToGarage + Settings + "tap SettingsPopupScreen/settings/language_btn; wait 1; show; tap " + language
 			+ "; wait 1; tap LanguagePopUp/language/back_button; wait 1; show", Save());
 
 		Assert.Contains(language + "/lang_label (placeholder): \"English\"", output);
@@ -86,7 +84,7 @@ public class SocialJobsTests
 	[Fact]
 	public void CreditsOpenFromSettingsAndGoBack()
 	{
-		string output = Game.Play(ToGarage + Settings + "tap SettingsPopupScreen/settings/credits_btn; wait 1; show; "
+		string output = Game.Play(Game.ToGarage + Settings + "tap SettingsPopupScreen/settings/credits_btn; wait 1; show; "
 			+ "tap CreditsPopup/credits/back_button; wait 1; show", Save());
 
 		Assert.Contains("CreditsPopup/credits/back_button (placeholder): button", output);
@@ -97,7 +95,7 @@ public class SocialJobsTests
 	[Fact]
 	public void HelpListsTopicsAndOpensSupportMailPrivacyAndTerms()
 	{
-		string output = Game.Play(ToGarage + Settings + "tap SettingsPopupScreen/settings/help_btn; wait 1; show; "
+		string output = Game.Play(Game.ToGarage + Settings + "tap SettingsPopupScreen/settings/help_btn; wait 1; show; "
 			+ "tap HelpPopUp/help/contactus_button; wait 1; tap HelpPopUp/help/back_button; wait 1; "
 			+ "tap SettingsPopupScreen/settings/privacy_policy_btn; tap SettingsPopupScreen/settings/terms_services_btn", Save());
 
@@ -112,7 +110,7 @@ public class SocialJobsTests
 	public void PhotoIsSharedOnFacebookAfterLoginForGold()
 	{
 		string facebook = "tap PhotoSharePopUp/photoshare/facebook_button; wait 1; ";
-		string output = Online(ToGarage + PhotoShare + facebook + facebook
+		string output = Online(Game.ToGarage + PhotoShare + facebook + facebook
 			+ "tap PhotoSharePopUp/photoshare/bg/close_button; wait 1; tap PhotoMode/BL/home_button; wait 1; show", Save());
 
 		Assert.Contains("Facebook: posted an image of", output);
@@ -127,7 +125,7 @@ public class SocialJobsTests
 		string fight = "tap GarageScreen/BC/bottom_bar/play_button; wait 3; tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button; "
 			+ "wait 2; tap LeagueFightInfoPopupScreen/fightinfo/fight_button; wait 8; ";
 		for (int i = 0; i < 40; i++) fight += "tap ControlSystem/BC/InputManager/light_attack; wait 0.3; ";
-		string output = Online(ToGarage + fight + "wait 30; tap " + social + "facebook_button; wait 1; tap " + social + "facebook_button; wait 1; "
+		string output = Online(Game.ToGarage + fight + "wait 30; tap " + social + "facebook_button; wait 1; tap " + social + "facebook_button; wait 1; "
 			+ "tap " + social + "twitter_button; wait 1", Save());
 
 		Assert.Contains("Facebook: share dialog", output);
@@ -139,7 +137,7 @@ public class SocialJobsTests
 	[Fact]
 	public void HitListJumpsToTheChosenMapPage()
 	{
-		string output = Game.Play(ToGarage + "tap GarageScreen/BC/bottom_bar/play_button; wait 3; show; "
+		string output = Game.Play(Game.ToGarage + "tap GarageScreen/BC/bottom_bar/play_button; wait 3; show; "
 			+ "tap MapScreen/BC/bottom_bar/league_list/hitlist_button; wait 2; tap IntermediatePopUp/BC/intermediate/t1/1; wait 2; show",
 			Save(", \"PlayerProgressionLevel\": 30"));
 
@@ -153,7 +151,7 @@ public class SocialJobsTests
 	public void NewsTickerShowsNewsAndTurnsOff()
 	{
 		string folder = NewFolder();
-		string output = Game.Play(ToGarage + "show; tap NewsCast/news_button; wait 1", Save(), folder);
+		string output = Game.Play(Game.ToGarage + "show; tap NewsCast/news_button; wait 1", Save(), folder);
 
 		Assert.Contains("NewsCast/news_scroll_list/news_container/News_Text(Clone) (placeholder): \"", output);
 		Assert.Contains("\"NewsFeedActivation\": 0", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
@@ -163,7 +161,7 @@ public class SocialJobsTests
 	[Fact]
 	public void BackKeyAsksAndYesQuitsTheGame()
 	{
-		string output = Game.Play(ToGarage + "back; wait 1; show; tap GenericPopup/yes_button; wait 1; show", Save());
+		string output = Game.Play(Game.ToGarage + "back; wait 1; show; tap GenericPopup/yes_button; wait 1; show", Save());
 
 		Assert.Contains("GenericPopup/msg1 (placeholder): \"Do you really want to quit?\"", output);
 		Assert.EndsWith("> tap GenericPopup/yes_button", output.TrimEnd());
