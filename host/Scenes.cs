@@ -86,6 +86,8 @@ public static class Scenes
 	{
 		string[] roots = RootsOf(scene);
 		if (roots == null) { Debug.LogError("Scene '" + scene + "' couldn't be loaded: no such scene."); return; }
+		// What the scripts look for and test for null that these scenes don't hold: the menu controller outside the
+		// garage, and the special-move meter's marks (the meter has no steps without the scene's values).
 		Engine.NotInScene.Clear();
 		if (roots != Garage) Engine.NotInScene.Add("MenuController");
 		if (roots == Arena) Engine.NotInScene.Add("mark1");
