@@ -52,6 +52,7 @@ public static class Scenes
 		"ShowAchievementNotification:ShowAchievementNotification", "DoorSlider:DoorSlider",
 		"EffectManager:EffectManager", "UIManager:UIManager", "HelpBubble/Generic:Slice3Pupup,InfoBubble",
 		"GarageUI/MenuController:MenuController", "shop", "shop/robot_shop:RobotRotation",
+		"GPEventListener:GPEventListener", "CrossPromotion:CrossPromotion",
 	};
 
 	static readonly string[] Arena =
@@ -148,6 +149,7 @@ public static class Scenes
 			c.transform.Find("BC/bottom_bar/tier1_button").GetComponent<UIRadioBtn>().Value = true; // the tier the scene shows first
 		}
 		else if (c is EnergyMeter) c.transform.Find("energyPos");
+		else if (c is CrossPromotion) ((CrossPromotion)c).promotion.AddComponent<UIButton>().gameObject.SetActive(false); // the banner, shown by ShowPromotion
 		else if (c is Transform && c.name.EndsWith("_lo")) c.transform.Find("camera_node"); // a robot prefab
 		else if (c is DailyRewardCollectionPopUp)
 			for (int day = 1; day <= 7; day++) ((DailyRewardCollectionPopUp)c).m_dayList.Add(c.transform.Find("day" + day).gameObject);

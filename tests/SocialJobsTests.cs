@@ -194,4 +194,15 @@ public class SocialJobsTests
 		Assert.Contains("[special_event_arena_ld]", Game.LastScreen(output));
 		Assert.DoesNotContain("Exception", output);
 	}
+
+	[Fact]
+	public void AchievementsGooglePlayButtonSignsInAndOpensTheAchievementsList()
+	{
+		string output = Online(Game.ToGarage + "tap UserDataBar/TL/player_stats/achievement_button; wait 1; "
+			+ "tap AchievementsPopupScreen/achievements/googleplay_button; wait 1", Save());
+
+		Assert.Contains("Play Game Services: signed in as Ann", output);
+		Assert.Contains("Play Game Services: achievements unlocked:", output);
+		Assert.DoesNotContain("Exception", output);
+	}
 }

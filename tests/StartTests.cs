@@ -25,4 +25,13 @@ public class StartTests
 		Assert.Contains("energy 5/5", screen);
 		Assert.DoesNotContain("Exception", output);
 	}
+
+	[Fact]
+	public void WithNoPopupDueTheGarageShowsTheCrossPromotionBanner()
+	{
+		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 5; show", Game.Save(", \"TierUpdate\": 1"));
+
+		Assert.Contains("CrossPromotion/promotion (placeholder): button", Game.LastScreen(output));
+		Assert.DoesNotContain("Exception", output);
+	}
 }
