@@ -71,9 +71,39 @@ public static class Host
 				Engine.PressKey(KeyCode.Escape);
 				Engine.Frame();
 				break;
-			default:
-				Console.WriteLine("commands: tap <path>, type <path> <text>, back, wait <seconds>, show, quit");
+			case "drag":
+			case "pinch":
+				// From the screen's middle: one finger moved by (dx, dy) pixels, or two fingers 400 apart sideways whose
+				// distance changes by that much, in even steps over that many frames.
+				float[] n = Array.ConvertAll(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries), s => float.Parse(s, CultureInfo.InvariantCulture));
+				if (n.Length != (command == "drag" ? 3 : 2)) goto default;
+				float x = Screen.width / 2f, y = Screen.height / 2f;
+				if (command == "drag") Fingers(new[] { x, y, n[0], n[1] }, (int)n[2]);
+				else Fingers(new[] { x - 200f, y, -n[0] / 2f, 0f, x + 200f, y, n[0] / 2f, 0f }, (int)n[1]);
 				break;
+			default:
+				Console.WriteLine("commands: tap <path>, type <path> <text>, back, drag <dx> <dy> <frames>, pinch <change> <frames>, wait <seconds>, show, quit");
+				break;
+		}
+	}
+
+	// Fingers (x, y, dx, dy each) touch down, move by (dx, dy) in even steps over the frames and lift: a frame each.
+	static void Fingers(float[] f, int frames)
+	{
+		frames = Math.Max(frames, 1);
+		for (int frame = 0; frame <= frames + 1; frame++)
+		{
+			Touch[] fingers = new Touch[f.Length / 4];
+			for (int i = 0; i < fingers.Length; i++)
+			{
+				float dx = f[4 * i + 2] / frames, dy = f[4 * i + 3] / frames;
+				int moved = Math.Min(frame, frames);
+				fingers[i].position = new Vector2(f[4 * i] + dx * moved, f[4 * i + 1] + dy * moved);
+				fingers[i].phase = frame == 0 ? TouchPhase.Began : frame > frames ? TouchPhase.Ended : TouchPhase.Moved;
+				if (fingers[i].phase == TouchPhase.Moved) fingers[i].deltaPosition = new Vector2(dx, dy);
+			}
+			Engine.TouchScreen(fingers);
+			Engine.Frame();
 		}
 	}
 
@@ -124,6 +154,8 @@ public static class Host
 			else if (c is UIProgressBar) text.AppendLine(path + mark + ": bar " + ((UIProgressBar)c).Value.ToString("0.00"));
 			else if (c is AutoSpriteControlBase && ((AutoSpriteControlBase)c).controlIsEnabled) text.AppendLine(path + mark + ": button");
 			if (c is EnergyMeter) text.AppendLine(path + mark + ": energy " + Lit(((EnergyMeter)c).GetEnergyBarPosition()));
+			if (c is RotateGarageObject || c is RobotRotation) text.AppendLine(path + mark + ": turn " + node.rotation.eulerAngles.y.ToString("0.0"));
+			if (c is Camera && (node.name == "GarageCamera" || node.name == "RobotShopCamera")) text.AppendLine(path + mark + ": field of view " + ((Camera)c).fieldOfView.ToString("0.0"));
 		}
 		Dictionary<string, int> count = new Dictionary<string, int>(), seen = new Dictionary<string, int>();
 		foreach (Transform child in node) count[child.name] = count.ContainsKey(child.name) ? count[child.name] + 1 : 1;

@@ -25,8 +25,9 @@ public static class Scenes
 
 	static readonly string[] Garage =
 	{
-		"GarageUI", "GarageCamera:Camera,UltimateOrbitCamera",
-		"GUICamera:Camera", "RobotShopCamera", "ShopCamera", "UserDataBar:UserDataScreen", "GarageScreen:GarageScreen",
+		"garage", "garage/robot:RotateGarageObject", // the robot's mount, made before the camera that looks at it
+		"GarageUI", "GarageCamera:Camera,UltimateOrbitCamera,RobotShowcaseCamera",
+		"GUICamera:Camera", "RobotShopCamera:Camera", "ShopCamera", "UserDataBar:UserDataScreen", "GarageScreen:GarageScreen",
 		"PhotoMode:PhotoMode", "MapScreen:MapScreen,FacebookOnMap,EventHandlerOnMap,RestrictionModeManager",
 		"UpgradeScreen:UpgradeScreen", "RobotCardsScreen:RobotCardsScreen", "SupportCardsScreen:SupportCardsScreen",
 		"OneTimeDealScreen:OneTimeDealScreen", "SettingsPopupScreen:SettingsPopupScreen",
@@ -149,6 +150,7 @@ public static class Scenes
 			c.transform.Find("BC/bottom_bar/tier1_button").GetComponent<UIRadioBtn>().Value = true; // the tier the scene shows first
 		}
 		else if (c is EnergyMeter) c.transform.Find("energyPos");
+		else if (c is RobotShowcaseCamera) ((RobotShowcaseCamera)c).targetPoint = GameObject.Find("garage").transform.Find("robot");
 		else if (c is CrossPromotion) ((CrossPromotion)c).promotion.AddComponent<UIButton>().gameObject.SetActive(false); // the banner, shown by ShowPromotion
 		else if (c is Transform && c.name.EndsWith("_lo")) c.transform.Find("camera_node"); // a robot prefab
 		else if (c is DailyRewardCollectionPopUp)

@@ -235,4 +235,15 @@ public class RobotJobsTests
 
 		Assert.Contains("UpgradeScreen/CC/upgrade_name (placeholder): \"Armor plating\"", screen);
 	}
+
+	[Fact]
+	public void DraggingTurnsTheRobotAndPinchingZoomsWithinTheCamerasLimits()
+	{
+		string output = Game.Play(Garage + "; drag 100 0 10; wait 1; pinch -300 10; show; pinch 600 10; show", Game.AfterTutorial);
+
+		Assert.Contains("GarageCamera: field of view 70.0", output);
+		string screen = Screen(output);
+		Assert.Contains("garage/robot: turn 260.0", screen);
+		Assert.Contains("GarageCamera: field of view 20.0", screen);
+	}
 }

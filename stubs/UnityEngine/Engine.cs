@@ -98,6 +98,9 @@ namespace UnityEngine
         // GetKeyDown(key) answers true during the next frame.
         public static void PressKey(KeyCode key) { Input.s_keysNext.Add(key); }
 
+        // Input.touches answers these fingers during the next frame not yet given some.
+        public static void TouchScreen(params Touch[] fingers) { Input.s_touchesNext.Enqueue(fingers); }
+
         static List<Component> ActiveComponents()
         {
             List<Component> list = new List<Component>();

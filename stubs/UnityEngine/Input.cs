@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input, keys as the host feeds them (the host taps controls, so no touch or mouse)
+// Stand-in for the Unity engine: Input, keys and fingers on the screen as the host feeds them, a frame at a time (no mouse)
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,17 +7,20 @@ namespace UnityEngine
     {
         internal static HashSet<KeyCode> s_keysNext = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
+        internal static Queue<Touch[]> s_touchesNext = new Queue<Touch[]>();
+        static Touch[] s_touches = new Touch[0];
 
         internal static void BeginFrame()
         {
             s_keysDown = s_keysNext;
             s_keysNext = new HashSet<KeyCode>();
+            s_touches = s_touchesNext.Count > 0 ? s_touchesNext.Dequeue() : new Touch[0];
         }
 
-        // No finger is on the screen and no mouse button is down.
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static int touchCount { get { return 0; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
+        // The fingers on the screen this frame (a copy, as Unity's); no mouse button is down.
+        public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
+        public static int touchCount { get { return s_touches.Length; } }
+        public static Touch GetTouch(int index) { return s_touches[index]; }
 
         public static Vector3 mousePosition { get { return Vector3.zero; } }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Touch, one finger on the screen (none here: the host taps controls)
+// Stand-in for the Unity engine: Touch, one finger on the screen in a frame (the host's drag and pinch)
 namespace UnityEngine
 {
     public struct Touch
