@@ -213,4 +213,25 @@ public class RewardJobsTests
 		Assert.DoesNotContain("GenericPopup/", screen);
 		Assert.DoesNotContain("Exception", output);
 	}
+
+	[Fact]
+	public void RedeemCodePaysOnceAndLikeAndFollowPayOnceEach()
+	{
+		string server = Directory.CreateTempSubdirectory("game-server").FullName;
+		Directory.CreateDirectory(Path.Combine(server, "redeemcode"));
+		File.WriteAllText(Path.Combine(server, "onlinefeaturesstatus.txt"), "REDEEMCODE,true\n");
+		File.WriteAllText(Path.Combine(server, "redeemcode", "redeemcode.txt"), "spring25~25\n");
+		const string Popup = "RedeemCodePopUp/redeemcode/";
+		string redeem = "type " + Popup + "code/enter_code_area SPRING25; tap " + Popup + "code/redeem_btn; wait 1; show; tap GenericPopup/confirm_button; wait 1; ";
+		string output = Online(Game.ToGarage + "tap GarageScreen/BL/gift_button; wait 1; " + redeem + redeem + "tap " + Popup + "share/facebook_like_btn; "
+			+ "tap " + Popup + "share/tweet_follow_button; tap " + Popup + "bg/close_button; wait 1; tap GarageScreen/BL/gift_button; wait 1; show",
+			Save(), "GAME_SERVER_DIR", server);
+
+		Assert.Contains("GenericPopup/msg1 (placeholder): \"You won 25 gems!\"", output);
+		Assert.Contains("GenericPopup/msg1 (placeholder): \"This code is not valid.\"", output);
+		string screen = Game.LastScreen(output);
+		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"55\"", screen);
+		Assert.DoesNotContain(Popup + "share/", screen);
+		Assert.DoesNotContain("Exception", output);
+	}
 }
