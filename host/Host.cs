@@ -1,5 +1,5 @@
 // The start: does Unity's part and no more. It builds each scene's root objects (Scenes), runs the frame loop and
-// stands in for the touch screen and the display with typed lines: tap, type, wait, show, quit.
+// stands in for the touch screen and the display with typed lines: tap, type, press, wait, show, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -66,13 +66,19 @@ public static class Host
 				}
 				Console.WriteLine("no text field at " + rest);
 				break;
+			case "press":
+				// a button that OnGUI draws, by its label
+				if (!Engine.GuiButtons.Contains(rest)) { Console.WriteLine("no button labelled " + rest); return; }
+				Engine.PressButton(rest);
+				Engine.Frame();
+				break;
 			case "back":
 				// the phone's back key, which Unity reports as Escape
 				Engine.PressKey(KeyCode.Escape);
 				Engine.Frame();
 				break;
 			default:
-				Console.WriteLine("commands: tap <path>, type <path> <text>, back, wait <seconds>, show, quit");
+				Console.WriteLine("commands: tap <path>, type <path> <text>, press <label>, back, wait <seconds>, show, quit");
 				break;
 		}
 	}
@@ -102,6 +108,7 @@ public static class Host
 		StringBuilder text = new StringBuilder("[" + Application.loadedLevelName + "]\n");
 		foreach (GameObject root in Engine.Roots)
 			if (root.activeInHierarchy) Show(root.transform, root.name, text);
+		foreach (string label in Engine.GuiButtons) text.AppendLine("GUI \"" + label + "\": button");
 		return text.ToString();
 	}
 

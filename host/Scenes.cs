@@ -34,15 +34,17 @@ public static class Scenes
 		"DynamicRobotPackPopUpScreen:DynamicRobotPackPopupScreen", "ChristmasPackPopUpScreen:ChristmasPackPopupScreen",
 		"PayoutPopupScreen:PayoutPopupScreen", "ShopPopupScreen:ShopPopupScreen", "LanguagePopUp:LanguagePopUp",
 		"EnergyRefillPopUp:EnergyRefillPopUp", "CreditsPopup:CreditsPopUp", "HelpPopUp:HelpPopUp",
-		"LeagueFightInfoPopupScreen:LeagueFightInfoPopupScreen", "LeagueFightResultScreen:LeagueFightResultScreen",
+		"LeagueFightInfoPopupScreen:LeagueFightInfoPopupScreen",
+		"LeagueFightResultScreen:LeagueFightResultScreen,GameplayData",
 		"BuffPopUpScreen:BuffPopupScreen", "FightModePopup:FightModePopupScreen", "InAppSuccessPopup:InAppSuccessPopup",
 		"DailyRewardCollectionPopup:DailyRewardCollectionPopUp",
-		"ExhibitionFightPopUpScreen:ExhibitionFightPopupScreen", "ExhibitionFightResultScreen:ExhibitionFightResultScreen",
-		"EventFightInfoPopupScreen:EventFightInfoPopupScreen", "EventFightResultScreen:EventFightResultScreen",
+		"ExhibitionFightPopUpScreen:ExhibitionFightPopupScreen", "QuickFightResultScreen:QuickFightResultScreen",
+		"ExhibitionFightResultScreen:ExhibitionFightResultScreen,GameplayData",
+		"EventFightInfoPopupScreen:EventFightInfoPopupScreen", "EventFightResultScreen:EventFightResultScreen,GameplayData",
 		"SpecialEventFightInfoPopupScreen:SpecialEventFightInfoPopupScreen",
 		"SpecialEventFightResultScreen:SpecialEventFightResultScreen",
 		"RestrictionFightInfoPopupScreen:RestrictionFightInfoPopupScreen",
-		"RestrictedFightResultScreen:RestrictedFightResultScreen", "RedeemCodePopUp:RedeemCodePopUp",
+		"RestrictedFightResultScreen:RestrictedFightResultScreen,GameplayData", "RedeemCodePopUp:RedeemCodePopUp",
 		"PhotoSharePopUp:PhotoSharePopUp", "LevelUpPopUp:LevelUpPopup", "RateUsPopup:RateUsPopUp",
 		"EventRewardScreen:EventRewardScreen", "FriendTaunt:FriendTaunt", "BuildUpdateInfo:BuildUpdateInfo",
 		"IntermediatePopUp:IntermediatePopup", "LeagueChampionshipFeedback:ChampionshipFeedback",
@@ -118,7 +120,7 @@ public static class Scenes
 	// left to placeholders, those they search for by name are made here.
 	public static void SetInspectorValues(Component c)
 	{
-		if (c is SplashManager) ((SplashManager)c).CheatEnabled = false;
+		if (c is SplashManager && Environment.GetEnvironmentVariable("GAME_CHEATS") != "1") ((SplashManager)c).CheatEnabled = false; // the store build's; GAME_CHEATS=1 keeps the code's
 		else if (c is EffectManager)
 		{
 			((EffectManager)c).EffectDatabase = Resources.Load<TextAsset>("data/effects");

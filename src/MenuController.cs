@@ -54,6 +54,7 @@ public class MenuController : MenuBaseScreen
     private LeagueFightResultScreen m_leagueFightResultScreen;
     private ExhibitionFightPopupScreen m_exhibitionFightPopupScreen;
     private ExhibitionFightResultScreen m_exhibitionFightResultScreen;
+    private QuickFightResultScreen m_quickFightResultScreen;
     private EventFightInfoPopupScreen m_eventFightPopupScreen;
     private EventFightResultScreen m_eventFightResultScreen;
     private RestrictionFightInfoPopupScreen m_restrictionFightPopupScreen;
@@ -222,6 +223,7 @@ public class MenuController : MenuBaseScreen
 
         m_exhibitionFightPopupScreen = GameObject.Find("ExhibitionFightPopUpScreen").GetComponent<ExhibitionFightPopupScreen>();
         m_exhibitionFightResultScreen = GameObject.Find("ExhibitionFightResultScreen").GetComponent<ExhibitionFightResultScreen>();
+        m_quickFightResultScreen = GameObject.Find("QuickFightResultScreen").GetComponent<QuickFightResultScreen>();
 
         m_eventFightPopupScreen = GameObject.Find("EventFightInfoPopupScreen").GetComponent<EventFightInfoPopupScreen>();
         m_eventFightResultScreen = GameObject.Find("EventFightResultScreen").GetComponent<EventFightResultScreen>();
@@ -361,6 +363,12 @@ public class MenuController : MenuBaseScreen
                 break;
             case "ExhibitionFightResultScreen":
                 m_currentScreen = m_exhibitionFightResultScreen;
+                m_userDataScreen.HideScreen(false);
+                m_currentScreen.ShowScreen(false);
+                m_garageCamera.gameObject.SetActive(false);
+                break;
+            case "QuickFightResultScreen":
+                m_currentScreen = m_quickFightResultScreen;
                 m_userDataScreen.HideScreen(false);
                 m_currentScreen.ShowScreen(false);
                 m_garageCamera.gameObject.SetActive(false);
@@ -1003,6 +1011,7 @@ public class MenuController : MenuBaseScreen
         m_specialEventFightResultScreen.HideScreen(true);
         m_restrictionFightResultScreen.HideScreen(true);
         m_exhibitionFightResultScreen.HideScreen(true);
+        m_quickFightResultScreen.HideScreen(true);
 
         m_photoModeScreen.HideScreen(true);
         m_map_Screen.HideScreen(true);

@@ -59,7 +59,7 @@ namespace UnityEngine
             s_objects.Remove(go);
         }
 
-        // One frame of the player loop: Start, Update, Invoke, coroutines, LateUpdate, end of frame, Destroy, scene load.
+        // One frame of the player loop: Start, Update, Invoke, coroutines, LateUpdate, OnGUI, end of frame, Destroy, scene load.
         public static void Frame()
         {
             s_inFrame = true;
@@ -77,6 +77,9 @@ namespace UnityEngine
             RunCoroutines(false);
             foreach (Component c in ActiveComponents())
                 if (Runs(c) && c.m_started) Send(c, "LateUpdate", false, null);
+            GUI.BeginPass();
+            foreach (Component c in ActiveComponents())
+                if (Runs(c) && c.m_started) Send(c, "OnGUI", false, null);
             RunCoroutines(true);
             RunDestroys();
             s_inFrame = false;
@@ -97,6 +100,10 @@ namespace UnityEngine
 
         // GetKeyDown(key) answers true during the next frame.
         public static void PressKey(KeyCode key) { Input.s_keysNext.Add(key); }
+
+        // The immediate-mode GUI button of that label is pressed during the next frame; the labels drawn in the last.
+        public static void PressButton(string label) { GUI.s_pressNext = label; }
+        public static List<string> GuiButtons { get { return GUI.s_drawn; } }
 
         static List<Component> ActiveComponents()
         {
@@ -276,6 +283,7 @@ namespace UnityEngine
             Application.s_loadedLevelName = name;
             if (SceneBuilder != null) SceneBuilder(name);
             SendToAll("OnLevelWasLoaded", true, s_levelIndex[name]);
+            RunDestroys(); // what the scene's Awake destroyed (a kept singleton's double) is gone before its first frame
             foreach (AsyncOperation op in ops) op.m_isDone = true;
             s_loading = false;
         }

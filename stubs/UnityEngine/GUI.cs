@@ -1,11 +1,25 @@
-// Stand-in for the Unity engine: the immediate-mode GUI; nothing is drawn here and no button is ever pressed
+// Stand-in for the Unity engine: the immediate-mode GUI; OnGUI's buttons are kept by label, the host presses one by its label
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public static class GUI
 	{
+		// the labels drawn in this frame's OnGUI pass; the label pressed in it, and the one the host presses in the next
+		internal static List<string> s_drawn = new List<string>();
+		internal static string s_pressed, s_pressNext;
+
+		internal static void BeginPass()
+		{
+			s_drawn = new List<string>();
+			s_pressed = s_pressNext;
+			s_pressNext = null;
+		}
+
 		public static bool Button(Rect position, string text)
 		{
-			return false;
+			s_drawn.Add(text);
+			return text == s_pressed;
 		}
 	}
 }
