@@ -1,5 +1,6 @@
 // The start: does Unity's part and no more. It builds each scene's root objects (Scenes), runs the frame loop and
-// stands in for the touch screen and the display with typed lines: tap, type, press, wait, show, quit.
+// stands in for the touch screen and the display with typed lines: tap, type, press, wait, show, quit. It starts the
+// scene named on its command line (Splash by default).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,6 +8,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Host
 {
@@ -15,7 +17,7 @@ public static class Host
 		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.SceneBuilder = Scenes.Build;
 		Engine.SceneContent = Scenes.SetInspectorValues;
-		Application.LoadLevel("Splash");
+		Application.LoadLevel(args.Length > 0 ? args[0] : "Splash");
 		Engine.Frame();
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -45,10 +47,12 @@ public static class Host
 			case "tap":
 				GameObject go = Find(rest);
 				AutoSpriteControlBase[] controls = go == null ? new AutoSpriteControlBase[0] : go.GetComponents<AutoSpriteControlBase>();
-				if (controls.Length == 0) { Console.WriteLine("no control at " + rest); return; }
+				Selectable[] uiControls = go == null ? new Selectable[0] : go.GetComponents<Selectable>(); // uGUI
+				if (controls.Length == 0 && uiControls.Length == 0) { Console.WriteLine("no control at " + rest); return; }
 				try
 				{
 					foreach (AutoSpriteControlBase control in controls) control.Tap();
+					foreach (Selectable control in uiControls) control.OnPointerClick();
 				}
 				catch (Exception e) { Console.WriteLine("Exception: " + e); } // as Unity logs an input handler's
 				Engine.Frame();
@@ -59,8 +63,10 @@ public static class Host
 				{
 					GameObject fieldObject = Find(rest.Substring(0, end));
 					UITextField field = fieldObject == null ? null : fieldObject.GetComponent<UITextField>();
-					if (field == null) continue;
-					field.Type(rest.Substring(end).Trim());
+					InputField input = field != null || fieldObject == null ? null : fieldObject.GetComponent<InputField>(); // uGUI
+					if (field == null && input == null) continue;
+					if (field != null) field.Type(rest.Substring(end).Trim());
+					else input.text = rest.Substring(end).Trim();
 					Engine.Frame();
 					return;
 				}
@@ -128,6 +134,9 @@ public static class Host
 		{
 			if (c is SpriteText && ((SpriteText)c).Text != "") text.AppendLine(path + mark + ": \"" + ((SpriteText)c).Text + "\"");
 			else if (c is UITextField) text.AppendLine(path + mark + ": field \"" + ((UITextField)c).Text + "\"");
+			else if (c is InputField) text.AppendLine(path + mark + ": field \"" + ((InputField)c).text + "\"");
+			else if (c is Toggle) text.AppendLine(path + mark + ": toggle " + (((Toggle)c).isOn ? "on" : "off"));
+			else if (c is Button && ((Button)c).interactable) text.AppendLine(path + mark + ": button");
 			else if (c is UIProgressBar) text.AppendLine(path + mark + ": bar " + ((UIProgressBar)c).Value.ToString("0.00"));
 			else if (c is AutoSpriteControlBase && ((AutoSpriteControlBase)c).controlIsEnabled) text.AppendLine(path + mark + ": button");
 			if (c is EnergyMeter) text.AppendLine(path + mark + ": energy " + Lit(((EnergyMeter)c).GetEnergyBarPosition()));

@@ -64,6 +64,14 @@ public static class Scenes
 		"DoorSlider:DoorSlider", "FightTutorial:FightTutorial", "low_health_effect:Blink", "GenericPopup:GenericPopup",
 	};
 
+	// the balancing tool's scene (uGUI controls), which the host starts when its command line names it
+	static readonly string[] Balancing =
+	{
+		"Simulation:Simulation", "SimulateButton:Button", "MaxLeagueNum:InputField", "SessionFightCount:InputField",
+		"UseProRobot:Toggle", "T2FreeRobot:Toggle", "T2FreeProRobot:Toggle", "T3FreeRobot:Toggle", "T3FreeProRobot:Toggle",
+		"T4FreeRobot:Toggle", "T4FreeProRobot:Toggle", "RestrictionManager:RestrictionModeManager", "FileSystem:FileSystem",
+	};
+
 	static readonly string[] ArenaNames =
 	{
 		"special_event_arena", "grade1_isa_junkyard", "grade1_pac_shipyard", "grade1_apr_chinastreet",
@@ -79,6 +87,7 @@ public static class Scenes
 			case "InitialSplashOrIntro": return Intro;
 			case "Loading": return Loading;
 			case "grade1_garage": return Garage;
+			case "Simulation": return Balancing;
 		}
 		return Array.IndexOf(ArenaNames, name) >= 0 ? Arena : null;
 	}
@@ -150,6 +159,8 @@ public static class Scenes
 			c.transform.Find("BC/bottom_bar/tier1_button").GetComponent<UIRadioBtn>().Value = true; // the tier the scene shows first
 		}
 		else if (c is EnergyMeter) c.transform.Find("energyPos");
+		else if (c is UnityEngine.UI.Button && c.name == "SimulateButton") // its On Click ()
+			((UnityEngine.UI.Button)c).onClick = () => UnityEngine.Object.FindObjectOfType<Simulation>().SimulateDelegate();
 		else if (c is Transform && c.name.EndsWith("_lo")) c.transform.Find("camera_node"); // a robot prefab
 		else if (c is DailyRewardCollectionPopUp)
 			for (int day = 1; day <= 7; day++) ((DailyRewardCollectionPopUp)c).m_dayList.Add(c.transform.Find("day" + day).gameObject);

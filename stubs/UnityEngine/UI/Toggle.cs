@@ -4,5 +4,10 @@ namespace UnityEngine.UI
 	public class Toggle : Selectable
 	{
 		public bool isOn = true;
+
+		public override void OnPointerClick()
+		{
+			if (interactable) isOn = !isOn;
+		}
 	}
 }
