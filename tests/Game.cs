@@ -19,9 +19,15 @@ public static class Game
 
 	public static string Play(string input, string prefs = null, string saveFolder = null, params string[] environment)
 	{
+		return PlayScene(null, input, prefs, saveFolder, environment);
+	}
+
+	// The same, started in the scene named on the command line (Splash when null).
+	public static string PlayScene(string scene, string input, string prefs = null, string saveFolder = null, params string[] environment)
+	{
 		saveFolder = saveFolder ?? Directory.CreateTempSubdirectory("game-save").FullName;
 		if (prefs != null) File.WriteAllText(Path.Combine(saveFolder, "PlayerPrefs.json"), prefs);
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Program.dll"))
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Program.dll") + " " + scene)
 		{
 			RedirectStandardInput = true,
 			RedirectStandardOutput = true,

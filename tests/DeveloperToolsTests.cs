@@ -1,0 +1,34 @@
+using System.IO;
+using Xunit;
+
+// The developer build's debug paths (GAME_CHEATS=1) and the balancing simulation scene.
+public class DeveloperToolsTests
+{
+	[Fact]
+	public void DebugStartButtonAndTheCheatMenusQuickFightReachItsResultScreen()
+	{
+		string output = Game.Play("wait 10; show; press Play Without FTUE; wait 3; tap Google Play Menu/first_time_screen/new_user; wait 5; "
+			+ "tap GarageScreen/BC/bottom_bar/comingsoon_button; wait 2; tap FightModePopup/fightmode/junkyard; wait 5; "
+			+ "tap IGMController/HUD/pause_button; wait 1; tap PauseScreen/BC/bottom_bar/empty1; wait 10; show", null, null, "GAME_CHEATS", "1");
+
+		Assert.Contains("GUI \"Play Without FTUE\": button", output);
+		string result = Game.LastScreen(output);
+		Assert.Contains("QuickFightResultScreen/fightresult/panel_1/player_card/card_holder/robot_name (placeholder): \"SUMOIST NOODLE\"", result);
+		Assert.Contains("QuickFightResultScreen/fightresult/panel_2/fight_reward/reward_gold (placeholder): \"∞ 150", result);
+		Assert.Contains("QuickFightResultScreen/fightresult/continue_button", result);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void SimulationToATypedLeagueWritesItsCsvEndingInTheSummary()
+	{
+		string save = Directory.CreateTempSubdirectory("game-save").FullName;
+		string output = Game.PlayScene("Simulation", "type MaxLeagueNum 10; tap SimulateButton; wait 5; show", null, save);
+
+		Assert.Contains("SimulateButton: button", Game.LastScreen(output));
+		string[] lines = File.ReadAllLines(Path.Combine(save, "simulationData.csv"));
+		Assert.Contains(lines, line => line.Contains(",League Fight,10 : "));
+		Assert.Contains(",Summary,Session Count : 1 - Total League Fight : 10 - ", lines[lines.Length - 1]);
+		Assert.DoesNotContain("Exception", output);
+	}
+}
