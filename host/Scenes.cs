@@ -35,15 +35,17 @@ public static class Scenes
 		"DynamicRobotPackPopUpScreen:DynamicRobotPackPopupScreen", "ChristmasPackPopUpScreen:ChristmasPackPopupScreen",
 		"PayoutPopupScreen:PayoutPopupScreen", "ShopPopupScreen:ShopPopupScreen", "LanguagePopUp:LanguagePopUp",
 		"EnergyRefillPopUp:EnergyRefillPopUp", "CreditsPopup:CreditsPopUp", "HelpPopUp:HelpPopUp",
-		"LeagueFightInfoPopupScreen:LeagueFightInfoPopupScreen", "LeagueFightResultScreen:LeagueFightResultScreen",
+		"LeagueFightInfoPopupScreen:LeagueFightInfoPopupScreen",
+		"LeagueFightResultScreen:LeagueFightResultScreen,GameplayData",
 		"BuffPopUpScreen:BuffPopupScreen", "FightModePopup:FightModePopupScreen", "InAppSuccessPopup:InAppSuccessPopup",
 		"DailyRewardCollectionPopup:DailyRewardCollectionPopUp",
-		"ExhibitionFightPopUpScreen:ExhibitionFightPopupScreen", "ExhibitionFightResultScreen:ExhibitionFightResultScreen",
-		"EventFightInfoPopupScreen:EventFightInfoPopupScreen", "EventFightResultScreen:EventFightResultScreen",
+		"ExhibitionFightPopUpScreen:ExhibitionFightPopupScreen", "QuickFightResultScreen:QuickFightResultScreen",
+		"ExhibitionFightResultScreen:ExhibitionFightResultScreen,GameplayData",
+		"EventFightInfoPopupScreen:EventFightInfoPopupScreen", "EventFightResultScreen:EventFightResultScreen,GameplayData",
 		"SpecialEventFightInfoPopupScreen:SpecialEventFightInfoPopupScreen",
 		"SpecialEventFightResultScreen:SpecialEventFightResultScreen",
 		"RestrictionFightInfoPopupScreen:RestrictionFightInfoPopupScreen",
-		"RestrictedFightResultScreen:RestrictedFightResultScreen", "RedeemCodePopUp:RedeemCodePopUp",
+		"RestrictedFightResultScreen:RestrictedFightResultScreen,GameplayData", "RedeemCodePopUp:RedeemCodePopUp",
 		"PhotoSharePopUp:PhotoSharePopUp", "LevelUpPopUp:LevelUpPopup", "RateUsPopup:RateUsPopUp",
 		"EventRewardScreen:EventRewardScreen", "FriendTaunt:FriendTaunt", "BuildUpdateInfo:BuildUpdateInfo",
 		"IntermediatePopUp:IntermediatePopup", "LeagueChampionshipFeedback:ChampionshipFeedback",
@@ -64,6 +66,14 @@ public static class Scenes
 		"DoorSlider:DoorSlider", "FightTutorial:FightTutorial", "low_health_effect:Blink", "GenericPopup:GenericPopup",
 	};
 
+	// the balancing tool's scene (uGUI controls), which the host starts when its command line names it
+	static readonly string[] Balancing =
+	{
+		"Simulation:Simulation", "SimulateButton:Button", "MaxLeagueNum:InputField", "SessionFightCount:InputField",
+		"UseProRobot:Toggle", "T2FreeRobot:Toggle", "T2FreeProRobot:Toggle", "T3FreeRobot:Toggle", "T3FreeProRobot:Toggle",
+		"T4FreeRobot:Toggle", "T4FreeProRobot:Toggle", "RestrictionManager:RestrictionModeManager", "FileSystem:FileSystem",
+	};
+
 	static readonly string[] ArenaNames =
 	{
 		"special_event_arena", "grade1_isa_junkyard", "grade1_pac_shipyard", "grade1_apr_chinastreet",
@@ -79,6 +89,7 @@ public static class Scenes
 			case "InitialSplashOrIntro": return Intro;
 			case "Loading": return Loading;
 			case "grade1_garage": return Garage;
+			case "Simulation": return Balancing;
 		}
 		return Array.IndexOf(ArenaNames, name) >= 0 ? Arena : null;
 	}
@@ -120,7 +131,7 @@ public static class Scenes
 	// left to placeholders, those they search for by name are made here.
 	public static void SetInspectorValues(Component c)
 	{
-		if (c is SplashManager) ((SplashManager)c).CheatEnabled = false;
+		if (c is SplashManager && Environment.GetEnvironmentVariable("GAME_CHEATS") != "1") ((SplashManager)c).CheatEnabled = false; // the store build's; GAME_CHEATS=1 keeps the code's
 		else if (c is EffectManager)
 		{
 			((EffectManager)c).EffectDatabase = Resources.Load<TextAsset>("data/effects");
@@ -152,6 +163,8 @@ public static class Scenes
 		else if (c is EnergyMeter) c.transform.Find("energyPos");
 		else if (c is RobotShowcaseCamera) ((RobotShowcaseCamera)c).targetPoint = GameObject.Find("garage").transform.Find("robot");
 		else if (c is CrossPromotion) ((CrossPromotion)c).promotion.AddComponent<UIButton>().gameObject.SetActive(false); // the banner, shown by ShowPromotion
+		else if (c is UnityEngine.UI.Button && c.name == "SimulateButton") // its On Click ()
+			((UnityEngine.UI.Button)c).onClick = () => UnityEngine.Object.FindObjectOfType<Simulation>().SimulateDelegate();
 		else if (c is Transform && c.name.EndsWith("_lo")) c.transform.Find("camera_node"); // a robot prefab
 		else if (c is DailyRewardCollectionPopUp)
 			for (int day = 1; day <= 7; day++) ((DailyRewardCollectionPopUp)c).m_dayList.Add(c.transform.Find("day" + day).gameObject);
