@@ -147,6 +147,8 @@ public static class Scenes
 			c.transform.Find("CR/RobotInfoPopUp/faction_image");
 			c.transform.Find("BC/bottom_bar/tier1_button").GetComponent<UIRadioBtn>().Value = true; // the tier the scene shows first
 		}
+		else if (c is UIRadioBtn && c.transform.parent.name == "holder")
+			((UIRadioBtn)c).useParentForGrouping = false; // the upgrade screen's three part buttons, each under its holder, are group 0
 		else if (c is EnergyMeter) c.transform.Find("energyPos");
 		else if (c is Transform && c.name.EndsWith("_lo")) c.transform.Find("camera_node"); // a robot prefab
 		else if (c is DailyRewardCollectionPopUp)

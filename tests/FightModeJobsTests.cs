@@ -5,7 +5,7 @@ using System.Linq;
 using Xunit;
 
 // The fight modes beside the league: exhibition, event, special event and restriction fights, the in-fight pause,
-// retrying a lost fight, the daily fight-win bonus, the tutorial fight replay and the tutorial (FTUE) itself.
+// retrying a lost fight, the daily fight-win bonus and the tutorial fight replay (the tutorial itself: TutorialTests).
 public class FightModeJobsTests
 {
 	const string ToMap = "wait 10; tap Google Play Menu/first_time_screen/new_user; wait 5; tap GarageScreen/BC/bottom_bar/play_button; wait 3; ";
@@ -151,43 +151,6 @@ public class FightModeJobsTests
 		Assert.Contains("[grade1_garage_ld]", screens[2]);
 		Assert.Contains("MapScreen/BC/map/map_areas/nodes/node0/tutorial_fight(Clone)/fight_button", screens[2]);
 		Assert.DoesNotContain("ResultScreen", screens[2]);
-		Assert.DoesNotContain("Exception", output);
-	}
-
-	[Fact]
-	public void TutorialRunsFromTheFirstFightToTheHealthUpgrade()
-	{
-		const string Npc = "tap NPCManager/Generic/trans; wait 3; ";
-		string save = Directory.CreateTempSubdirectory("game-save").FullName;
-		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 130; show; " + Npc + Npc + Npc + Npc + Npc + "show; "
-			+ "tap RobotCardsScreen/BC/Cards/tier1_list/RobotCardContainer(Clone)#0/sumoistnoodle/card_image; wait 2; "
-			+ "tap RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/build/build_button; wait 12; tap LevelUpPopUp/level_up/bg/close_button; wait 2; "
-			+ "tap RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/deliver/deliver_button; wait 3; show; "
-			+ "tap RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/select/select_button; wait 3; "
-			+ "tap GarageScreen/BC/bottom_bar/play_button; wait 3; show; " + Npc
-			+ "tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button; wait 2; tap LeagueFightInfoPopupScreen/fightinfo/fight_button; wait 5; "
-			+ Attack + "show; tap LeagueFightResultScreen/fightresult/continue_button; wait 5; " + Npc + Npc
-			+ "tap UserDataBar/TL/player_stats/player_payout; wait 3; tap PayoutPopupScreen/payout/details/collect/collect_button; wait 3; show; " + Npc + Npc
-			+ "tap PayoutPopupScreen/payout/bg/close_button; wait 3; show; " + Npc
-			+ "tap MapScreen/BC/map/map_areas/nodes/node2/default_fight(Clone)/fight_button; wait 2; tap LeagueFightInfoPopupScreen/fightinfo/fight_button; wait 5; "
-			+ Attack + Attack + "tap LeagueFightResultScreen/fightresult/continue_button; wait 5; " + Npc + Npc + "show; "
-			+ "tap UpgradeScreen/BC/Cards/parts_list/light_damage/holder/button; wait 2; "
-			+ "tap UpgradeScreen/CR/upgrade/upgrade_panel/light_damage/upgrade_detail/buy/price_button; wait 3; "
-			+ "tap UpgradeScreen/CR/upgrade/upgrade_panel/light_damage/upgrade_detail/finish/finish_now_button; wait 3; show", null, save);
-
-		string[] screens = output.Split("> show");
-		Assert.Contains("\"RGBA(0.000, 0.000, 0.000, 1.000)This is the hit list: the best robot owners of the league.\"", screens[1]);
-		Assert.Contains("\"RGBA(0.000, 0.000, 0.000, 1.000)Build your first robot!\"", screens[2]);
-		Assert.Contains("RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/select/select_button", screens[3]);
-		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"14\"", screens[3]);
-		Assert.Contains("\"RGBA(0.000, 0.000, 0.000, 1.000)Here is the league map. Every node is a fight.\"", screens[4]);
-		Assert.Contains("LeagueFightResultScreen/fightresult/continue_button", screens[5]);
-		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"41,500\"", screens[6]);
-		Assert.Contains("\"RGBA(0.000, 0.000, 0.000, 1.000)Every win fills your championship fund with gold.\"", screens[6]);
-		Assert.Contains("\"RGBA(0.000, 0.000, 0.000, 1.000)Now let's play the next fight.\"", screens[7]);
-		Assert.Contains("UpgradeScreen/CC/upgrade_name (placeholder): \"Armor plating\"", screens[8]);
-		Assert.Contains("UpgradeScreen/CR/upgrade/upgrade_panel/light_damage/value (placeholder): \"510", screens[9]);
-		Assert.Contains("\"FTUESTAGE\": 12", File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
 		Assert.DoesNotContain("Exception", output);
 	}
 }

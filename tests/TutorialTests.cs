@@ -17,42 +17,62 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void TutorialRunsFromTheHealthUpgradeToTheEnd()
+	public void TutorialRunsFromTheFirstFightToTheEndInOneSession()
 	{
-		// The save as a new player leaves it after the light-weapons upgrade (stage 12, UPGRADE_HEALTH_STAGE).
-		const string prefs = "{ \"ints\": { \"FTUESTAGE\": 12, \"FTUEVERSION\": 6, \"LEAGUEPROGRESSCHANGE\": 1, \"OwnedRobotCount\": 1, "
-			+ "\"PlayerProgressionLevel\": 3, \"PlayerProgressionStar_1\": 3, \"PlayerProgressionStar_2\": 3, \"BalanceGold\": 41100, "
-			+ "\"BalanceGems\": 17, \"sumoistnoodleLightDamageUpgradeState\": 1 }, \"floats\": {}, "
-			+ "\"strings\": { \"OwnedRobotItem0\": \"sumoistnoodle\", \"SelectedRobotName\": \"sumoistnoodle\" } }";
+		const string Robot = "tap RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/";
+		const string Parts = "tap UpgradeScreen/BC/Cards/parts_list/";
+		const string LightUpgrade = "tap UpgradeScreen/CR/upgrade/upgrade_panel/light_damage/upgrade_detail/";
 		string save = Directory.CreateTempSubdirectory("game-save").FullName;
-		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 8; show; " + Npc + Npc + "show; "
+		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 130; show; " + Npc + Npc + Npc + Npc + Npc + "show; "
+			+ "tap RobotCardsScreen/BC/Cards/tier1_list/RobotCardContainer(Clone)#0/sumoistnoodle/card_image; wait 2; " + Robot + "build/build_button; wait 12; "
+			+ "tap LevelUpPopUp/level_up/bg/close_button; wait 2; " + Robot + "deliver/deliver_button; wait 3; show; " + Robot + "select/select_button; wait 3; "
+			+ "tap GarageScreen/BC/bottom_bar/play_button; wait 3; show; " + Npc + Nodes + "node1/default_fight(Clone)/fight_button; wait 2" + Fight + Attack + Continue
+			+ "show; " + Npc + Npc + "tap UserDataBar/TL/player_stats/player_payout; wait 3; tap PayoutPopupScreen/payout/details/collect/collect_button; wait 3; show; "
+			+ Npc + Npc + "tap PayoutPopupScreen/payout/bg/close_button; wait 3; show; " + Npc
+			+ Nodes + "node2/default_fight(Clone)/fight_button; wait 2" + Fight + Attack + Attack + Continue + Npc + Npc + "show; "
+			+ Parts + "light_damage/holder/button; wait 2; " + LightUpgrade + "buy/price_button; wait 3; " + LightUpgrade + "finish/finish_now_button; wait 3; show; "
+			+ Parts + "health/holder; wait 2; show; "
 			+ HealthUpgrade + "buy/price_button; wait 3; " + HealthUpgrade + "finish/finish_now_button; wait 3; show; " + Npc + Npc + "show; "
 			+ Nodes + "node3/timebased_fight(Clone)/fight_button; wait 2" + Fight + Attack + Continue + "show; " + Npc
 			+ Nodes + "node4/survival_fight(Clone)/fight_button; wait 2" + Fight + Attack + Continue + "show; "
 			+ Nodes + "node5/boss_fight(Clone)/fight_button; wait 3; show; " + Npc + "show; " + Npc
 			+ "tap LeagueFightInfoPopupScreen/fightinfo/panel_2/buff_health; wait 2; show; tap BuffPopUpScreen/buff/buy_button; wait 3" + Fight
-			+ Attack + Attack + Continue + "show; " + Npc + "tap LeagueChampionshipFeedback/feedback/continue_button; wait 3; show; " + Npc + Npc
-			+ "tap IntermediatePopUp/BC/intermediate/bg/title_base/close_button; wait 3; show; " + Npc + Npc + Npc + Npc + "show", prefs, save);
+			+ Attack + Attack + Continue + "show; tap GenericPopup/confirm_button; wait 3; show; " + Npc
+			+ "tap LeagueChampionshipFeedback/feedback/continue_button; wait 3; show; " + Npc + Npc
+			+ "tap IntermediatePopUp/BC/intermediate/bg/title_base/close_button; wait 3; show; " + Npc + Npc + Npc + Npc + "show", null, save);
 
 		string[] screens = output.Split("> show");
-		Assert.Contains(Say("You earned some gold. Time to spend it!"), screens[1]);
-		Assert.Contains("UpgradeScreen/CC/upgrade_name (placeholder): \"Armor plating\"", screens[2]);
-		Assert.Contains("UpgradeScreen/CR/upgrade/upgrade_panel/health/value (placeholder): \"2600", screens[3]);
-		Assert.Contains(Say("Great, your robot is stronger now."), screens[3]);
-		Assert.Contains("nodes/node3/timebased_fight(Clone)/fight_button (placeholder): button", screens[4]);
-		Assert.DoesNotContain("bonus_time", screens[4]);
-		Assert.Contains(Say("Beat the boss before the timer runs out to win a bonus."), screens[5]);
-		Assert.Contains("nodes/node5/boss_fight(Clone)/fight_button/bonus/bonus_time (placeholder): \"", screens[5]);
-		Assert.Contains("nodes/node5/boss_fight(Clone)/fight_button (placeholder): button", screens[6]);
-		Assert.Contains(Say("Ha! You will need more than that to beat me."), screens[7]);
-		Assert.Contains(Say("Equip a boost before the fight to get an edge."), screens[8]);
-		Assert.Contains("BuffPopUpScreen/buff/buy_button/buy_text (placeholder): \"Free\"", screens[9]);
-		Assert.Contains(Say("You beat me in time, so here is your bonus"), screens[10]);
-		Assert.Contains(Say("You beat the first boss! The next ones are waiting."), screens[11]);
-		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"43,500\"", screens[11]);
-		Assert.Contains(Say("There is one more kind of fight: the exhibition."), screens[12]);
-		Assert.Contains("MapScreen/BR/exhibition_button (placeholder): button", screens[13]);
-		Assert.Contains("RateUsPopup/rateus/rateus_button (placeholder): button", screens[13]);
+		Assert.Contains(Say("This is the hit list: the best robot owners of the league."), screens[1]);
+		Assert.Contains("HelpBubble/Generic/Msg (placeholder): \"RGBA(0.000, 0.000, 0.000, 1.000)Build your first robot!\"", screens[2]);
+		Assert.Contains("RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/select/select_button", screens[3]);
+		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"14\"", screens[3]);
+		Assert.Contains(Say("Here is the league map. Every node is a fight."), screens[4]);
+		Assert.Contains(Say("You won your first fight!"), screens[5]);
+		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"41,500\"", screens[6]);
+		Assert.Contains(Say("Every win fills your championship fund with gold."), screens[6]);
+		Assert.Contains(Say("Now let's play the next fight."), screens[7]);
+		Assert.Contains("UpgradeScreen/CC/upgrade_name (placeholder): \"Armor plating\"", screens[8]);
+		Assert.Contains("UpgradeScreen/CR/upgrade/upgrade_panel/light_damage/value (placeholder): \"510", screens[9]);
+		// the armor part, chosen after the light weapons in the same visit, shows with its buy button
+		Assert.Contains("UpgradeScreen/CC/upgrade_name (placeholder): \"Armor plating\"", screens[10]);
+		Assert.Contains("UpgradeScreen/CR/upgrade/upgrade_panel/health/upgrade_detail/buy/price_button (placeholder): button", screens[10]);
+		Assert.Contains("UpgradeScreen/CR/upgrade/upgrade_panel/health/value (placeholder): \"2600", screens[11]);
+		Assert.Contains(Say("Great, your robot is stronger now."), screens[11]);
+		Assert.Contains("nodes/node3/timebased_fight(Clone)/fight_button (placeholder): button", screens[12]);
+		Assert.DoesNotContain("bonus_time", screens[12]);
+		Assert.Contains(Say("Beat the boss before the timer runs out to win a bonus."), screens[13]);
+		Assert.Contains("nodes/node5/boss_fight(Clone)/fight_button/bonus/bonus_time (placeholder): \"", screens[13]);
+		Assert.Contains("nodes/node5/boss_fight(Clone)/fight_button (placeholder): button", screens[14]);
+		Assert.Contains(Say("Ha! You will need more than that to beat me."), screens[15]);
+		Assert.Contains(Say("Equip a boost before the fight to get an edge."), screens[16]);
+		Assert.Contains("BuffPopUpScreen/buff/buy_button/buy_text (placeholder): \"Free\"", screens[17]);
+		Assert.Contains("GenericPopup/msg1 (placeholder): \"You won 5 fights today! Here is your bonus.\"", screens[18]);
+		Assert.Contains(Say("You beat me in time, so here is your bonus"), screens[19]);
+		Assert.Contains(Say("You beat the first boss! The next ones are waiting."), screens[20]);
+		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"43,500\"", screens[20]);
+		Assert.Contains(Say("There is one more kind of fight: the exhibition."), screens[21]);
+		Assert.Contains("MapScreen/BR/exhibition_button (placeholder): button", screens[22]);
+		Assert.Contains("RateUsPopup/rateus/rateus_button (placeholder): button", screens[22]);
 		Assert.Contains("\"FTUESTAGE\": 20", File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
 		Assert.DoesNotContain("Exception", output);
 	}

@@ -1,9 +1,25 @@
-// Stand-in for the EZ GUI kit: UIRadioBtn, a button whose group is the radio buttons under the same parent
+// Stand-in for the EZ GUI kit: UIRadioBtn, a button that turns off the others of its group (its parent's, or a numbered one)
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIRadioBtn : AutoSpriteControlBase
 {
+	static readonly List<UIRadioBtn> s_buttons = new List<UIRadioBtn>();
+	public bool useParentForGrouping = true;
+	public int radioGroup;
 	bool m_value;
+
+	// The group: the parent's, or the number when useParentForGrouping is off (a scene's value).
+	object Group
+	{
+		get { return useParentForGrouping && transform.parent != null ? (object)transform.parent : radioGroup; }
+	}
+
+	void Awake()
+	{
+		s_buttons.RemoveAll(b => b == null);
+		s_buttons.Add(this);
+	}
 
 	public bool Value
 	{
@@ -12,10 +28,10 @@ public class UIRadioBtn : AutoSpriteControlBase
 		{
 			bool prev = m_value;
 			m_value = value;
-			if (value && transform.parent != null)
+			if (value)
 			{
-				foreach (UIRadioBtn other in transform.parent.GetComponentsInChildren<UIRadioBtn>(true))
-					if (other != this && other.transform.parent == transform.parent)
+				foreach (UIRadioBtn other in s_buttons.ToArray())
+					if (other != null && other != this && Equals(other.Group, Group))
 						other.Value = false;
 			}
 			if (prev != value)
