@@ -60,12 +60,15 @@ public class EventRewardScreen : PopupBase, IMenuScreen
 
         if (Globals.FightCategory == eFightCategory.SPECIAL_EVENT_FIGHT && SpecialEventManager.Instance.IsSpecialEventGoingOn)
         {
-            // A special event pays its robot once all of its fights are won.
-            string rewardRobot = SpecialEventManager.Instance.SpecialEvent.Reward;
+            // A special event pays its robot once all of its fights are won, or its alternate reward
+            // to a player who already owns the robot.
+            SpecialEventData specialEvent = SpecialEventManager.Instance.SpecialEvent;
             won = SpecialEventManager.Instance.CurrentEventFightLevel - 1;
             total = SpecialEventManager.Instance.CurrentEventDataList.Count;
-            nextReward = new EventBlock("robot", rewardRobot);
-            if (SpecialEventManager.Instance.IsEventFinish && !UserData.Instance.OwnedRobots.Contains(rewardRobot) && !CustomPlayerPref.HasKey(Key_RewardType))
+            nextReward = UserData.Instance.OwnedRobots.Contains(specialEvent.Reward)
+                ? new EventBlock(specialEvent.AlternateRewardType.ToString().ToLower(), specialEvent.AlternateRewardAmount.ToString())
+                : new EventBlock("robot", specialEvent.Reward);
+            if (SpecialEventManager.Instance.IsEventFinish && !CustomPlayerPref.HasKey(Key_RewardType))
             {
                 CustomPlayerPref.SetString(Key_RewardType, nextReward.s_rewardType);
                 CustomPlayerPref.SetString(Key_RewardValue, nextReward.s_rewardValue);

@@ -77,6 +77,19 @@ public class FightModeJobsTests
 	}
 
 	[Fact]
+	public void WinningTheLastSpecialEventFightWithItsRobotOwnedPaysTheAlternateReward()
+	{
+		string output = Game.Play(ToMap + "tap MapScreen/BR/special_event_button; wait 2; tap SpecialEventFightInfoPopupScreen/fightinfo/fight_button; wait 5; " + Attack
+			+ "tap SpecialEventFightResultScreen/fightresult/continue_button; wait 2; show; tap EventRewardScreen/eventreward/collect_button; wait 3; show",
+			Game.Save(", \"LEAGUEPROGRESSCHANGE\": 1, \"CurrentSpecialEventFightLevel\": 5"));
+
+		string[] screens = output.Split("> show");
+		Assert.Contains("EventRewardScreen/eventreward/reward (placeholder): \"‰ 100\"", screens[1]);
+		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"110\"", screens[2]);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
 	public void RestrictionFightWithTheRequiredRobotPaysAndCountsTowardsTheBlock()
 	{
 		string output = Game.Play(ToMap + "tap MapScreen/BC/map/map_areas/restriction_nodes/node_1; wait 2; tap RestrictionFightInfoPopupScreen/fightinfo/fight_button; wait 5; "
