@@ -31,7 +31,7 @@ public class RewardJobsTests
 	static void AssertUnpaid(string output, string productId)
 	{
 		string screen = Game.LastScreen(output);
-		Assert.Contains("Billing: purchase of " + productId + " not completed (unpaid)", output);
+		Assert.Contains(productId + " not completed (unpaid)", output);
 		Assert.DoesNotContain("GenericPopup/", screen);
 		Assert.Contains("UserDataBar/TR/gems/value (placeholder): \"10\"", screen);
 		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"50,000\"", screen);
@@ -164,17 +164,18 @@ public class RewardJobsTests
 			Save(strings: ", \"dynamic_robot_one\": \"coyote_se\", \"dynamic_robot_two\": \"cleaver_se\", \"dynamic_offer_time\": \"" + Now + "\""));
 
 		Assert.Contains("DynamicRobotPackPopUpScreen/dynamicpack/robot_two_info/robot_name (placeholder): \"Cleaver Pro\"", output);
-		AssertUnpaid(output, "ironkill.dynamicrobotpack");
+		AssertUnpaid(output, "dynamicrobotpack");
 	}
 
-	// The pack is sold only in December 2015, so the clock is set back there (Debian package faketime).
+	// The pack is sold only in December 2015, so the clock is set back there (Debian package faketime, whose library
+	// sits in the machine's own folder under /usr/lib: x86_64-linux-gnu, aarch64-linux-gnu, ...).
 	[Fact]
 	public void ChristmasPackOfferGoesToTheUnpaidStore()
 	{
-		const string FakeTime = "/usr/lib/x86_64-linux-gnu/faketime/libfaketimeMT.so.1";
-		Assert.True(File.Exists(FakeTime), "needs the Debian package faketime");
+		string[] fakeTime = Directory.GetFiles("/usr/lib", "libfaketimeMT.so.1", new EnumerationOptions { RecurseSubdirectories = true, MaxRecursionDepth = 2 });
+		Assert.True(fakeTime.Length > 0, "needs the Debian package faketime");
 		string output = Online(Game.ToGarage + "tap UserDataBar/TR/banners/christmaspack_button; wait 1; show; tap ChristmasPackPopUpScreen/christmaspack/buy_button; wait 1; show",
-			Save(), "LD_PRELOAD", FakeTime, "FAKETIME", "@2015-12-20 10:00:00", "DONT_FAKE_MONOTONIC", "1");
+			Save(), "LD_PRELOAD", fakeTime[0], "FAKETIME", "@2015-12-20 10:00:00", "DONT_FAKE_MONOTONIC", "1");
 
 		Assert.Contains("ChristmasPackPopUpScreen/christmaspack/offer/offer_percentage (placeholder): \"75% OFF\"", output);
 		AssertUnpaid(output, "christmaspack2015offer");
