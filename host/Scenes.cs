@@ -160,6 +160,8 @@ public static class Scenes
 			c.transform.Find("CR/RobotInfoPopUp/faction_image");
 			c.transform.Find("BC/bottom_bar/tier1_button").GetComponent<UIRadioBtn>().Value = true; // the tier the scene shows first
 		}
+		else if (c is UIRadioBtn && c.transform.parent.name == "holder")
+			((UIRadioBtn)c).useParentForGrouping = false; // the upgrade screen's three part buttons, each under its holder, are group 0
 		else if (c is EnergyMeter) c.transform.Find("energyPos");
 		else if (c is RobotShowcaseCamera) ((RobotShowcaseCamera)c).targetPoint = GameObject.Find("garage").transform.Find("robot");
 		else if (c is CrossPromotion) ((CrossPromotion)c).promotion.AddComponent<UIButton>().gameObject.SetActive(false); // the banner, shown by ShowPromotion
