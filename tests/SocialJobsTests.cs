@@ -107,10 +107,9 @@ public class SocialJobsTests
 	}
 
 	[Fact]
-	public void PhotoIsSharedOnFacebookAfterLoginForGold()
+	public void OneFacebookTapLogsInAndSharesThePhotoForGold()
 	{
-		string facebook = "tap PhotoSharePopUp/photoshare/facebook_button; wait 1; ";
-		string output = Online(Game.ToGarage + PhotoShare + facebook + facebook
+		string output = Online(Game.ToGarage + PhotoShare + "tap PhotoSharePopUp/photoshare/facebook_button; wait 1; "
 			+ "tap PhotoSharePopUp/photoshare/bg/close_button; wait 1; tap PhotoMode/BL/home_button; wait 1; show", Save());
 
 		Assert.Contains("Facebook: posted an image of", output);

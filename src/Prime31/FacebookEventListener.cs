@@ -28,6 +28,10 @@ namespace Prime31
 			{
 				MenuControllerObject.SettingScreen.FBLogIn();
 			}
+			else if (MenuControllerObject.CurrentPopUpScreen == MenuControllerObject.PhotoSharePopupScreen)
+			{
+				MenuControllerObject.PhotoSharePopupScreen.GiveFacebookShareReward();
+			}
 			else if (MenuControllerObject.RobotsCardsScreen.RobotInfoContainer.gameObject.activeInHierarchy
 				&& !string.IsNullOrEmpty(FreeRobotGiveAway.Instance.GiveAwayRobotName)
 				&& UserData.Instance.ClickedRobotName == FreeRobotGiveAway.Instance.GiveAwayRobotName)
