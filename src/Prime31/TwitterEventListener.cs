@@ -71,7 +71,7 @@ namespace Prime31
 			{
 				MenuControllerObject.EnergyRefillPopup.TweetResultOnTwitter();
 			}
-			else if (MenuControllerObject.CurrentMiniPopUp == MenuControllerObject.FriendTauntPopUp)
+			else if (MenuControllerObject.CurrentPopUpScreen == MenuControllerObject.FriendTauntPopUp)
 			{
 				MenuControllerObject.FriendTauntPopUp.TweetFriendTauntOnTwitter();
 			}
