@@ -134,6 +134,24 @@ public class SocialJobsTests
 	}
 
 	[Fact]
+	public void FriendsAreOnTheMapAndWinningPastOneOpensTheTauntWhoseSharesPay()
+	{
+		string taunt = "FriendTaunt/taunt/";
+		string fight = "tap GarageScreen/BL/settings_button; wait 1; tap SettingsPopupScreen/settings/facebook_toggleBtn; wait 1; "
+			+ "tap SettingsPopupScreen/settings/bg/close_button; wait 1; tap GarageScreen/BC/bottom_bar/play_button; wait 3; "
+			+ "tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button; wait 2; tap LeagueFightInfoPopupScreen/fightinfo/fight_button; wait 8; ";
+		for (int i = 0; i < 40; i++) fight += "tap ControlSystem/BC/InputManager/light_attack; wait 0.3; ";
+		string output = Game.Play(Game.ToGarage + fight + "wait 30; tap LeagueFightResultScreen/fightresult/continue_button; wait 5; show; "
+			+ "tap " + taunt + "panel_3/facebook_button; wait 1; tap " + taunt + "panel_3/twitter_button; wait 1; show", Save(), null,
+			"GAME_ONLINE", "1", "GAME_FB_FRIENDS", "Bob Stone:1,Carla:3");
+
+		Assert.Contains("MapScreen/BC/map/FacebookImage(Clone)#1 (placeholder): button", output);
+		Assert.Contains(taunt + "friendname_text (placeholder): \"BOB\"", output);
+		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"50,504\"", Game.LastScreen(output));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
 	public void HitListJumpsToTheChosenMapPage()
 	{
 		string output = Game.Play(Game.ToGarage + "tap GarageScreen/BC/bottom_bar/play_button; wait 3; show; "

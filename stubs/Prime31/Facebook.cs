@@ -1,6 +1,7 @@
-// Stand-in for the Prime31 Facebook plugin: Graph requests for the local user (an empty friends list; score and image posts accepted)
+// Stand-in for the Prime31 Facebook plugin: Graph requests for the local user, whose posted score is kept in the save folder, and for the friends GAME_FB_FRIENDS names
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace Prime31
@@ -47,12 +48,52 @@ namespace Prime31
 			else if (httpMethod == HTTPVerb.POST)
 			{
 				Debug.Log("Facebook: POST " + graphPath + " " + Newtonsoft.Json.JsonConvert.SerializeObject(parameters));
+				if (graphPath == "me/scores")
+					File.WriteAllText(ScorePath, Convert.ToString(parameters["score"]));
 				completionHandler(null, new Dictionary<string, object> { { "success", true } });
 			}
 			else if (graphPath.Contains("/scores"))
-				completionHandler(null, new Dictionary<string, object> { { "data", new List<object>() } });
+				completionHandler(null, new Dictionary<string, object> { { "data", Scores() } });
 			else
-				completionHandler("unknown object: " + graphPath, null);
+			{
+				// A user's details: "<id>?fields=first_name,picture…".
+				string id = graphPath.Split('?')[0];
+				Dictionary<string, object> user = Scores().ConvertAll(score => (Dictionary<string, object>)score["user"]).Find(u => (string)u["id"] == id);
+				if (user == null)
+					completionHandler("unknown object: " + graphPath, null);
+				else
+					completionHandler(null, new Dictionary<string, object> { { "first_name", ((string)user["name"]).Split(' ')[0] }, { "picture", user["picture"] } });
+			}
+		}
+
+		private static string ScorePath
+		{
+			get { return Path.Combine(Engine.SaveFolder, "facebook-score.txt"); }
+		}
+
+		// The scores edge: the local user's score once the game has posted one, and each friend of
+		// GAME_FB_FRIENDS ("Name:score,…", ids friend1, friend2, …).
+		private static List<Dictionary<string, object>> Scores()
+		{
+			List<Dictionary<string, object>> scores = new List<Dictionary<string, object>>();
+			if (File.Exists(ScorePath))
+				scores.Add(Score("local", Utils.LocalPlayerName(), File.ReadAllText(ScorePath)));
+			string friends = Environment.GetEnvironmentVariable("GAME_FB_FRIENDS");
+			string[] list = string.IsNullOrEmpty(friends) ? new string[0] : friends.Split(',');
+			for (int i = 0; i < list.Length; i++)
+			{
+				string[] friend = list[i].Split(':');
+				scores.Add(Score("friend" + (i + 1), friend[0].Trim(), friend[1].Trim()));
+			}
+			return scores;
+		}
+
+		// One entry as the Graph API answers it: { score, user: { id, name, picture: { data: { url } } } }.
+		private static Dictionary<string, object> Score(string id, string name, string score)
+		{
+			Dictionary<string, object> picture = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", id + "/picture" } } } };
+			Dictionary<string, object> user = new Dictionary<string, object> { { "id", id }, { "name", name }, { "picture", picture } };
+			return new Dictionary<string, object> { { "score", score }, { "user", user } };
 		}
 
 		public void postImage(byte[] image, string message, Action<string, object> completionHandler)
