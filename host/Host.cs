@@ -96,7 +96,7 @@ public static class Host
 		return found.gameObject;
 	}
 
-	// The display: for the active objects, each text, each bar's value and each enabled button's path.
+	// The display: for the active objects, each text, each bar's value, each enabled button's path and each playing sound.
 	public static string Show()
 	{
 		StringBuilder text = new StringBuilder("[" + Application.loadedLevelName + "]\n");
@@ -124,6 +124,7 @@ public static class Host
 			else if (c is UIProgressBar) text.AppendLine(path + mark + ": bar " + ((UIProgressBar)c).Value.ToString("0.00"));
 			else if (c is AutoSpriteControlBase && ((AutoSpriteControlBase)c).controlIsEnabled) text.AppendLine(path + mark + ": button");
 			if (c is EnergyMeter) text.AppendLine(path + mark + ": energy " + Lit(((EnergyMeter)c).GetEnergyBarPosition()));
+			if (c is AudioSource && ((AudioSource)c).isPlaying) text.AppendLine(path + mark + ": audio \"" + ((AudioSource)c).clip.name + "\" " + ((AudioSource)c).volume.ToString("0.00"));
 		}
 		Dictionary<string, int> count = new Dictionary<string, int>(), seen = new Dictionary<string, int>();
 		foreach (Transform child in node) count[child.name] = count.ContainsKey(child.name) ? count[child.name] + 1 : 1;

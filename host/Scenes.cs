@@ -60,6 +60,7 @@ public static class Scenes
 		"OpponentSqaud:SquadManager", "UIManager:UIManager", "EffectManager:EffectManager",
 		"Main Camera:Camera,CameraShake,GameCamera", "ControlSystem:ControlSystem", "PauseScreen:PauseScreen",
 		"DoorSlider:DoorSlider", "FightTutorial:FightTutorial", "low_health_effect:Blink", "GenericPopup:GenericPopup",
+		"FightSFXHelper:FightSFXHelper",
 	};
 
 	static readonly string[] ArenaNames =

@@ -20,6 +20,7 @@ public class LeagueFightTests
 
 		Assert.Contains("[grade1_isa_junkyard_ld]", output);
 		Assert.Contains("IGMController/HUD/opponent/health_bar (placeholder): bar 1.00", output);
+		Assert.Contains(": audio \"coyote_", output); // the opponent attacks, with its sound
 		string result = output.Substring(output.IndexOf("[grade1_garage_ld]", output.IndexOf("grade1_isa_junkyard_ld")));
 		Assert.Contains("fight_reward/reward_gold (placeholder): \"∞ 500", result);
 		Assert.Contains("LeagueFightResultScreen/fightresult/continue_button (placeholder): button", result);
