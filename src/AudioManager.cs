@@ -121,11 +121,13 @@ public class AudioManager : MonoBehaviour
 		AudioSource source = playing.GetComponent<AudioSource>();
 		AudioClip clip = source.clip;
 		float startVolume = source.volume;
+		float written = startVolume;
 		float time = 0f;
-		while(time < duration && source.clip == clip)
+		// A volume set meanwhile (UpdateVolumeForTag, when a setting changes) ends the fade there.
+		while(time < duration && source.clip == clip && source.volume == written)
 		{
 			time += Time.deltaTime;
-			source.volume = startVolume + (volume - startVolume) * Mathf.Clamp01(time / duration);
+			written = source.volume = startVolume + (volume - startVolume) * Mathf.Clamp01(time / duration);
 			yield return null;
 		}
 	}

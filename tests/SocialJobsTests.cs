@@ -27,13 +27,18 @@ public class SocialJobsTests
 	[Fact]
 	public void MusicAndSoundEffectsTurnOffWithOneTapEach()
 	{
+		// Music is turned off while it still fades in, a few seconds after the garage opens.
 		string folder = NewFolder();
-		string output = Game.Play(Game.ToGarage + Settings + "tap SettingsPopupScreen/settings/music_toggleBtn; wait 1; "
-			+ "tap SettingsPopupScreen/settings/sfx_toggleBtn; wait 1", Save(), folder);
+		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 3; tap GarageScreen/BL/settings_button; show; "
+			+ "tap SettingsPopupScreen/settings/music_toggleBtn; wait 5; tap SettingsPopupScreen/settings/sfx_toggleBtn; wait 1; "
+			+ "tap SettingsPopupScreen/settings/credits_btn; show", Save(", \"_kDoneShowingPlayerNPC\": 1"), folder);
 
 		string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
 		Assert.Contains("\"Music\": \"DISABLED\"", prefs);
 		Assert.Contains("\"SFX\": \"DISABLED\"", prefs);
+		Assert.Contains(": audio \"menu\" 1.00", output);
+		Assert.Contains(": audio \"bg_music\" 0.00", Game.LastScreen(output));
+		Assert.Contains(": audio \"button_tap_quick\" 0.00", Game.LastScreen(output));
 		Assert.DoesNotContain("Exception", output);
 	}
 
