@@ -75,14 +75,19 @@ public class SocialJobsTests
 	}
 
 	[Fact]
-	public void LanguageListShowsEnglishAndChoosingItKeepsTheTexts()
+	public void ChoosingFrenchChangesTheTextsAndEnglishChangesThemBack()
 	{
-		string language = "LanguagePopUp/language/language_scroll_list/Language_container(Clone)/language_button";
-		string output = Game.Play(Game.ToGarage + Settings + "tap SettingsPopupScreen/settings/language_btn; wait 1; show; tap " + language
-			+ "; wait 1; tap LanguagePopUp/language/back_button; wait 1; show", Save());
+		string language = "LanguagePopUp/language/language_scroll_list/Language_container(Clone)#";
+		string choose = "tap SettingsPopupScreen/settings/language_btn; wait 1; show; tap " + language + "{0}/language_button; wait 1; "
+			+ "tap LanguagePopUp/language/back_button; wait 1; show; ";
+		string output = Game.Play(Game.ToGarage + Settings + string.Format(choose, 1) + string.Format(choose, 0), Save());
 
-		Assert.Contains(language + "/lang_label (placeholder): \"English\"", output);
-		Assert.Contains("SettingsPopupScreen/settings/language_btn/language_label (placeholder): \"English\"", Game.LastScreen(output));
+		string[] screens = output.Split("> show");
+		Assert.Contains(language + "1/language_button/lang_label (placeholder): \"Français\"", screens[1]);
+		Assert.Contains("SettingsPopupScreen/settings/language_btn/language_label (placeholder): \"Français\"", screens[2]);
+		Assert.Contains("player_name/name (placeholder): \"INVITÉ\"", screens[2]);
+		Assert.Contains("SettingsPopupScreen/settings/language_btn/language_label (placeholder): \"English\"", screens[4]);
+		Assert.Contains("player_name/name (placeholder): \"GUEST\"", screens[4]);
 		Assert.DoesNotContain("Exception", output);
 	}
 
