@@ -27,13 +27,18 @@ public class SocialJobsTests
 	[Fact]
 	public void MusicAndSoundEffectsTurnOffWithOneTapEach()
 	{
+		// Music is turned off while it still fades in, a few seconds after the garage opens.
 		string folder = NewFolder();
-		string output = Game.Play(Game.ToGarage + Settings + "tap SettingsPopupScreen/settings/music_toggleBtn; wait 1; "
-			+ "tap SettingsPopupScreen/settings/sfx_toggleBtn; wait 1", Save(), folder);
+		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 3; tap GarageScreen/BL/settings_button; show; "
+			+ "tap SettingsPopupScreen/settings/music_toggleBtn; wait 5; tap SettingsPopupScreen/settings/sfx_toggleBtn; wait 1; "
+			+ "tap SettingsPopupScreen/settings/credits_btn; show", Save(", \"_kDoneShowingPlayerNPC\": 1"), folder);
 
 		string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
 		Assert.Contains("\"Music\": \"DISABLED\"", prefs);
 		Assert.Contains("\"SFX\": \"DISABLED\"", prefs);
+		Assert.Contains(": audio \"menu\" 1.00", output);
+		Assert.Contains(": audio \"bg_music\" 0.00", Game.LastScreen(output));
+		Assert.Contains(": audio \"button_tap_quick\" 0.00", Game.LastScreen(output));
 		Assert.DoesNotContain("Exception", output);
 	}
 
@@ -70,14 +75,19 @@ public class SocialJobsTests
 	}
 
 	[Fact]
-	public void LanguageListShowsEnglishAndChoosingItKeepsTheTexts()
+	public void ChoosingFrenchChangesTheTextsAndEnglishChangesThemBack()
 	{
-		string language = "LanguagePopUp/language/language_scroll_list/Language_container(Clone)/language_button";
-		string output = Game.Play(Game.ToGarage + Settings + "tap SettingsPopupScreen/settings/language_btn; wait 1; show; tap " + language
-			+ "; wait 1; tap LanguagePopUp/language/back_button; wait 1; show", Save());
+		string language = "LanguagePopUp/language/language_scroll_list/Language_container(Clone)#";
+		string choose = "tap SettingsPopupScreen/settings/language_btn; wait 1; show; tap " + language + "{0}/language_button; wait 1; "
+			+ "tap LanguagePopUp/language/back_button; wait 1; show; ";
+		string output = Game.Play(Game.ToGarage + Settings + string.Format(choose, 1) + string.Format(choose, 0), Save());
 
-		Assert.Contains(language + "/lang_label (placeholder): \"English\"", output);
-		Assert.Contains("SettingsPopupScreen/settings/language_btn/language_label (placeholder): \"English\"", Game.LastScreen(output));
+		string[] screens = output.Split("> show");
+		Assert.Contains(language + "1/language_button/lang_label (placeholder): \"Français\"", screens[1]);
+		Assert.Contains("SettingsPopupScreen/settings/language_btn/language_label (placeholder): \"Français\"", screens[2]);
+		Assert.Contains("player_name/name (placeholder): \"INVITÉ\"", screens[2]);
+		Assert.Contains("SettingsPopupScreen/settings/language_btn/language_label (placeholder): \"English\"", screens[4]);
+		Assert.Contains("player_name/name (placeholder): \"GUEST\"", screens[4]);
 		Assert.DoesNotContain("Exception", output);
 	}
 
@@ -107,10 +117,9 @@ public class SocialJobsTests
 	}
 
 	[Fact]
-	public void PhotoIsSharedOnFacebookAfterLoginForGold()
+	public void OneFacebookTapLogsInAndSharesThePhotoForGold()
 	{
-		string facebook = "tap PhotoSharePopUp/photoshare/facebook_button; wait 1; ";
-		string output = Online(Game.ToGarage + PhotoShare + facebook + facebook
+		string output = Online(Game.ToGarage + PhotoShare + "tap PhotoSharePopUp/photoshare/facebook_button; wait 1; "
 			+ "tap PhotoSharePopUp/photoshare/bg/close_button; wait 1; tap PhotoMode/BL/home_button; wait 1; show", Save());
 
 		Assert.Contains("Facebook: posted an image of", output);
@@ -131,6 +140,24 @@ public class SocialJobsTests
 		Assert.Contains("Facebook: share dialog", output);
 		Assert.Contains("Sumoist Noodle", output.Substring(output.IndexOf("Twitter: posted")));
 		Assert.Contains("GOLD:FB Result Share", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void FriendsAreOnTheMapAndWinningPastOneOpensTheTauntWhoseSharesPay()
+	{
+		string taunt = "FriendTaunt/taunt/";
+		string fight = "tap GarageScreen/BL/settings_button; wait 1; tap SettingsPopupScreen/settings/facebook_toggleBtn; wait 1; "
+			+ "tap SettingsPopupScreen/settings/bg/close_button; wait 1; tap GarageScreen/BC/bottom_bar/play_button; wait 3; "
+			+ "tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button; wait 2; tap LeagueFightInfoPopupScreen/fightinfo/fight_button; wait 8; ";
+		for (int i = 0; i < 40; i++) fight += "tap ControlSystem/BC/InputManager/light_attack; wait 0.3; ";
+		string output = Game.Play(Game.ToGarage + fight + "wait 30; tap LeagueFightResultScreen/fightresult/continue_button; wait 5; show; "
+			+ "tap " + taunt + "panel_3/facebook_button; wait 1; tap " + taunt + "panel_3/twitter_button; wait 1; show", Save(), null,
+			"GAME_ONLINE", "1", "GAME_FB_FRIENDS", "Bob Stone:1,Carla:3");
+
+		Assert.Contains("MapScreen/BC/map/FacebookImage(Clone)#1 (placeholder): button", output);
+		Assert.Contains(taunt + "friendname_text (placeholder): \"BOB\"", output);
+		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"50,504\"", Game.LastScreen(output));
 		Assert.DoesNotContain("Exception", output);
 	}
 
