@@ -1185,8 +1185,8 @@ public class StateManager : TorriMexBehaviour {
 
 	/// <summary>
 	/// Runs the current clip's timed events for this frame: the hit frame, the end of the busy
-	/// period and the queued transition. Each fires when its time lies between the previous frame's
-	/// clip time and the current one.
+	/// period and the queued transition. A hit frame fires when its time lies after the previous
+	/// frame's clip time and at or before the current one, so it fires once.
 	/// </summary>
 	private void ProcessFramesEvent() {
         if (m_currentAnimState == null)
@@ -1197,7 +1197,7 @@ public class StateManager : TorriMexBehaviour {
 		
         // For example, a hit frame at 0.5 s fires on the frame whose clip time moves from 0.48 to
         // 0.51, and not again during that play.
-        if (m_stateInfo[StateName].HitFrameTime >= m_prevFrameTime &&  
+        if (m_stateInfo[StateName].HitFrameTime > m_prevFrameTime &&  
             m_stateInfo[StateName].HitFrameTime <= m_currentAnimState.time)
         {
             m_bIsHitFramePassed = true;

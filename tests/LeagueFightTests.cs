@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text;
 using Xunit;
 
@@ -25,5 +26,19 @@ public class LeagueFightTests
 		Assert.Contains("LeagueFightResultScreen/fightresult/continue_button (placeholder): button", result);
 		Assert.Contains("UserDataBar/TR/gold/value (placeholder): \"50,500\"", Game.LastScreen(output));
 		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void AHitTakesWhatItShowsAndHeldBlockTakesNoDamage()
+	{
+		// the first hit, before the opponent's, then eight seconds of holding block while it attacks
+		string blocks = string.Concat(Enumerable.Repeat("; tap ControlSystem/BC/InputManager/block; wait 0.1", 80));
+		string[] screens = Game.Play(ToTheFight.Replace("wait 6", "wait 4") + "; tap ControlSystem/BC/InputManager/heavy_attack; wait 1; show" + blocks + "; show",
+			Game.AfterTutorial).Split("> show");
+
+		Assert.Contains("NotificationManager/opponent/damage_HD (placeholder): \"200\"", screens[1]);
+		Assert.Contains("IGMController/HUD/opponent/health_bar (placeholder): bar 0.90", screens[1]); // of 2000
+		Assert.Contains("IGMController/HUD/player/health_bar (placeholder): bar 1.00", screens[2]);
+		Assert.Contains("IGMController/HUD/player/revenge_bar (placeholder): bar 0.17", screens[2]); // the blocked hits' points
 	}
 }
