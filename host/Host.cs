@@ -71,8 +71,13 @@ public static class Host
 				Engine.PressKey(KeyCode.Escape);
 				Engine.Frame();
 				break;
+			case "touch":
+				// a touch of the screen anywhere, which Unity reports as mouse button 0 going down
+				Engine.TouchScreen();
+				Engine.Frame();
+				break;
 			default:
-				Console.WriteLine("commands: tap <path>, type <path> <text>, back, wait <seconds>, show, quit");
+				Console.WriteLine("commands: tap <path>, type <path> <text>, back, touch, wait <seconds>, show, quit");
 				break;
 		}
 	}

@@ -87,10 +87,9 @@ public static class Scenes
 		string[] roots = RootsOf(scene);
 		if (roots == null) { Debug.LogError("Scene '" + scene + "' couldn't be loaded: no such scene."); return; }
 		// What the scripts look for and test for null that these scenes don't hold: the menu controller outside the
-		// garage, and the special-move meter's marks (the meter has no steps without the scene's values).
+		// garage.
 		Engine.NotInScene.Clear();
 		if (roots != Garage) Engine.NotInScene.Add("MenuController");
-		if (roots == Arena) Engine.NotInScene.Add("mark1");
 		Engine.BuildScene(() =>
 		{
 			Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
@@ -146,6 +145,25 @@ public static class Scenes
 		{
 			c.transform.Find("CR/RobotInfoPopUp/faction_image");
 			c.transform.Find("BC/bottom_bar/tier1_button").GetComponent<UIRadioBtn>().Value = true; // the tier the scene shows first
+		}
+		else if (c is SpecialQTE)
+		{
+			// the special move's meter: its steps and what a tap near each range adds; the ranges along the marker's
+			// one-second sweep 10 units right, each on a frame's step; on the marker its sprite and a mark for each step
+			// (a tap counts while the marker holds more than two children). Activate takes the marks back off the bar
+			// up to the first one missing there, so no mark name gets a placeholder.
+			SpecialQTE qte = (SpecialQTE)c;
+			qte.Steps = 3;
+			qte.PerfectDamagePercentage = new float[] { 0.2f, 0.2f, 0.2f };
+			qte.GreatDamagePercentage = new float[] { 0.1f, 0.1f, 0.1f };
+			qte.WeekDamagePercentage = new float[] { 0f, 0f, 0f };
+			c.transform.Find("bar/marker/sprite");
+			for (int i = 1; i <= qte.Steps; i++)
+			{
+				c.transform.Find("bar/range" + i).localPosition = new Vector3(3f * i - 1f, 0f, 0f);
+				c.transform.Find("bar/marker/mark" + i);
+			}
+			for (int i = 1; i <= qte.Steps + 1; i++) Engine.NotInScene.Add("mark" + i);
 		}
 		else if (c is EnergyMeter) c.transform.Find("energyPos");
 		else if (c is Transform && c.name.EndsWith("_lo")) c.transform.Find("camera_node"); // a robot prefab

@@ -155,6 +155,21 @@ public class FightModeJobsTests
 	}
 
 	[Fact]
+	public void TutorialFightsMeterWaitsAtEachRangeForATouchThatRaisesTheDamage()
+	{
+		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 12; "
+			+ string.Concat(Enumerable.Repeat("tap ControlSystem/BC/InputManager/special_move; wait 0.1; ", 4))
+			+ "wait 5; show; touch; show; wait 1; touch; wait 1; touch; wait 0.5; show");
+
+		string[] screens = output.Split("> show");
+		Assert.Contains("IGMController/special_qte (placeholder): \"100% damage\"", screens[1]);
+		Assert.Contains("IGMController/special_qte (placeholder): \"120% damage\"", screens[2]);
+		Assert.Contains("IGMController/special_qte (placeholder): \"160% damage\"", screens[3]);
+		Assert.Contains("NotificationManager/opponent/damage_SD", screens[3]);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
 	public void TutorialRunsFromTheFirstFightToTheHealthUpgrade()
 	{
 		const string Npc = "tap NPCManager/Generic/trans; wait 3; ";

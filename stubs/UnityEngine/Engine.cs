@@ -98,6 +98,9 @@ namespace UnityEngine
         // GetKeyDown(key) answers true during the next frame.
         public static void PressKey(KeyCode key) { Input.s_keysNext.Add(key); }
 
+        // GetMouseButtonDown(0) answers true during the next frame: a touch of the screen.
+        public static void TouchScreen() { Input.s_mouseDownNext = true; }
+
         static List<Component> ActiveComponents()
         {
             List<Component> list = new List<Component>();
