@@ -304,6 +304,9 @@ public class InGameMenuController : TorriMexBehaviour
             FTUE.Instance.SaveCurrentFTUEStage();
         }
 
+        // the fight used up its equipped boosts, as quitting it from the pause does
+        BuffManager.Instance.ResetAllBuffs();
+
         float timer = 0f;
         if (DoorSlider.Instance != null)
         {

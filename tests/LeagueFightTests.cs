@@ -41,4 +41,14 @@ public class LeagueFightTests
 		Assert.Contains("IGMController/HUD/player/health_bar (placeholder): bar 1.00", screens[2]);
 		Assert.Contains("IGMController/HUD/player/revenge_bar (placeholder): bar 0.17", screens[2]); // the blocked hits' points
 	}
+
+	[Fact]
+	public void AFinishedFightUsesUpItsBoost()
+	{
+		string screen = Game.LastScreen(Game.Play(ToTheFight + LightAttacks(40) + "; wait 20; tap LeagueFightResultScreen/fightresult/continue_button; wait 3; "
+			+ "tap MapScreen/BC/map/map_areas/nodes/node2/default_fight(Clone)/fight_button; wait 2; show", Game.Save(", \"NumberHeavyAttackBuff\": 2, \"HeavyAttackBuffStatus\": 1")));
+
+		Assert.Contains("panel_2/buff_heavy_attack/buff_num_holder/buff_number (placeholder): \"1\"", screen);
+		Assert.DoesNotContain("panel_2/buff_heavy_attack/buff_equipped", screen);
+	}
 }
