@@ -1,7 +1,8 @@
 /*
  * In-match help panel with a scrollable list and close controls. Awake finds the controls and
  * wires both the background and the close button to CloseButtonDelegate. It then hides the panel,
- * so the panel starts inactive. ShowScreen activates the GameObject and lays the list out again,
+ * so the panel starts inactive, and ReadData puts one item for each data/help topic in the list.
+ * ShowScreen fills in the topics' texts, activates the GameObject and lays the list out again,
  * while HideScreen and the close delegate deactivate it.
  */
 using UnityEngine;
@@ -21,6 +22,7 @@ public class InGameHelp : PopupBase, IMenuScreen {
     protected override void Awake() {
         base.Awake();
         GetAllHandler();
+        ReadData();
     }
 	
     protected override void Start() {
@@ -49,6 +51,7 @@ public class InGameHelp : PopupBase, IMenuScreen {
 
     public void ShowScreen (bool immidiate = false) {
         base.ShowScreen(immidiate);
+        SetData();
         // The object is activated after the base call, and the list is laid out again every time
         // the panel opens.
         gameObject.SetActive (true);

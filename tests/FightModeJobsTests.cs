@@ -108,6 +108,8 @@ public class FightModeJobsTests
 
 		string[] screens = output.Split("> show");
 		Assert.Contains("PauseScreen/InGameHelp/help/bg/close_button", screens[1]);
+		Assert.Contains("PauseScreen/InGameHelp/help/help_list/HelpContainer(Clone)#0/title (placeholder): \"Fighting\"", screens[1]);
+		Assert.Contains("PauseScreen/InGameHelp/help/help_list/HelpContainer(Clone)#3/desc (placeholder): \"Support cards boost", screens[1]);
 		Assert.Contains("PauseScreen/BC/bottom_bar/restart_button/energy_bg (placeholder): energy 4/5", screens[1]);
 		Assert.DoesNotContain("PauseScreen/BC/bottom_bar/resume_button (placeholder)", screens[2]);
 		Assert.Contains("IGMController/HUD/pause_button", screens[2]);
