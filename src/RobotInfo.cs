@@ -172,6 +172,10 @@ public class RobotInfo
 		{
 			m_uniqueAbility.Status = eAbilityStatus.Inactive;
 		}
+		else
+		{
+			m_uniqueAbility.Status = eAbilityStatus.LOCK;
+		}
 	}
 
 	private void ReadRobotData(TextAsset robotData)

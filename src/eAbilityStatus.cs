@@ -7,7 +7,8 @@ public enum eAbilityStatus
 	Activating,
 	Active,
 	Off,
-	LOCK,
-	SUSPENDED,
-	UNUSEABLE
+	// A unique ability below the rating that unlocks it: not available, which the fight's resets leave as it is.
+	LOCK = NA,
+	SUSPENDED = NA,
+	UNUSEABLE = NA
 }

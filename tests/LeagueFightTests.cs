@@ -51,4 +51,16 @@ public class LeagueFightTests
 		Assert.Contains("panel_2/buff_heavy_attack/buff_num_holder/buff_number (placeholder): \"1\"", screen);
 		Assert.DoesNotContain("panel_2/buff_heavy_attack/buff_equipped", screen);
 	}
+
+	[Fact]
+	public void ALockedUniqueAbilityCannotBeFired()
+	{
+		// sumoistnoodle at rating 400 fills its ability bar; its unique ability unlocks at 450
+		string[] screens = Game.Play(ToTheFight + LightAttacks(10) + "; wait 10" + LightAttacks(8) + "; wait 1; show"
+			+ string.Concat(Enumerable.Repeat("; tap ControlSystem/BC/InputManager/unique_ability; wait 0.2", 10)) + "; wait 1; show", Game.AfterTutorial).Split("> show");
+
+		Assert.Contains("IGMController/HUD/player/ability_bar (placeholder): bar 1.00", screens[1]);
+		Assert.Contains("IGMController/HUD/player/ability_bar (placeholder): bar 1.00", screens[2]);
+		Assert.DoesNotContain("AUTO REPAIR", screens[2]);
+	}
 }

@@ -32,7 +32,8 @@ public class RobotJobsTests
 		Assert.Contains("RobotInfoPopUp/RobotInfo/info_bar/rating (placeholder): \"†416\"", screen);
 		Assert.Contains(Info + "build/build_button/gold_amount (placeholder): \"∞ 15,000\"", screen);
 		Assert.Contains(Info + "instant_build/instant_build_button/gems_amount (placeholder): \"‰ 150\"", screen);
-		Assert.Contains(Info + "abilities/unique/evade_button(Clone)", screen);
+		Assert.Contains(Info + "abilities/common/criticalstrick_button(Clone) (placeholder): button", screen);
+		Assert.DoesNotContain(Info + "abilities/unique/evade_button(Clone)", screen); // locked below rating 470: not enabled
 	}
 
 	[Fact]
