@@ -83,6 +83,11 @@ public static class Host
 				Engine.PressKey(KeyCode.Escape);
 				Engine.Frame();
 				break;
+			case "touch":
+				// a touch of the screen anywhere, which Unity reports as mouse button 0 going down
+				Engine.PressMouseButton();
+				Engine.Frame();
+				break;
 			case "drag":
 			case "pinch":
 				// From the screen's middle: one finger moved by (dx, dy) pixels, or two fingers 400 apart sideways whose
@@ -94,7 +99,7 @@ public static class Host
 				else Fingers(new[] { x - 200f, y, -n[0] / 2f, 0f, x + 200f, y, n[0] / 2f, 0f }, (int)n[1]);
 				break;
 			default:
-				Console.WriteLine("commands: tap <path>, type <path> <text>, press <label>, back, drag <dx> <dy> <frames>, pinch <change> <frames>, wait <seconds>, show, quit");
+				Console.WriteLine("commands: tap <path>, type <path> <text>, press <label>, back, touch, drag <dx> <dy> <frames>, pinch <change> <frames>, wait <seconds>, show, quit");
 				break;
 		}
 	}

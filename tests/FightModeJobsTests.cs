@@ -121,6 +121,8 @@ public class FightModeJobsTests
 
 		string[] screens = output.Split("> show");
 		Assert.Contains("PauseScreen/InGameHelp/help/bg/close_button", screens[1]);
+		Assert.Contains("PauseScreen/InGameHelp/help/help_list/HelpContainer(Clone)#0/title (placeholder): \"Fighting\"", screens[1]);
+		Assert.Contains("PauseScreen/InGameHelp/help/help_list/HelpContainer(Clone)#3/desc (placeholder): \"Support cards boost", screens[1]);
 		Assert.Contains("PauseScreen/BC/bottom_bar/restart_button/energy_bg (placeholder): energy 4/5", screens[1]);
 		Assert.DoesNotContain("PauseScreen/BC/bottom_bar/resume_button (placeholder)", screens[2]);
 		Assert.Contains("IGMController/HUD/pause_button", screens[2]);
@@ -166,4 +168,20 @@ public class FightModeJobsTests
 		Assert.DoesNotContain("ResultScreen", screens[2]);
 		Assert.DoesNotContain("Exception", output);
 	}
+
+	[Fact]
+	public void TutorialFightsMeterWaitsAtEachRangeForATouchThatRaisesTheDamage()
+	{
+		string output = Game.Play("wait 10; tap Google Play Menu/first_time_screen/new_user; wait 12; "
+			+ string.Concat(Enumerable.Repeat("tap ControlSystem/BC/InputManager/special_move; wait 0.1; ", 4))
+			+ "wait 5; show; touch; show; wait 1; touch; wait 1; touch; wait 0.5; show");
+
+		string[] screens = output.Split("> show");
+		Assert.Contains("IGMController/special_qte (placeholder): \"100% damage\"", screens[1]);
+		Assert.Contains("IGMController/special_qte (placeholder): \"120% damage\"", screens[2]);
+		Assert.Contains("IGMController/special_qte (placeholder): \"160% damage\"", screens[3]);
+		Assert.Contains("NotificationManager/opponent/damage_SD", screens[3]);
+		Assert.DoesNotContain("Exception", output);
+	}
+
 }

@@ -103,9 +103,13 @@ namespace UnityEngine
 
         // Input.touches answers these fingers during the next frame not yet given some.
         public static void TouchScreen(params Touch[] fingers) { Input.s_touchesNext.Enqueue(fingers); }
+
         // The immediate-mode GUI button of that label is pressed during the next frame; the labels drawn in the last.
         public static void PressButton(string label) { GUI.s_pressNext = label; }
         public static List<string> GuiButtons { get { return GUI.s_drawn; } }
+
+        // GetMouseButtonDown(0) answers true during the next frame: a touch of the screen.
+        public static void PressMouseButton() { Input.s_mouseDownNext = true; }
 
         static List<Component> ActiveComponents()
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input, keys and fingers on the screen as the host feeds them, a frame at a time (no mouse)
+// Stand-in for the Unity engine: Input, keys, fingers on the screen and a screen touch (mouse button 0 down) as the host feeds them, a frame at a time
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,15 +9,20 @@ namespace UnityEngine
         static HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
         internal static Queue<Touch[]> s_touchesNext = new Queue<Touch[]>();
         static Touch[] s_touches = new Touch[0];
+        internal static bool s_mouseDownNext;
+        static bool s_mouseDown;
 
         internal static void BeginFrame()
         {
             s_keysDown = s_keysNext;
             s_keysNext = new HashSet<KeyCode>();
             s_touches = s_touchesNext.Count > 0 ? s_touchesNext.Dequeue() : new Touch[0];
+            s_mouseDown = s_mouseDownNext;
+            s_mouseDownNext = false;
         }
 
-        // The fingers on the screen this frame (a copy, as Unity's); no mouse button is down.
+        // The fingers on the screen this frame (a copy, as Unity's); no mouse button is held, Engine.PressMouseButton
+        // presses button 0 for one frame.
         public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
         public static int touchCount { get { return s_touches.Length; } }
         public static Touch GetTouch(int index) { return s_touches[index]; }
@@ -25,7 +30,7 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Vector3.zero; } }
 
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && s_mouseDown; }
 
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
     }
