@@ -138,8 +138,9 @@ public class AudioManager : MonoBehaviour
 		yield return new WaitForSeconds(delay);
 
 		acBGMusic = Resources.Load(BgMusicPath, typeof(AudioClip)) as AudioClip;
-		if(Play(acBGMusic, 0f, true, "amtag_music", true) != null)
-			yield return UpdateVolumeSmoothlyForClip(acBGMusic.name, Globals.MusicVol, fadeInDuration);
+		// Music still playing (a fade-out whose screen has gone) is faded in where it stands.
+		Play(acBGMusic, 0f, true, "amtag_music", true);
+		yield return UpdateVolumeSmoothlyForClip(acBGMusic.name, Globals.MusicVol, fadeInDuration);
 	}
 
 	private static IEnumerator PlayAfter(AudioClip clip, float delay, float volume, string tag)

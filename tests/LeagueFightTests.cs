@@ -17,10 +17,13 @@ public class LeagueFightTests
 	[Fact]
 	public void TheirLightAttacksWinALeagueFightAndItsGoldIsPaidOnContinue()
 	{
-		string output = Game.Play(ToTheFight + "; show" + LightAttacks(40) + "; wait 20; show; tap LeagueFightResultScreen/fightresult/continue_button; wait 3; show", Game.AfterTutorial);
+		// the garage's music plays (its guide has spoken) and fades out as the fight starts; the fight's comes in
+		string output = Game.Play(ToTheFight + "; show" + LightAttacks(20) + "; show" + LightAttacks(20) + "; wait 20; show; tap LeagueFightResultScreen/fightresult/continue_button; wait 3; show",
+			Game.Save(", \"_kDoneShowingPlayerNPC\": 1"));
 
 		Assert.Contains("[grade1_isa_junkyard_ld]", output);
 		Assert.Contains("IGMController/HUD/opponent/health_bar (placeholder): bar 1.00", output);
+		Assert.Contains(": audio \"bg_music\" 0.25", output.Split("> show")[2]);
 		Assert.Contains(": audio \"coyote_", output); // the opponent attacks, with its sound
 		string result = output.Substring(output.IndexOf("[grade1_garage_ld]", output.IndexOf("grade1_isa_junkyard_ld")));
 		Assert.Contains("fight_reward/reward_gold (placeholder): \"∞ 500", result);
