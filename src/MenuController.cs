@@ -588,6 +588,7 @@ public class MenuController : MenuBaseScreen
                 m_currentPopupScreen = m_leagueFightInfoPopupScreen;
                 break;
             case "FightModePopup":
+            case "QuickFightPopup":
                 m_currentPopupScreen = m_fightModePopup;
                 break;
             case "ExhibitionFightPopup":

@@ -5,17 +5,20 @@ using Xunit;
 public class DeveloperToolsTests
 {
 	[Fact]
-	public void DebugStartButtonAndTheCheatMenusQuickFightReachItsResultScreen()
+	public void DebugStartButtonAndTheCheatMenusQuickFightReachItsResultScreenAndItsRetry()
 	{
 		string output = Game.Play("wait 10; show; press Play Without FTUE; wait 3; tap Google Play Menu/first_time_screen/new_user; wait 5; "
-			+ "tap GarageScreen/BC/bottom_bar/comingsoon_button; wait 2; tap FightModePopup/fightmode/junkyard; wait 5; "
-			+ "tap IGMController/HUD/pause_button; wait 1; tap PauseScreen/BC/bottom_bar/empty1; wait 10; show", null, null, "GAME_CHEATS", "1");
+			+ "tap GarageScreen/BC/bottom_bar/comingsoon_button; wait 2; tap FightModePopup/fightmode/junkyard; wait 100; show; "
+			+ "tap QuickFightResultScreen/fightresult/lose/retry_button; wait 2; show", null, null, "GAME_CHEATS", "1");
 
 		Assert.Contains("GUI \"Play Without FTUE\": button", output);
-		string result = Game.LastScreen(output);
+		string result = output.Split("> show")[2];
 		Assert.Contains("QuickFightResultScreen/fightresult/panel_1/player_card/card_holder/robot_name (placeholder): \"SUMOIST NOODLE\"", result);
-		Assert.Contains("QuickFightResultScreen/fightresult/panel_2/fight_reward/reward_gold (placeholder): \"∞ 150", result);
-		Assert.Contains("QuickFightResultScreen/fightresult/continue_button", result);
+		Assert.Contains("QuickFightResultScreen/fightresult/panel_2/fight_reward/reward_gold (placeholder): \"∞ 25", result);
+		Assert.Contains("QuickFightResultScreen/fightresult/lose/retry_button", result);
+		string retry = Game.LastScreen(output);
+		Assert.Contains("MapScreen/BR/exhibition_button", retry);
+		Assert.Contains("FightModePopup/fightmode/junkyard", retry);
 		Assert.DoesNotContain("Exception", output);
 	}
 
