@@ -48,6 +48,7 @@ public class RobotInfo
 		name = name.Trim();
 		TextAsset robotData = (TextAsset)Resources.Load("data/robot/" + name);
 		ReadRobotData(robotData);
+		ChangeAbilityStatus();
 		m_robotStatus = (eStatus)CustomPlayerPref.GetInt(m_strName + "_status", 0);
 		if (RobotStatus == eStatus.LOCKED)
 		{
