@@ -2,6 +2,7 @@
 
 using UnityEngine;
 using System;
+using System.Globalization;
 
 #endregion Using Directives
 
@@ -117,6 +118,18 @@ public class AIGenericSL2 : MonoBehaviour
         m_mySM.OpponentSM.SetStateEvent += SetStateEvent;
 
         customSkin = (GUISkin)Resources.Load("custom_skin");
+    }
+
+    void OnDestroy()
+    {
+        if (m_mySM != null)
+        {
+            m_mySM.SetStateEvent -= SetStateEvent;
+            if (m_mySM.OpponentSM != null)
+            {
+                m_mySM.OpponentSM.SetStateEvent -= SetStateEvent;
+            }
+        }
     }
 
     // Update is called once per frame
@@ -590,7 +603,7 @@ public class AIGenericSL2 : MonoBehaviour
             tempFileData = fileData[googleLineCount].Split(',');
             for (int props = 0; props < 4; props++)
             {
-                aiSettings.ProvabilityMatrix[i, props] = Convert.ToSingle(tempFileData[props]);
+                aiSettings.ProvabilityMatrix[i, props] = Convert.ToSingle(tempFileData[props], CultureInfo.InvariantCulture);
             }
             googleLineCount++;
         }
@@ -599,21 +612,21 @@ public class AIGenericSL2 : MonoBehaviour
         googleLineCount++;
         for (int props = 0; props < 2; props++)
         {
-            aiSettings.UpdateTimeStep[props] = Convert.ToSingle(tempFileData[props]);
+            aiSettings.UpdateTimeStep[props] = Convert.ToSingle(tempFileData[props], CultureInfo.InvariantCulture);
         }
 
         tempFileData = fileData[googleLineCount].Split(',');
         googleLineCount++;
         for (int props = 0; props < 2; props++)
         {
-            aiSettings.BlockHoldTime[props] = Convert.ToSingle(tempFileData[props]);
+            aiSettings.BlockHoldTime[props] = Convert.ToSingle(tempFileData[props], CultureInfo.InvariantCulture);
         }
 
         tempFileData = fileData[googleLineCount].Split(',');
         googleLineCount++;
         for (int props = 0; props < 2; props++)
         {
-            aiSettings.StanceHoldTime[props] = Convert.ToSingle(tempFileData[props]);
+            aiSettings.StanceHoldTime[props] = Convert.ToSingle(tempFileData[props], CultureInfo.InvariantCulture);
         }
 
         for (int i = 0; i < 2; i++)
@@ -621,7 +634,7 @@ public class AIGenericSL2 : MonoBehaviour
             tempFileData = fileData[googleLineCount].Split(',');
             for (int j = 0; j < 3; j++)
             {
-                aiSettings.LightComboProvability[i, j] = Convert.ToSingle(tempFileData[j]);
+                aiSettings.LightComboProvability[i, j] = Convert.ToSingle(tempFileData[j], CultureInfo.InvariantCulture);
             }
             googleLineCount++;
         }
@@ -631,7 +644,7 @@ public class AIGenericSL2 : MonoBehaviour
             tempFileData = fileData[googleLineCount].Split(',');
             for (int j = 0; j < 2; j++)
             {
-                aiSettings.HeavyComboProvability[i, j] = Convert.ToSingle(tempFileData[j]);
+                aiSettings.HeavyComboProvability[i, j] = Convert.ToSingle(tempFileData[j], CultureInfo.InvariantCulture);
             }
             googleLineCount++;
         }
@@ -641,13 +654,13 @@ public class AIGenericSL2 : MonoBehaviour
 
         for (int i = 0; i < 2; i++)
         {
-            aiSettings.HoldTimeAfterCombo[i] = Convert.ToSingle(tempFileData[i]);
+            aiSettings.HoldTimeAfterCombo[i] = Convert.ToSingle(tempFileData[i], CultureInfo.InvariantCulture);
         }
         tempFileData = fileData[googleLineCount].Split(',');
         googleLineCount++;
         for (int i = 0; i < 2; i++)
         {
-            aiSettings.RevengeMoveProvability[i] = Convert.ToSingle(tempFileData[i]);
+            aiSettings.RevengeMoveProvability[i] = Convert.ToSingle(tempFileData[i], CultureInfo.InvariantCulture);
         }
     }
 
