@@ -41,7 +41,7 @@ public class AchievementManager
 
 		foreach(string line in allLines)
 		{
-			if(line.Contains("#") || string.IsNullOrEmpty(line))
+			if(line.Contains("#") || string.IsNullOrEmpty(line.Trim()))
 				continue;
 			
 			achievementValuesPerLine = line.Split(',');
@@ -203,6 +203,9 @@ public class AchievementManager
                 // report the achievement
                 CustomGCManager.ReportAchievement (CustomGCManager.ReterieveID (m_achievementDataList [indexOnList].AchivementName, 1), 100);
                 Prime31.CustomGPManager.Instance.ReportAchievement(Prime31.CustomGPManager.Instance.ReterieveID(m_achievementDataList [indexOnList].AchivementName, 1));
+
+                // the same value may also meet the next star
+                CheckAchieveCondition(indexOnList, CardCurrentValue);
             }
 			break;
 		case eAchievementState.ONE_STAR:
@@ -221,6 +224,9 @@ public class AchievementManager
                 // report the achievement
                 CustomGCManager.ReportAchievement (CustomGCManager.ReterieveID (m_achievementDataList [indexOnList].AchivementName, 2), 100);
                 Prime31.CustomGPManager.Instance.ReportAchievement(Prime31.CustomGPManager.Instance.ReterieveID(m_achievementDataList [indexOnList].AchivementName, 2));
+
+                // the same value may also meet the next star
+                CheckAchieveCondition(indexOnList, CardCurrentValue);
             }
 			break;
 		case eAchievementState.TWO_STAR:
