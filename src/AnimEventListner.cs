@@ -86,7 +86,7 @@ public class AnimEventListner : TorriMexBehaviour {
 	
 	/// <summary>
 	/// Static, so while any robot's slow motion is on, StartSlowMotion is ignored on every
-	/// listener. It is cleared only when the return ramp finishes.
+	/// listener. It is cleared when the return ramp finishes or SwitchOffTrails snaps the scale back.
 	/// </summary>
 	private static bool			m_isSlowMotionActive		= false;
 	
@@ -385,9 +385,11 @@ public class AnimEventListner : TorriMexBehaviour {
 		}	
 		
 		// The scale comes from this robot's StateManager info.
-		blobShadow_env.transform.GetChild(0).GetComponent<SwiftShadow>().ShadowSize = m_sm.MyInfo.BlobShadowScale;
+		if (blobShadow_env != null)
+			blobShadow_env.transform.GetChild(0).GetComponent<SwiftShadow>().ShadowSize = m_sm.MyInfo.BlobShadowScale;
 
-		blobShadow_special.transform.GetChild(0).GetComponent<SwiftShadow>().ShadowSize = m_sm.MyInfo.BlobShadowScale;
+		if (blobShadow_special != null)
+			blobShadow_special.transform.GetChild(0).GetComponent<SwiftShadow>().ShadowSize = m_sm.MyInfo.BlobShadowScale;
 	}
 	
 	/// <summary>
@@ -897,8 +899,8 @@ public class AnimEventListner : TorriMexBehaviour {
 		if(m_activeAbilityEffects.Count > 0)
 		{
 			
-			// Destroys matching entries from the front of the list and ends at the first entry
-			// with any other name. As in KillAllAbilityEffects, destroyed entries stay listed
+			// Destroys matching entries and skips entries with any other name. As in
+			// KillAllAbilityEffects, destroyed entries stay listed
 			// until a later pass removes them as null.
 			for(int i =0; i < m_activeAbilityEffects.Count; ) 
 			{
@@ -913,7 +915,7 @@ public class AnimEventListner : TorriMexBehaviour {
 					i++;
 				}
 				else{
-					break;
+					i++;
 				}
 			}
 		}
@@ -927,7 +929,7 @@ public class AnimEventListner : TorriMexBehaviour {
 	public void PowerDrainAbilityTriggerRedMesh(string effectName)
 	{
 		float duration = 0f;			// Ability VFX tracking duration
-		GameObject parentObj = new GameObject();
+		GameObject parentObj = null;
 		if(effectName == "ability_powerdrainredmeshplayer"){
 			parentObj = GameObject.Find("Powerdrainplayer");
 		}else{
@@ -1023,7 +1025,7 @@ public class AnimEventListner : TorriMexBehaviour {
 	private void StartSlowMotion(string timeScale)
 	{
 		// The event string is the target scale, such as '0.1'; System.Convert.ToSingle uses the
-		// current culture and throws on text that is not a number. The call is skipped while the
+		// invariant culture and throws on text that is not a number. The call is skipped while the
 		// game is paused or while any listener's slow motion is active.
 		if(m_isSlowMotionActive == true)
 			return;
@@ -1033,7 +1035,7 @@ public class AnimEventListner : TorriMexBehaviour {
 		
 		// Saved so that StopSlowMotion can ramp back to it.
 		m_originalTimeScale = Time.timeScale;
-		m_targetTimeScale	= System.Convert.ToSingle(timeScale);
+		m_targetTimeScale	= System.Convert.ToSingle(timeScale, System.Globalization.CultureInfo.InvariantCulture);
 		
 		m_isSlowMotionActive = true;
 		m_normalToSlowMotion = true;
@@ -1059,7 +1061,7 @@ public class AnimEventListner : TorriMexBehaviour {
 		
 		// The FOV in place now becomes the target for CameraZoomReset.
 		m_originalFOV = m_gameCamera.fieldOfView;
-		m_targetFOV = System.Convert.ToSingle(fov);
+		m_targetFOV = System.Convert.ToSingle(fov, System.Globalization.CultureInfo.InvariantCulture);
 		if(m_targetFOV > m_originalFOV)
 		{
 			m_zoomFactor = m_targetFOV - m_originalFOV;
@@ -1121,6 +1123,9 @@ public class AnimEventListner : TorriMexBehaviour {
 		if(Time.timeScale != 0)
 		{
 			Time.timeScale = m_originalTimeScale;
+			m_normalToSlowMotion = false;
+			m_slowToNormalMotion = false;
+			m_isSlowMotionActive = false;
 			m_gameCamera.fieldOfView = m_originalFOV;
 		}
 		
