@@ -42,7 +42,7 @@ public class BuffManager
 		
 		foreach(string line in allLines)
 		{
-			if(line.Contains("#") || string.IsNullOrEmpty(line))
+			if(line.Contains("#") || string.IsNullOrEmpty(line.Trim()))
 				continue;
 			
 			buffValuesPerLine = line.Split(',');
