@@ -121,6 +121,9 @@ public class CustomPlayerPref
 		PlayerPrefs.DeleteAll();
 
 		Prime31.P31Prefs.removeAll();
+		if(FileSystem.Instance == null) {
+			return;
+		}
 		FileSystem.Instance.Init();
 	}
 
@@ -130,7 +133,9 @@ public class CustomPlayerPref
 			PlayerPrefs.DeleteKey( key );
 
 		// Delete key from file system
-
+		if(FileSystem.Instance == null) {
+			return;
+		}
 		FileSystem.Instance.Delete(key);
 	}
 
