@@ -116,7 +116,7 @@ public class DailyRewardManager {
 
         if (diff.TotalSeconds <= 0)
         {
-            DailyWinFightCounts = 0;
+            CheckForDailyLoginReward();
         }
         DailyWinFightCounts++;
         CustomPlayerPref.SetString(KEY_DAILY_TIME, DateTime.Now.ToString());
