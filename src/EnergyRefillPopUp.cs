@@ -153,10 +153,12 @@ public class EnergyRefillPopUp : PopupBase, IMenuScreen {
 			NPCManager.ShowPlayerSupportCharacter(GetTextById("npc_no_energy_taunt"), GetTextById("npc_buy_energy_taunt"), InfoBubble.eCallOfAction.None, delegate { return; });
 		}
 		
-		// When no robot is selected, m_energySystem keeps whatever it held from an earlier show.
-		if (UserData.Instance.SelectedRobot != null) {
-			m_energySystem = UserData.Instance.SelectedRobot.RobotEnergy;
+		// When no robot is selected, nothing is linked and m_energySystem keeps whatever it held
+		// from an earlier show.
+		if (UserData.Instance.SelectedRobot == null) {
+			return;
 		}
+		m_energySystem = UserData.Instance.SelectedRobot.RobotEnergy;
 		
 		// Links this popup to the robot's energy system. UpdateScreen is the method here that
 		// redraws the meter and sets m_bIsEnergyUpdated.
