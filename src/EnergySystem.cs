@@ -136,6 +136,7 @@ public class EnergySystem
                 CustomPlayerPref.SetString("RobotLastTime_" + m_RobotName, currentTime);
 
                 timeDifference = finishDate - newStartDate;
+                startDate = newStartDate;
             }
             else
             {

@@ -211,6 +211,15 @@ public class RobotJobsTests
 	}
 
 	[Fact]
+	public void AnEmptyBatteryGainsOneBarForEachHalfHourAway()
+	{
+		string screen = Screen(Game.Play(Garage + "; show", Game.Save(", \"BalanceEnergy_sumoistnoodle\": 0",
+			", \"RobotLastTime_sumoistnoodle\": \"" + DateTime.Now.AddMinutes(-75).ToString(CultureInfo.InvariantCulture) + "\"")));
+
+		Assert.Contains("energy 2/5", screen);
+	}
+
+	[Fact]
 	public void TweetingForEnergyAddsOneBar()
 	{
 		string screen = Screen(Game.Play(Garage + "; tap GarageScreen/BR/energy; wait 1; tap EnergyRefillPopUp/energy/tweet_button; wait 1; show", LowEnergy, null, "GAME_ONLINE", "1"));
