@@ -921,7 +921,7 @@ public class EventFightInfoPopupScreen : PopupBase, IMenuScreen
 		
 		InitOpponentRobotScrollList();
 		m_oppRobotListScreen.SetActive(true);
-		m_robotScrollList.PositionItems();
+		m_oppRobotsScrollList.PositionItems();
 	}
 	
 	/// <summary>
@@ -1162,7 +1162,9 @@ public class EventFightInfoPopupScreen : PopupBase, IMenuScreen
 	/// </summary>
 	private void WinFight()
 	{
+		Globals.PlayerSquad.Clear();
 		Globals.PlayerSquad.Add(UserData.Instance.SelectedRobot);
+		Globals.OpponentSquad.Clear();
 		Globals.OpponentSquad.Add(m_opponentRobot);
 		Globals.FightResult = eFightResult.WIN;
 		Globals.WinStarCount = 3;
