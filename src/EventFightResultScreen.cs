@@ -138,6 +138,7 @@ public class EventFightResultScreen : MenuBaseScreen, IMenuScreen
 				m_iFightWinGoldReward = 0;
 				m_fightWinGoldReward.CurrentNumber = m_iFightWinGoldReward;
 				m_bIsTransitionComplete = false;
+				m_isWatchVideoClicked = false;
 				ShowFightInfo();
 				
 				LoadMyRobot();
@@ -152,6 +153,8 @@ public class EventFightResultScreen : MenuBaseScreen, IMenuScreen
 				}
 				else
 				{
+					m_earnGem.SetActive(true);
+					m_watchVideoBtn.gameObject.SetActive(true);
 					m_earnGem.transform.Find ("reward").GetComponent<SpriteText>().Text = string.Empty;
 				}
 		}
