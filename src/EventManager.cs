@@ -247,11 +247,11 @@ public class EventManager
             eFightType type = (eFightType) Enum.Parse(typeof(eFightType), list[1].ToUpper().Trim());
             string bossName = list[2].Trim();
             string ownerName = list[3].Trim();
-            float fightTime = float.Parse(list[4].Trim());
+            float fightTime = float.Parse(list[4].Trim(), System.Globalization.CultureInfo.InvariantCulture);
             string opponentName = list[5].Trim();
-            float health = float.Parse(list[6].Trim());
-            float light = float.Parse(list[7].Trim());
-            float heavy = float.Parse(list[8].Trim());
+            float health = float.Parse(list[6].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+            float light = float.Parse(list[7].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+            float heavy = float.Parse(list[8].Trim(), System.Globalization.CultureInfo.InvariantCulture);
             int fightReward = int.Parse(list[9].Trim());
             int loseReward = int.Parse(list[10].Trim());
             string arena = list[11].Trim();
