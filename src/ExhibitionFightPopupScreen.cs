@@ -320,6 +320,8 @@ public class ExhibitionFightPopupScreen : PopupBase, IMenuScreen
 			// ExhibitionTimeSlots; the countdown also receives this screen as its UpdateScreen.
 			m_countDownText.TargetTime = ExhibitionTimeSlots.Instance.GetNextExhibitionFightTime(DateTime.Now);
 			m_countDownText.UpdateScreen = this;
+			m_timeText.gameObject.SetActive(true);
+			m_countDownText.gameObject.SetActive(true);
 		}
 	}
 	
@@ -1053,7 +1055,9 @@ public class ExhibitionFightPopupScreen : PopupBase, IMenuScreen
 	// Easter Hijack Fight Win.
 	private void WinFight()
 	{
+		Globals.PlayerSquad.Clear();
 		Globals.PlayerSquad.Add(UserData.Instance.SelectedRobot);
+		Globals.OpponentSquad.Clear();
 		Globals.OpponentSquad.Add(m_opponentRobot);
 		
 		Globals.FightResult = eFightResult.WIN;
