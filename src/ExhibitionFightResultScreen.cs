@@ -152,6 +152,7 @@ public class ExhibitionFightResultScreen : MenuBaseScreen, IMenuScreen
         LoadMyRobot();
         LoadOpponentRobot();
 
+        m_isWatchVideoClicked = false;
         if (!CustomHeyzap.RewardedVideoAdAvailable())
         {
             m_earnGem.SetActive(false);
@@ -159,6 +160,8 @@ public class ExhibitionFightResultScreen : MenuBaseScreen, IMenuScreen
         }
         else
         {
+            m_earnGem.SetActive(true);
+            m_watchVideoBtn.gameObject.SetActive(true);
             m_earnGem.transform.Find("reward").GetComponent<SpriteText>().Text = string.Empty;
         }
     }
