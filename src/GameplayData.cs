@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Text;
 using System.IO;
+using System.Globalization;
 
 public class GameplayData : MonoBehaviour
 {
@@ -103,9 +104,9 @@ public struct SaveDataFormat
             + m_iHighestUnlockedNode +","
 
             + m_strPlayerRobotName +","
-            + m_iRobotHealth +","
-            + m_iRobotQuickAttack +","
-            + m_iRobotHeavyAttack +","
+            + m_iRobotHealth.ToString(CultureInfo.InvariantCulture) +","
+            + m_iRobotQuickAttack.ToString(CultureInfo.InvariantCulture) +","
+            + m_iRobotHeavyAttack.ToString(CultureInfo.InvariantCulture) +","
             + m_strBuffTaken +","
 
             + m_strFightType +","
