@@ -121,6 +121,7 @@ public class GarageAnimEventListner : TorriMexBehaviour
 		EffectType tempEffect = m_effectManager.getEffect(effectName);
 		EffectType fetchObj = new EffectType();
 
+		if(tempEffect != null && string.IsNullOrEmpty(boneName)) boneName = tempEffect.boneReference;
 		Transform tempTransform = EffectManagerHelper.getBone(this.transform, boneName);
 		if(tempTransform ==null)return;
 
@@ -162,6 +163,7 @@ public class GarageAnimEventListner : TorriMexBehaviour
 		}
 		EffectType tempEffect = m_effectManager.getEffect(effectName);
 		EffectType fetchObj = new EffectType();
+		if(tempEffect != null && string.IsNullOrEmpty(boneName)) boneName = tempEffect.boneReference;
 		Transform tempTransform = EffectManagerHelper.getBone(this.transform, boneName);
 		if(tempTransform ==null)return;
 		if(tempEffect != null)
@@ -211,6 +213,7 @@ public class GarageAnimEventListner : TorriMexBehaviour
 				boneName = tempEffect.boneReference;
 			}
 			Transform tempTransform = EffectManagerHelper.getBone(this.transform, boneName);
+			if(tempTransform ==null)return;
 
 			if(tempEffect.assetBundleReference != null)
 			{
@@ -260,6 +263,7 @@ public class GarageAnimEventListner : TorriMexBehaviour
 					boneName = tempEffect.boneReference;
 				}
 				Transform tempTransform = EffectManagerHelper.getBone(this.transform, boneName);
+				if(tempTransform ==null)return;
 				fetchObj.effectName = tempEffect.effectName;
 				GameObject EffectMesh = Instantiate(tempEffect.assetBundleReference, tempTransform.transform.position + new Vector3(0,2.5f,0), tempTransform.transform.rotation) as GameObject;
 				fetchObj.reference_LOD0 = EffectMesh;
