@@ -318,7 +318,7 @@ public class GarageScreen : MenuBaseScreen, IMenuScreen
     public void ButtonVisibility(bool isVisible)
     {
         m_settingsButton.gameObject.SetActive(isVisible);
-        m_rateUsButton.gameObject.SetActive(isVisible);
+        m_rateUsButton.gameObject.SetActive(false);
         m_giftButton.gameObject.SetActive(isVisible);
         m_robotLogoButton.gameObject.SetActive(isVisible);
         m_energyGroup.SetActive(isVisible);
