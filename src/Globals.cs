@@ -260,7 +260,7 @@ public class Globals
 			}
 			else
 			{
-				m_musicVol = 0f;
+				return 0f;
 			}
 			return m_musicVol;
 		}
