@@ -178,9 +178,9 @@ public class HitList : MenuBaseScreen {
         nodes[index-1].Find("cross").GetChild(0).GetComponent<Animation>().Play();
         int totalStars = 0;
 
-        int j = PlayerProgression.Instance.CurrentProgressionLevel - 5;
+        int j = index * 5 - 4;
 
-        while (j <= PlayerProgression.Instance.CurrentProgressionLevel) {
+        while (j <= index * 5) {
             totalStars += PlayerProgression.Instance.GetStarCount(j);
             j ++;
         }
@@ -193,11 +193,12 @@ public class HitList : MenuBaseScreen {
         if (index < nodes.Length) {
             yield return new WaitForSeconds(1.0f);
 
-            string bossName = MapScreenManager.Instance.MapDataList[PlayerProgression.Instance.CurrentProgressionLevel].BossName;
+            string bossName = MapScreenManager.Instance.MapDataList[(index + 1) * 5].BossName;
             GameObject bossObj = nodes[index].Find("boss").gameObject;
             bossObj.GetComponent<Renderer>().material.mainTexture = Resources.Load("boss/other/"+bossName) as Texture;
             bossObj.GetComponent<Renderer>().material.SetTexture("_AlphaTex", Resources.Load("boss/other/"+bossName+"_Alpha") as Texture);
 
+            nodes[index].GetComponent<UIButton>().controlIsEnabled = true;
             nodes[index].GetComponent<UIButton>().SetValueChangedDelegate(MapNavDelegate);
             nodes[index].GetComponent<UIButton>().gameObject.SetActive(true);
         }
