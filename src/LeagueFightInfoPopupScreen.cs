@@ -1360,7 +1360,9 @@ public class LeagueFightInfoPopupScreen : PopupBase, IMenuScreen
 	/// </summary>
 	private void WinFight()
 	{
+		Globals.PlayerSquad.Clear();
 		Globals.PlayerSquad.Add(UserData.Instance.SelectedRobot);
+		Globals.OpponentSquad.Clear();
 		Globals.OpponentSquad.Add(m_opponentRobot);
 		Globals.FightResult = eFightResult.WIN;
         Globals.WinStarCount = 3;
