@@ -74,6 +74,8 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen {
 
 	int m_shareReward = 0;
 
+	Vector3 m_socialPanelPosition;
+
 	/// <summary>
 	/// Things to do while awake
 	/// </summary>
@@ -106,6 +108,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen {
 	public void GetAllHandler () {
 		rewardPanel = transform.Find ("fightresult/panel_2").gameObject;
 		socialPanel = transform.Find ("fightresult/panel_3/social").gameObject;
+		m_socialPanelPosition = socialPanel.transform.localPosition;
 		m_victoryImage = transform.Find ("fightresult/panel_1/victory_image").gameObject;
 		m_defeatImage = transform.Find ("fightresult/panel_1/defeat_image").gameObject;
 		
@@ -199,10 +202,14 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen {
 
 		CallFTUE ();
 
+		m_isWatchVideoClicked = false;
 		if (!CustomHeyzap.RewardedVideoAdAvailable ()) {
 			m_earnGem.SetActive (false);
 			socialPanel.transform.localPosition = Vector3.zero;
 		} else {
+			m_earnGem.SetActive (true);
+			socialPanel.transform.localPosition = m_socialPanelPosition;
+			m_watchVideoBtn.gameObject.SetActive (true);
 			m_earnGem.transform.Find("reward").GetComponent<SpriteText>().Text = string.Empty ;
 		}    
 	}
@@ -489,6 +496,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen {
 				AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_GEMS_COLLECT"], Globals.SFXVol);
 			}			
 			UserData.Instance.BalanceCurrency.AddGems (m_iFightWinGemsReward);
+			PlayerProgression.Instance.SaveStarReward (PlayerProgression.Instance.SelectedProgressionLevel);
 			CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("gem_earned_v2", "league_node_" + PlayerProgression.Instance.CurrentProgressionLevel.ToString("000"), "league_fight_reward",m_iFightWinGemsReward);
 			CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("gem_earned_v2", "gems", "league_fight_reward",m_iFightWinGemsReward);
 			//Send event of gem credit earned
@@ -580,7 +588,6 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen {
 				//Checking for getting full stars or not
 				if (Globals.WinStarCount >= 3) {
 					m_iFightWinGemsReward = MapScreenManager.Instance.MapDataList[PlayerProgression.Instance.SelectedProgressionLevel].FullStarReward;
-					PlayerProgression.Instance.SaveStarReward (PlayerProgression.Instance.SelectedProgressionLevel);
 				}
 				else
 					m_iFightWinGemsReward = 0;
@@ -603,7 +610,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen {
 				CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("progression_time_v2", "league_node_" + PlayerProgression.Instance.CurrentProgressionLevel.ToString("000"), "days_" + Globals.DaysSinceFirstLaunch.ToString("000"),0);
 			}
 			else if (Globals.WinStarCount > num_stars) {
-				CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("league_node_info_v2", "league_node_" + PlayerProgression.Instance.CurrentProgressionLevel.ToString("000"), Globals.WinStarCount + "_star",0);
+				CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("league_node_info_v2", "league_node_" + PlayerProgression.Instance.SelectedProgressionLevel.ToString("000"), Globals.WinStarCount + "_star",0);
 			}
 				
 			if (Globals.WinStarCount > num_stars) {
