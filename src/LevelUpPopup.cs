@@ -182,7 +182,7 @@ public class LevelUpPopup : PopupBase, IMenuScreen
 		
 		// The coroutine is started by name so that HideScreen can stop it with StopCoroutine and
 		// the same string.
-		StartCoroutine("ShowItems", 1);
+		StartCoroutine("ShowItems");
 	}
 	
 	/// <summary>
