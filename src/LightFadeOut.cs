@@ -36,11 +36,11 @@ public class LightFadeOut : MonoBehaviour
         // First wait until fadeoutAfter seconds have passed
         if (time > fadeoutAfter) {
             // Next update the relative progress of the fadeout, according to the fadeoutTime
-            progress = (Time.time - startTime) / fadeoutTime;
+            progress = (Time.time - startTime - fadeoutAfter) / fadeoutTime;
             // Lower the intensity of the light with the relative progress (0 to 1)
 			if(changeIntensity)
 			{
-				lit.intensity = initialIntensity - (initialIntensity * progress);
+				lit.intensity = initialIntensity - (initialIntensity * Mathf.Min(progress, 1f));
 			}
             // If the progress of fading out has reached 1, it is completely faded out, so we can destroy the object
             if (progress >= 1f)
