@@ -25,29 +25,31 @@ public class MailToTalberen
             }
 
             
-            MailMessage mail = new MailMessage();
-            mail.From = new MailAddress("sender@mail.example");
-            mail.To.Add("recipient@mail.example");
-            mail.CC.Add("copy@mail.example");
-            mail.Subject = "GamePlayData";
-            mail.Body = "Hi, \n\n please Download the Attachment. \n\n\nThanks.";
+            using (MailMessage mail = new MailMessage())
+            {
+                mail.From = new MailAddress("sender@mail.example");
+                mail.To.Add("recipient@mail.example");
+                mail.CC.Add("copy@mail.example");
+                mail.Subject = "GamePlayData";
+                mail.Body = "Hi, \n\n please Download the Attachment. \n\n\nThanks.";
 
-            System.Net.Mail.Attachment attachment = new System.Net.Mail.Attachment(strPath);
+                System.Net.Mail.Attachment attachment = new System.Net.Mail.Attachment(strPath);
 
-            mail.Attachments.Add(attachment);
-
-
-            SmtpClient smtpServer = new SmtpClient("smtp.gmail.com", 587);
-            smtpServer.DeliveryMethod = SmtpDeliveryMethod.Network;
-            smtpServer.EnableSsl = true;
-            smtpServer.UseDefaultCredentials = false;
-            smtpServer.Credentials = new NetworkCredential("sender@mail.example", "<SMTP_PASSWORD>");
+                mail.Attachments.Add(attachment);
 
 
-            ServicePointManager.ServerCertificateValidationCallback = delegate (object s, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
-            { return sslPolicyErrors == SslPolicyErrors.None; };
+                SmtpClient smtpServer = new SmtpClient("smtp.gmail.com", 587);
+                smtpServer.DeliveryMethod = SmtpDeliveryMethod.Network;
+                smtpServer.EnableSsl = true;
+                smtpServer.UseDefaultCredentials = false;
+                smtpServer.Credentials = new NetworkCredential("sender@mail.example", "<SMTP_PASSWORD>");
 
-            smtpServer.Send(mail);
+
+                ServicePointManager.ServerCertificateValidationCallback = delegate (object s, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+                { return sslPolicyErrors == SslPolicyErrors.None; };
+
+                smtpServer.Send(mail);
+            }
 
             NPCManager.ShowPlayerSupportCharacter("Your Email Sent.", "Please remind Robin to check his SPAM Folder Also.", InfoBubble.eCallOfAction.None, () =>
             {
