@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 
 public class MapScreenManager {
@@ -29,11 +30,11 @@ public class MapScreenManager {
 			eFightType				fightType			= (eFightType) Enum.Parse(typeof(eFightType), lineSplits[1].ToUpper().Trim());
 			string					fighterName1		= lineSplits[2].Trim();
 			string					fighterName2		= lineSplits[3].Trim();
-			float					fightTime			= float.Parse(lineSplits[6].Trim());
+			float					fightTime			= float.Parse(lineSplits[6].Trim(), CultureInfo.InvariantCulture);
 			string					mapImageName		= lineSplits[7].Trim();
-			float					scoreToWin			= float.Parse(lineSplits[8].Trim());
-			float					enemySpeedText			= float.Parse(lineSplits[9].Trim());
-			float					enemyActualSpeed		= float.Parse(lineSplits[10].Trim());
+			float					scoreToWin			= float.Parse(lineSplits[8].Trim(), CultureInfo.InvariantCulture);
+			float					enemySpeedText			= float.Parse(lineSplits[9].Trim(), CultureInfo.InvariantCulture);
+			float					enemyActualSpeed		= float.Parse(lineSplits[10].Trim(), CultureInfo.InvariantCulture);
 			
 			int						reward				= int.Parse(lineSplits[11].Trim());
 			int						replayReward		= int.Parse(lineSplits[12].Trim());
