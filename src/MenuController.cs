@@ -1278,7 +1278,7 @@ public class MenuController : MenuBaseScreen
             ProcessBackButton();
         }
 
-        if (Input.GetKeyDown(KeyCode.Space))
+        if (Application.isEditor && Input.GetKeyDown(KeyCode.Space))
         {
             CustomPlayerPref.DeleteAll();
         }
