@@ -75,9 +75,9 @@ public class NotificationCenter : MonoBehaviour {
 			return;
 		}
 		List<Component> notFoundComponents = new List<Component> ();
-		foreach( Component component in o ) {
-			// A destroyed component tests false here. It is collected rather than removed now,
-			// because removing from the list inside the foreach would throw.
+		foreach( Component component in new List<Component>( o ) ) {
+			// A destroyed component tests false here. It is collected and removed from the list
+			// after the loop, which runs over a copy so handlers may add or remove observers.
 			if( !component ) {
 				notFoundComponents.Add( component );
 				continue;
