@@ -121,6 +121,8 @@ public class PauseScreen : PopupBase, IMenuScreen
 		// With an empty battery the restart button is disabled, because a restart costs one bar.
 		if(m_energyMeter.RobotCurrentEnergy==0){
 			m_restartButton.controlIsEnabled = false;
+		}else{
+			m_restartButton.controlIsEnabled = true;
 		}
 	}
 	
