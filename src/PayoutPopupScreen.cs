@@ -174,6 +174,7 @@ public class PayoutPopupScreen : PopupBase , IMenuScreen
         // ftue
         m_salaryCollectArrow.SetActive(false);
         m_cancelButtonArrow.SetActive(false);
+        m_collectButton.controlIsEnabled = true;
         CallFTUE();
     }
 
@@ -316,7 +317,7 @@ public class PayoutPopupScreen : PopupBase , IMenuScreen
 
     private void CollectButtonDelegate(IUIObject obj)
     {
-        if (!FTUE.Instance.IsFTUEComplete)
+        if (!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE == eFTUE_STAGE.INTRODUCE_CHAMPIONSHIP_FUND)
         {
             m_collectButton.controlIsEnabled = false;
             m_salaryCollectArrow.SetActive(false);
