@@ -165,6 +165,7 @@ public class PhotoMode : MenuBaseScreen, IMenuScreen
 		Destroy(rt);
 
 		byte[] bytes = screenShot.EncodeToPNG();
+		Destroy(screenShot);
 		// The file name is fixed, so each photo overwrites the last one.
 		string filename = "" + Application.persistentDataPath + "/Screenshot.png";
 		System.IO.File.WriteAllBytes(filename, bytes);
