@@ -32,6 +32,7 @@ public class QuickFightResultScreen : MenuBaseScreen, IMenuScreen
     /// because the social panel above it is hidden.
     /// </summary>
     private GameObject rewardPanel;
+    private Vector3 m_rewardPanelPosition;
     /// <summary>
     /// Holds the share buttons and is shown only on a win.
     /// </summary>
@@ -158,6 +159,7 @@ public class QuickFightResultScreen : MenuBaseScreen, IMenuScreen
         // Every lookup below assumes this exact child hierarchy; a renamed or missing child makes
         // Find return null and the following gameObject or GetComponent access throws.
         rewardPanel = transform.Find("fightresult/panel_2").gameObject;
+        m_rewardPanelPosition = rewardPanel.transform.localPosition;
         socialPanel = transform.Find("fightresult/panel_3").gameObject;
         m_victoryImage = transform.Find("fightresult/panel_1/victory_image").gameObject;
         m_defeatImage = transform.Find("fightresult/panel_1/defeat_image").gameObject;
@@ -244,6 +246,8 @@ public class QuickFightResultScreen : MenuBaseScreen, IMenuScreen
         m_fightWinGoldReward.CurrentNumber = m_iFightWinGoldReward;
 
         m_bIsTransitionComplete = false;
+        m_isWatchVideoClicked = false;
+        m_watchVideoBtn.gameObject.SetActive(true);
 
         ShowFightInfo();
 
@@ -254,6 +258,7 @@ public class QuickFightResultScreen : MenuBaseScreen, IMenuScreen
         }
         else
         {
+            m_earnGem.SetActive(true);
             m_earnGem.transform.Find("reward").GetComponent<SpriteText>().Text = string.Empty;
         }
     }
@@ -545,6 +550,7 @@ public class QuickFightResultScreen : MenuBaseScreen, IMenuScreen
                 
                 m_victoryImage.GetComponent<Animation>().Play();
                 socialPanel.SetActive(true);
+                rewardPanel.transform.localPosition = m_rewardPanelPosition;
 
                 m_iFightWinGoldReward = System.Convert.ToInt32(MapScreenManager.Instance.MapDataList[PlayerProgression.Instance.CurrentProgressionLevel].FightWinReward * 0.30f);
                 break;
