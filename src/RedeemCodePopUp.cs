@@ -161,7 +161,10 @@ public class RedeemCodePopUp : PopupBase, IMenuScreen
                     return;
                 });
                 m_enteredRedeemCode.Text = string.Empty;
+                www.Dispose();
+                yield break;
             }
+            www.Dispose();
         }
 
         bool codeInvalid = true;

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public class WWW
+	public class WWW : IDisposable
 	{
 		private readonly int m_startFrame;
 		private readonly string m_file;
@@ -52,6 +52,10 @@ namespace UnityEngine
 		public AssetBundle assetBundle
 		{
 			get { return null; }
+		}
+
+		public void Dispose()
+		{
 		}
 	}
 }
