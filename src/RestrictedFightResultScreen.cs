@@ -43,6 +43,8 @@ public class RestrictedFightResultScreen : MenuBaseScreen, IMenuScreen
 	private UIButton m_twitterButton;
 	private UIButton m_everyplay_share_button;
 	private SpriteText m_shareRewardText ;
+	private Color m_facebookButtonColor;
+	private Color m_twitterButtonColor;
 
 	private RobotDataFightResult m_playerData;
 	private RobotDataFightResult m_opponentData;  
@@ -122,6 +124,8 @@ public class RestrictedFightResultScreen : MenuBaseScreen, IMenuScreen
 		m_retryButton.SetValueChangedDelegate(this.RetryButtonDelegate);
 		m_facebookButton.SetValueChangedDelegate(this.FacebookButtonDelegate);
 		m_twitterButton.SetValueChangedDelegate(this.TwitterButtonDelegate);
+		m_facebookButtonColor = m_facebookButton.color;
+		m_twitterButtonColor = m_twitterButton.color;
 
 		// Reposition the icons keeping in the mind the platform icons layout.
 		m_facebookButton.transform.position = new Vector3(m_facebookButton.transform.position.x + 1,
@@ -140,6 +144,7 @@ public class RestrictedFightResultScreen : MenuBaseScreen, IMenuScreen
 	{
 		if(Globals.CheatEnabled)
 		{
+			GetNodeData();
 			SaveGameData();
 		}
 		gameObject.SetActive(true);
@@ -147,6 +152,12 @@ public class RestrictedFightResultScreen : MenuBaseScreen, IMenuScreen
 		m_iFightWinGoldReward = 0;
 		m_fightWinGoldReward.CurrentNumber = m_iFightWinGoldReward;
 		m_bIsTransitionComplete = false;
+		m_isWatchVideoClicked = false;
+		m_watchVideoBtn.gameObject.SetActive(true);
+		m_facebookButton.controlIsEnabled = true;
+		m_facebookButton.SetColor(m_facebookButtonColor);
+		m_twitterButton.controlIsEnabled = true;
+		m_twitterButton.SetColor(m_twitterButtonColor);
 		
 		ShowFightInfo();
 		LoadMyRobot();
@@ -161,6 +172,7 @@ public class RestrictedFightResultScreen : MenuBaseScreen, IMenuScreen
 		} else
 		{
 			// Buy gems offer
+			m_earnGem.SetActive(true);
 			m_earnGem.transform.Find("reward").GetComponent<SpriteText>().Text = string.Empty;
 		}
 
