@@ -1179,7 +1179,9 @@ public class RestrictionFightInfoPopupScreen : PopupBase, IMenuScreen
 	/// </summary>
 	void WinFight()
 	{
+		Globals.PlayerSquad.Clear();
 		Globals.PlayerSquad.Add(UserData.Instance.SelectedRobot);
+		Globals.OpponentSquad.Clear();
 		Globals.OpponentSquad.Add(m_opponentRobot);
 		Globals.FightResult = eFightResult.WIN;
 		Globals.WinStarCount = 3;
