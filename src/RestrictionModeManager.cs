@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -94,6 +95,8 @@ public class RestrictionModeManager : MonoBehaviour
   public void UnlockRobotFights()
   {
     m_iUnlockedFightsCount = 0;
+    m_robotsFightsDataList.Clear();
+    m_iCurrentFightNumberList.Clear();
 
     for (int i = 0; i < m_ConditionList.Count; i++)
     {
@@ -132,11 +135,11 @@ public class RestrictionModeManager : MonoBehaviour
       eFightType _fightType = (eFightType)(int)Enum.Parse(typeof(eFightType), _split[1].ToUpper().Trim());
       string _JplayerName1 = _split[2].Trim();
       string _JplayerName2 = _split[3].Trim();
-      float _fightTime = float.Parse(_split[4].Trim());
+      float _fightTime = float.Parse(_split[4].Trim(), CultureInfo.InvariantCulture);
       string _strSelfRobot = _split[5].Trim();
-      float _fSelfHealthPt = float.Parse(_split[6].Trim());
-      float _fSelfLightAtkPt = float.Parse(_split[7].Trim());
-      float _fSelfHeavyAtkPt = float.Parse(_split[8].Trim());
+      float _fSelfHealthPt = float.Parse(_split[6].Trim(), CultureInfo.InvariantCulture);
+      float _fSelfLightAtkPt = float.Parse(_split[7].Trim(), CultureInfo.InvariantCulture);
+      float _fSelfHeavyAtkPt = float.Parse(_split[8].Trim(), CultureInfo.InvariantCulture);
       int _iRobotType = int.Parse(_split[9].Trim());
       int _iChallengeType = int.Parse(_split[10].Trim());
       string _JopponentName1 = _split[11].Trim();
