@@ -72,6 +72,8 @@ public class RevengeManager : TorriMexBehaviour
 			points			= 0f;
 
 		m_fRevengePoints	-= points;
+		if(m_fRevengePoints < 0f)
+			m_fRevengePoints	= 0f;
 		m_isBarFull			= false;
 		UpdateRevengeBar();
 	}
@@ -86,8 +88,8 @@ public class RevengeManager : TorriMexBehaviour
 	
 		m_fRevengePoints	+= points;
 		
-		// Only a sum above the maximum is clamped and marks the bar full.
-		if(m_fRevengePoints > m_fMaxRevengePoints)
+		// A sum at or above the maximum is clamped and marks the bar full.
+		if(m_fRevengePoints >= m_fMaxRevengePoints)
 		{
 			m_fRevengePoints = m_fMaxRevengePoints;
 			m_isBarFull = true;
