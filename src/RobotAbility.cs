@@ -25,6 +25,7 @@ public class RobotAbility
 		m_effectDuration = ra.m_effectDuration;
 		m_effectCount = ra.EffectCount;
 		m_effectPercentage = ra.m_effectPercentage;
+		m_balanceCount = ra.m_balanceCount;
 		m_status = ra.m_status;
 	}
 
