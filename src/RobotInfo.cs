@@ -66,7 +66,7 @@ public class RobotInfo
 	public RobotInfo(string name, float health, float lightDamage, float heavyDamage)
 	{
 		m_strName = name.Trim();
-		TextAsset textAsset = (TextAsset)Resources.Load("data/robot/" + name);
+		TextAsset textAsset = (TextAsset)Resources.Load("data/robot/" + m_strName);
 		string[] array = textAsset.text.Split('\n');
 		int num = 0;
 		m_strName = array[num].Trim();
@@ -209,6 +209,7 @@ public class RobotInfo
 		}
 		catch
 		{
+			num = 9;
 		}
 		m_price = new GameCurrency(amount2, amount, amount3);
 		m_instantBuyPrice = Utility.ConvertGoldToGems(amount);
@@ -229,6 +230,7 @@ public class RobotInfo
 		}
 		catch
 		{
+			num = 13;
 		}
 		m_stats = new RobotStats(robotData, m_strName);
 		m_stateManagerDataName = array[num].Trim();
