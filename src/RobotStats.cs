@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -37,9 +38,9 @@ public class RobotStats
 
     try
     {
-      _health = Convert.ToSingle(_rows[_rowIndex]); _rowIndex++;
-      _lightDamage = Convert.ToSingle(_rows[_rowIndex]); _rowIndex++;
-      _heavyDamage = Convert.ToSingle(_rows[_rowIndex]); _rowIndex++;
+      _health = Convert.ToSingle(_rows[_rowIndex], CultureInfo.InvariantCulture); _rowIndex++;
+      _lightDamage = Convert.ToSingle(_rows[_rowIndex], CultureInfo.InvariantCulture); _rowIndex++;
+      _heavyDamage = Convert.ToSingle(_rows[_rowIndex], CultureInfo.InvariantCulture); _rowIndex++;
     }
     catch
     {
@@ -56,7 +57,7 @@ public class RobotStats
     for (i = 0; i < 7; i++)
     {
       string[] _split = _rows[_rowIndex].Split(new char[] { ',' });
-      _upgradeValue = Convert.ToSingle(_split[0]);
+      _upgradeValue = Convert.ToSingle(_split[0], CultureInfo.InvariantCulture);
       _upgradeGemPrice = Convert.ToInt32(_split[1]);
       _upgradeDuration = Convert.ToInt32(_split[2]);
       _upgradeGoldPrice = Convert.ToInt32(_split[3]);
@@ -70,7 +71,7 @@ public class RobotStats
     for (i = 0; i < 7; i++)
     {
       string[] _split = _rows[_rowIndex].Split(new char[] { ',' });
-      _upgradeValue = Convert.ToSingle(_split[0]);
+      _upgradeValue = Convert.ToSingle(_split[0], CultureInfo.InvariantCulture);
       _upgradeGemPrice = Convert.ToInt32(_split[1]);
       _upgradeDuration = Convert.ToInt32(_split[2]);
       _upgradeGoldPrice = Convert.ToInt32(_split[3]);
@@ -84,7 +85,7 @@ public class RobotStats
     for (i = 0; i < 7; i++)
     {
       string[] _split = _rows[_rowIndex].Split(new char[] { ',' });
-      _upgradeValue = Convert.ToSingle(_split[0]);
+      _upgradeValue = Convert.ToSingle(_split[0], CultureInfo.InvariantCulture);
       _upgradeGemPrice = Convert.ToInt32(_split[1]);
       _upgradeDuration = Convert.ToInt32(_split[2]);
       _upgradeGoldPrice = Convert.ToInt32(_split[3]);
