@@ -82,6 +82,7 @@ public class RotateGarageObject : TorriMexBehaviour {
 	public void Reset()
 	{
 		transform.rotation = Quaternion.identity;
+		m_eularAng = Vector3.zero;
 	}
 	
 }
