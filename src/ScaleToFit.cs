@@ -14,7 +14,7 @@ public class ScaleToFit : TorriMexBehaviour {
 	
 	protected override void Awake()
 	{
-		base.Start();
+		base.Awake();
 		myTransform = transform;
 
 		float smallScale = 1f;
