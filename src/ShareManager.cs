@@ -50,6 +50,9 @@ public class ShareManager
         m_iFacebookPhotoShareCount = CustomPlayerPref.GetInt(Key_facebookPhotoShareCount, m_iFacebookPhotoShareCount);
         m_iTwitterPhotoShareCount = CustomPlayerPref.GetInt(Key_twitterPhotoShareCount, m_iTwitterPhotoShareCount);
 
+        m_iFacebookFriendTauntCount = CustomPlayerPref.GetInt(Key_facebookFriendTauntShareCount, m_iFacebookFriendTauntCount);
+        m_iTwitterFriendTauntCount = CustomPlayerPref.GetInt(Key_twitterFriendTauntShareCount, m_iTwitterFriendTauntCount);
+
         m_iEveryplayResultShareCount = CustomPlayerPref.GetInt(Key_EveryplayResultShareCount, m_iEveryplayResultShareCount);
 
         string ShareTimeString = CustomPlayerPref.GetString(Key_ShareTime, m_ShareTime.ToString());
