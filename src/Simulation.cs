@@ -73,7 +73,7 @@ public class Simulation : MonoBehaviour
         string path = Application.persistentDataPath+"/"+fileName;       	// File Name/Path
         Debug.Log("File Path : " + path);
 
-        csvFile = new FileStream(path, FileMode.OpenOrCreate);            		// File Open
+        csvFile = new FileStream(path, FileMode.Create);            		// File Open
         byte[] byteArray = null;
         byteArray = Encoding.ASCII.GetBytes("Sr.No.,EventName,EventDesc,BalanceGold,BalanceGems,CurrentProgressionNode,SelectedRobot,Rating,RobotOwned,\n");
         csvFile.Write(byteArray, 0, byteArray.Length);        		// Write Data
@@ -163,6 +163,11 @@ public class Simulation : MonoBehaviour
         
         simulateButton.interactable = false;
         CustomPlayerPref.DeleteAll();
+        sessionCount = 0;
+        leagueFightCount = 0;
+        restrictionFightCount = 0;
+        eventFightCount = 0;
+        exhibitionFightCount = 0;
         StartCoroutine(Simulate());
     }
 
@@ -357,9 +362,9 @@ public class Simulation : MonoBehaviour
                     EventManager.Instance.CurrentEventFightLevel++;
                     UserData.Instance.BalanceCurrency.AddGold(EventManager.Instance.CurrentEventDataList[currentFight].FightWinReward);
 
-                    if (EventManager.Instance.CurrentEventFightLevel % 5 == 0)
+                    if ((EventManager.Instance.CurrentEventFightLevel - 1) % 5 == 0)
                     {
-                        int currentEventBlock = EventManager.Instance.CurrentEventFightLevel / 5;
+                        int currentEventBlock = (EventManager.Instance.CurrentEventFightLevel - 1) / 5;
                         ReadDataFromFile(eFightCategory.EVENT_FIGHT, currentEventBlock);	//5, 10, 15, 20
                     }
 					
@@ -373,9 +378,9 @@ public class Simulation : MonoBehaviour
                     EventManager.Instance.CurrentEventFightLevel++;
                     UserData.Instance.BalanceCurrency.AddGold(EventManager.Instance.CurrentEventDataList[currentFight].FightWinReward);
 
-                    if (EventManager.Instance.CurrentEventFightLevel % 5 == 0)
+                    if ((EventManager.Instance.CurrentEventFightLevel - 1) % 5 == 0)
                     {
-                        int currentEventBlock = EventManager.Instance.CurrentEventFightLevel / 5;
+                        int currentEventBlock = (EventManager.Instance.CurrentEventFightLevel - 1) / 5;
                         ReadDataFromFile(eFightCategory.EVENT_FIGHT, currentEventBlock);
                     }
                     
