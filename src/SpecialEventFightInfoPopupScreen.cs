@@ -1088,7 +1088,9 @@ public class SpecialEventFightInfoPopupScreen : PopupBase, IMenuScreen
 		{
 			// Adds both robots to the squads, marks the fight as a three-star win and opens the
 			// event result screen directly.
+			Globals.PlayerSquad.Clear();
 			Globals.PlayerSquad.Add( UserData.Instance.SelectedRobot );
+			Globals.OpponentSquad.Clear();
 			Globals.OpponentSquad.Add( m_opponentRobot );
 			Globals.FightResult = eFightResult.WIN;
 			Globals.WinStarCount = 3;
