@@ -130,6 +130,8 @@ public class SpecialEventFightResultScreen : MenuBaseScreen, IMenuScreen
         m_iFightWinGoldReward = 0;
         m_fightWinGoldReward.CurrentNumber = m_iFightWinGoldReward;
         m_bIsTransitionComplete = false;
+        m_isWatchVideoClicked = false;
+        m_watchVideoBtn.gameObject.SetActive(true);
         ShowFightInfo();
 
         LoadMyRobot();
