@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class SpecialEventManager 
 {
@@ -34,7 +35,7 @@ public class SpecialEventManager
         DateTime.TryParse(previousEventLastDayTime, out previousEventLastDay);
         TimeSpan remainingTime;
         remainingTime = new TimeSpan();
-        remainingTime = previousEventLastDay - DateTime.Now;
+        remainingTime = previousEventLastDay.AddDays(1) - DateTime.Now;
         if (remainingTime.TotalSeconds <= 0)
         {
             IsChristmasEventFinished = true;
@@ -97,11 +98,11 @@ public class SpecialEventManager
             eFightType fightType = (eFightType)Enum.Parse(typeof(eFightType), stageData[1].ToUpper().Trim());
             string guard = stageData[2].Trim();
             string rProtector = stageData[3].Trim();
-            float basePrice = float.Parse(stageData[4].Trim());
+            float basePrice = float.Parse(stageData[4].Trim(), CultureInfo.InvariantCulture);
             string reward = stageData[5].Trim();
-            float rPricePercent = float.Parse(stageData[6].Trim());
-            float protectorHealth = float.Parse(stageData[7].Trim());
-            float protectorPower = float.Parse(stageData[8].Trim());
+            float rPricePercent = float.Parse(stageData[6].Trim(), CultureInfo.InvariantCulture);
+            float protectorHealth = float.Parse(stageData[7].Trim(), CultureInfo.InvariantCulture);
+            float protectorPower = float.Parse(stageData[8].Trim(), CultureInfo.InvariantCulture);
             int xp = int.Parse(stageData[9].Trim());
             int incrementFolks = int.Parse(stageData[10].Trim());
             string terrainName = stageData[11].Trim();
