@@ -94,8 +94,11 @@ public class SpecialQTE : TorriMexBehaviour{
 			{
 				if ( m_index < Steps )
 				{
-					if( Mathf.Abs(Vector3.Distance(m_range[m_index], m_marker.position)) <= 0.05f )
+					if( m_marker.position.x >= m_range[m_index].x - 0.05f )
 					{
+						Vector3 snapPos = m_marker.position;
+						snapPos.x = m_range[m_index].x;
+						m_marker.position = snapPos;
 						// Freezing time also stops the marker, because its step scales with
 						// Time.deltaTime, until a tap sets timeScale back to 1.
 						Time.timeScale = 0.0f;
