@@ -150,18 +150,29 @@ public class SquadManager : TorriMexBehaviour
         if (Time.time < (m_switchTime + SettlingTime))
             return false;
 
-        m_activeSquadIndex++;
-		return SwitchMember(m_activeSquadIndex);
+		return SwitchMember(m_activeSquadIndex + 1);
     }
 
 	public bool						  SwitchMember(int index)
 	{
-		m_activeSquadIndex = index;
-		if (m_activeSquadIndex >= m_squadMembers.Count)
-          	m_activeSquadIndex = 0;
+		if (index >= m_squadMembers.Count)
+          	index = 0;
 
-        if (m_squadMembers[m_activeSquadIndex].IsDead)
+        int found = -1;
+        for (int k = 0; k < m_squadMembers.Count; k++)
+        {
+            int candidate = (index + k) % m_squadMembers.Count;
+            if (!m_squadMembers[candidate].IsDead)
+            {
+                found = candidate;
+                break;
+            }
+        }
+
+        if (found < 0)
             return false;
+
+		m_activeSquadIndex = found;
 
         Vector3     newPos = m_activeSquadMember.transform.position;
         Quaternion  newRot = m_activeSquadMember.transform.rotation;
