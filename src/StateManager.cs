@@ -10,6 +10,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -956,7 +957,7 @@ public class StateManager : TorriMexBehaviour {
 			case eRobotAbility.AutoRepair:
 				break;
 			case eRobotAbility.CriticalStrick:
-				val = val + (val * MyInfo.CommonAbility.EffectPercentage);
+				val = val + (val * MyInfo.UniqueAbility.EffectPercentage);
 				break;
 			case eRobotAbility.HocusPokus:
 				HealthMgr.IncreaseHealth(val * MyInfo.UniqueAbility.EffectPercentage);
@@ -965,7 +966,7 @@ public class StateManager : TorriMexBehaviour {
 				baseDamage = 0;
 				break;
 			case eRobotAbility.ActivatePower:
-				val = val + (val * MyInfo.CommonAbility.EffectPercentage);
+				val = val + (val * MyInfo.UniqueAbility.EffectPercentage);
 				MyInfo.UniqueAbility.BalanceCount --;
 				if(MyInfo.UniqueAbility.BalanceCount <= 0)
 				{
@@ -1642,11 +1643,11 @@ public class StateManager : TorriMexBehaviour {
                     }
                     else
                     {
-                        damageValue = OpponentSM.HealthMgr.Health * MyInfo.CommonAbility.EffectPercentage;
+                        damageValue = OpponentSM.HealthMgr.Health * MyInfo.UniqueAbility.EffectPercentage;
                         ReduceOpponentHealth(damageValue);
-                        damageValue = OpponentSM.AbilityMgr.AbilityPoints * MyInfo.CommonAbility.EffectPercentage;
+                        damageValue = OpponentSM.AbilityMgr.AbilityPoints * MyInfo.UniqueAbility.EffectPercentage;
                         OpponentSM.AbilityMgr.ReduceAbilityPoints(damageValue);
-                        damageValue = OpponentSM.RevengeMgr.RevengePoints * MyInfo.CommonAbility.EffectPercentage;
+                        damageValue = OpponentSM.RevengeMgr.RevengePoints * MyInfo.UniqueAbility.EffectPercentage;
                         OpponentSM.RevengeMgr.ReduceRevengePoints(damageValue);
                     }
                     MyInfo.UniqueAbility.Status = eAbilityStatus.Inactive;
@@ -1856,16 +1857,16 @@ public class StateManager : TorriMexBehaviour {
 				stateInfo.NextState = data[6];
 				// Time columns are divided by 30 so they can be compared with AnimationState.time
 				// in seconds; for example, 15 becomes 0.5.
-				stateInfo.HitFrameTime = System.Convert.ToSingle(data[7]) / 30f;
-				stateInfo.HitDistance = System.Convert.ToSingle(data[8]);
-				stateInfo.Damage = System.Convert.ToSingle(data[9]);
-				stateInfo.AbilityPoint = System.Convert.ToSingle(data[10]);
-				stateInfo.RevengePoint = System.Convert.ToSingle(data[11]);
-				stateInfo.StateTransitionTime = System.Convert.ToSingle(data[12]) / 30f;
-				stateInfo.AnimOverTime = System.Convert.ToSingle(data[13]) / 30f;
-				stateInfo.AnimationSpeed = System.Convert.ToSingle(data[14]);
-				stateInfo.BackDisplacementValue = System.Convert.ToSingle(data[15]);
-				stateInfo.CapsuleMultipler = System.Convert.ToSingle(data[16]);
+				stateInfo.HitFrameTime = System.Convert.ToSingle(data[7], CultureInfo.InvariantCulture) / 30f;
+				stateInfo.HitDistance = System.Convert.ToSingle(data[8], CultureInfo.InvariantCulture);
+				stateInfo.Damage = System.Convert.ToSingle(data[9], CultureInfo.InvariantCulture);
+				stateInfo.AbilityPoint = System.Convert.ToSingle(data[10], CultureInfo.InvariantCulture);
+				stateInfo.RevengePoint = System.Convert.ToSingle(data[11], CultureInfo.InvariantCulture);
+				stateInfo.StateTransitionTime = System.Convert.ToSingle(data[12], CultureInfo.InvariantCulture) / 30f;
+				stateInfo.AnimOverTime = System.Convert.ToSingle(data[13], CultureInfo.InvariantCulture) / 30f;
+				stateInfo.AnimationSpeed = System.Convert.ToSingle(data[14], CultureInfo.InvariantCulture);
+				stateInfo.BackDisplacementValue = System.Convert.ToSingle(data[15], CultureInfo.InvariantCulture);
+				stateInfo.CapsuleMultipler = System.Convert.ToSingle(data[16], CultureInfo.InvariantCulture);
 				
 				// add to dictionary
 				m_stateInfo.Add(stateInfo.StateName, stateInfo);
