@@ -70,10 +70,11 @@ public class TrackTapAndSwipe : TorriMexBehaviour {
 				
 				// The release is sent before the tap and swipe checks, so a held touch that then
 				// moves far can still raise a swipe.
-				if ( IsTabAndHold && TapAndHoldRelease != null)
+				if ( IsTabAndHold )
 				{
 					IsTabAndHold = false;
-					TapAndHoldRelease();
+					if (TapAndHoldRelease != null)
+						TapAndHoldRelease();
 				}
 				
                 Vector3 endPoint = touch.position;
