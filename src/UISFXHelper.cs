@@ -50,10 +50,10 @@ public class UISFXHelper : TorriMexBehaviour
 				}
 				if (dictionary.ContainsKey(array3[1].Trim()))
 				{
-					uiSfxDict.Add(array3[0].Trim(), dictionary[array3[1].Trim()]);
+					uiSfxDict[array3[0].Trim()] = dictionary[array3[1].Trim()];
 					continue;
 				}
-				uiSfxDict.Add(array3[0].Trim(), Resources.Load("sfx/ui_sfx/" + array3[1].Trim()) as AudioClip);
+				uiSfxDict[array3[0].Trim()] = Resources.Load("sfx/ui_sfx/" + array3[1].Trim()) as AudioClip;
 				dictionary.Add(array3[1].Trim(), Resources.Load("sfx/ui_sfx/" + array3[1].Trim()) as AudioClip);
 			}
 		}
