@@ -79,6 +79,8 @@ public class UserData
             if (!string.IsNullOrEmpty(brdn))
             {
                 m_BoughtRobotList.Add(brdn);
+                CustomPlayerPref.SetInt(Key_BoughtRobotCount, m_BoughtRobotList.Count);
+                CustomPlayerPref.SetString(Key_BroughtRobotName + m_BoughtRobotList.Count, brdn);
             }
             CustomPlayerPref.DeleteKey("BroughtRobotName");
             CustomPlayerPref.DeleteKey("RobotDeliveryTime");
@@ -227,6 +229,7 @@ public class UserData
                     if(m_BoughtRobotList.Contains(robotId))
                     {
                         RemoveRobotFromBoughtList(robotId);
+                        --i;
                     }
 
                     if (m_deliveredRobotList.Contains(robotId) == false)
