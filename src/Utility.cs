@@ -183,7 +183,7 @@ public class Utility
 			}
 		}
 		
-		return ConvertGoldToGems(Convert.ToInt32(seconds - timeArray[timeArray.Length - 1])) + Convert.ToInt32(gemsArray[gemsArray.Length - 1]);
+		return ConvertTimeToGems(Convert.ToInt32(seconds - timeArray[timeArray.Length - 1])) + Convert.ToInt32(gemsArray[gemsArray.Length - 1]);
 	}
 	
 	public static int ConvertGoldToGems(int gold)
