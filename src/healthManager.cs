@@ -188,7 +188,7 @@ public class HealthManager : TorriMexBehaviour
     {
 		if (m_fHealth > 0 && m_fHealth < m_fMaxHealth)
         {
-            m_fHealth += m_fMaxHealth * percentageOfMaxHealth;
+            m_fHealth = Mathf.Min(m_fHealth + m_fMaxHealth * percentageOfMaxHealth, m_fMaxHealth);
             m_fTempHealth = m_fHealth;
 
             UpdateHealthBar(false);
