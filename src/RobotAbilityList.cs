@@ -31,10 +31,10 @@ public class RobotAbilityList {
         {
         }
 
-        _ability.CoolDownDuration = Convert.ToSingle(_column[1].Trim());
-        _ability.EffectDuration = Convert.ToSingle(_column[2].Trim()); ;
+        _ability.CoolDownDuration = Convert.ToSingle(_column[1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+        _ability.EffectDuration = Convert.ToSingle(_column[2].Trim(), System.Globalization.CultureInfo.InvariantCulture); ;
         _ability.EffectCount = Convert.ToInt32(_column[3].Trim());
-        _ability.EffectPercentage = Convert.ToSingle(_column[4].Trim());
+        _ability.EffectPercentage = Convert.ToSingle(_column[4].Trim(), System.Globalization.CultureInfo.InvariantCulture);
         _ability.Status = eAbilityStatus.Disable;
 
         m_abilityList.Add(_ability);
