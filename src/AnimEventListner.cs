@@ -712,7 +712,7 @@ public class AnimEventListner : TorriMexBehaviour {
 			string[] tempVar		= effectName.Split( new char[]{'~'} );
 			effectName				= tempVar[0];
 			boneName				= tempVar[1];
-			duration				= float.Parse(tempVar[2]);
+			duration				= float.Parse(tempVar[2], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		
 		EffectType l_effect			= m_effectManager.getEffect(effectName);
@@ -830,7 +830,7 @@ public class AnimEventListner : TorriMexBehaviour {
 			string[] tempVar		= effectName.Split( new char[]{'~'} );
 			effectName				= tempVar[0];
 			boneName				= tempVar[1];
-			duration				= float.Parse(tempVar[2]);
+			duration				= float.Parse(tempVar[2], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		
 		EffectType l_effect			= m_effectManager.getEffect(effectName);
