@@ -50,7 +50,7 @@ public class FightSFXHelper : TorriMexBehaviour
 					if(values.Length>1){
 						float clipDelay=0f;
 						if(values.Length>2){
-							clipDelay = Convert.ToSingle(values[2]);
+							clipDelay = Convert.ToSingle(values[2], System.Globalization.CultureInfo.InvariantCulture);
 						}
 						if(loadedDictionary.ContainsKey(values[1].Trim())){
 							roboFightSfxDict.Add(roboName+values[0], loadedDictionary[values[1].Trim()]);
