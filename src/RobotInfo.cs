@@ -75,15 +75,15 @@ public class RobotInfo
 		num++;
 		m_strFaction = array[num].Trim();
 		num++;
-		m_fCapsuleRadius = Convert.ToSingle(array[num].Trim());
+		m_fCapsuleRadius = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 		num++;
-		m_fScaleMultipler = Convert.ToSingle(array[num].Trim());
+		m_fScaleMultipler = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 		num++;
 		m_stats = new RobotStats(health, lightDamage, heavyDamage);
 		num = 13;
 		m_stateManagerDataName = array[num].Trim();
 		num++;
-		m_blobShadowScale = Convert.ToSingle(array[num].Trim());
+		m_blobShadowScale = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 		num++;
 		m_unlockLevel = Convert.ToInt32(array[num].Trim());
 		num++;
@@ -123,9 +123,9 @@ public class RobotInfo
 		num++;
 		m_strFaction = array[num].Trim();
 		num++;
-		m_fCapsuleRadius = Convert.ToSingle(array[num].Trim());
+		m_fCapsuleRadius = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 		num++;
-		m_fScaleMultipler = Convert.ToSingle(array[num].Trim());
+		m_fScaleMultipler = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 		num++;
 		m_price = new GameCurrency(0, 0, 0);
 		m_instantBuyPrice = 0;
@@ -135,7 +135,7 @@ public class RobotInfo
 		num = 13;
 		m_stateManagerDataName = array[num].Trim();
 		num++;
-		m_blobShadowScale = Convert.ToSingle(array[num].Trim());
+		m_blobShadowScale = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 		num++;
 		m_unlockLevel = Convert.ToInt32(array[num].Trim());
 		num++;
@@ -189,9 +189,9 @@ public class RobotInfo
 		num++;
 		m_strFaction = array[num].Trim();
 		num++;
-		m_fCapsuleRadius = Convert.ToSingle(array[num].Trim());
+		m_fCapsuleRadius = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 		num++;
-		m_fScaleMultipler = Convert.ToSingle(array[num].Trim());
+		m_fScaleMultipler = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 		num++;
 		int amount = 0;
 		int amount2 = 0;
@@ -221,11 +221,11 @@ public class RobotInfo
 		float heavyDamage = 0f;
 		try
 		{
-			health = Convert.ToSingle(array[num].Trim());
+			health = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 			num++;
-			lightDamage = Convert.ToSingle(array[num].Trim());
+			lightDamage = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 			num++;
-			heavyDamage = Convert.ToSingle(array[num].Trim());
+			heavyDamage = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 			num++;
 		}
 		catch
@@ -235,7 +235,7 @@ public class RobotInfo
 		m_stats = new RobotStats(robotData, m_strName);
 		m_stateManagerDataName = array[num].Trim();
 		num++;
-		m_blobShadowScale = Convert.ToSingle(array[num].Trim());
+		m_blobShadowScale = Convert.ToSingle(array[num].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 		num++;
 		m_unlockLevel = Convert.ToInt32(array[num].Trim());
 		num++;
