@@ -346,7 +346,7 @@ public class RobotInfoPopUp : MenuBaseScreen, IMenuScreen
                 if (arr.Length >= 5)
                     evt.stringParameter += "~" + arr[4].Trim();
                 if(arr[1].Trim() != "NA")
-                    evt.time = 0.033333335f * Convert.ToSingle(arr[1].Trim());
+                    evt.time = 0.033333335f * Convert.ToSingle(arr[1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 if (arr[2].Trim() != "NA")
                     anim[arr[0].Trim()].clip.AddEvent(evt);
             }
