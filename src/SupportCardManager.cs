@@ -417,7 +417,7 @@ public class SupportCardManager
 
             SupportCardData data = new SupportCardData(row[3].Trim());
             data.CardCatergory = (eCardCategory)Enum.Parse(typeof(eCardCategory), row[2].ToUpper());
-            data.CardValue = float.Parse(row[4]);
+            data.CardValue = float.Parse(row[4], System.Globalization.CultureInfo.InvariantCulture);
             cost = int.Parse(row[5]);
             gem = int.Parse(row[6]);
             data.CardOrder = int.Parse(row[7]);
