@@ -46,7 +46,7 @@ public class UISFXHelper : TorriMexBehaviour
 				float time = 0f;
 				if (array3.Length > 2)
 				{
-					time = Convert.ToSingle(array3[2].Trim());
+					time = Convert.ToSingle(array3[2].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 				}
 				if (dictionary.ContainsKey(array3[1].Trim()))
 				{
