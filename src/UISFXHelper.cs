@@ -46,14 +46,14 @@ public class UISFXHelper : TorriMexBehaviour
 				float time = 0f;
 				if (array3.Length > 2)
 				{
-					time = Convert.ToSingle(array3[2].Trim());
+					time = Convert.ToSingle(array3[2].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 				}
 				if (dictionary.ContainsKey(array3[1].Trim()))
 				{
-					uiSfxDict.Add(array3[0].Trim(), dictionary[array3[1].Trim()]);
+					uiSfxDict[array3[0].Trim()] = dictionary[array3[1].Trim()];
 					continue;
 				}
-				uiSfxDict.Add(array3[0].Trim(), Resources.Load("sfx/ui_sfx/" + array3[1].Trim()) as AudioClip);
+				uiSfxDict[array3[0].Trim()] = Resources.Load("sfx/ui_sfx/" + array3[1].Trim()) as AudioClip;
 				dictionary.Add(array3[1].Trim(), Resources.Load("sfx/ui_sfx/" + array3[1].Trim()) as AudioClip);
 			}
 		}
