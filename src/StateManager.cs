@@ -1916,7 +1916,7 @@ public class StateManager : TorriMexBehaviour {
 				
 				// The time column is divided by 30 to get seconds, as in the move table.
 				if(data[1].Trim() != "NA")
-					animEvent.time = ( 1 / 30f) * System.Convert.ToSingle(data[1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+					animEvent.time = ( 1 / 30f) * System.Convert.ToSingle(data[1].Trim(), CultureInfo.InvariantCulture);
 				
 				// Rows for special-move reactions go onto the opponent's clip. The clip name is
 				// looked up in this fighter's table.
