@@ -153,13 +153,13 @@ public class GenericPopup : MenuBaseScreen
 
 	public static void ShowPopup (string title, string msg1, string msg2, string buttonCaption, PopupType type, Action<string> callback, bool showArrow = false)
 	{
-		m_isAnyPopupVisible = true;
-
-		m_arrowObject.SetActive (false);
-
 		if (m_gameObject == null) {
 						return;
 		}
+
+		m_isAnyPopupVisible = true;
+
+		m_arrowObject.SetActive (false);
 
 		Vector3 loCurPos = m_childDefaultPos;
 
