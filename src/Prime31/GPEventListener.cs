@@ -270,13 +270,13 @@ namespace Prime31 {
 		
 		void loadSnapshotSucceededEvent( GPGSnapshot snapshot )
 		{
-            // The try stops at the first exception and swallows it. This happens on a null
-            // snapshot or data, bytes the binder rejects, a payload that is not a List<GameData>
-            // (the as cast gives null and Count throws), or a value that will not parse. Entries
-            // applied before the failure stay applied.
+            // The try stops at the first exception and reports a failed load. This happens on a
+            // null snapshot or data, bytes the binder rejects, a payload that is not a
+            // List<GameData> (the as cast gives null and Count throws), or a value that will not
+            // parse. Entries applied before the failure stay applied.
             try
             {
-                // Empty data skips the restore entirely, yet the success message below is still
+                // Empty data skips the restore entirely, and the success message below is
                 // posted.
                 if (snapshot.snapshotData.Length > 0)
                 {
@@ -311,10 +311,12 @@ namespace Prime31 {
             }
             catch
             {
+                NotificationCenter.Instance.PostNotification(this, "GPLoadingFailed");
+                return;
             }
 
-            // This is posted after the try, so it is sent whether the restore succeeded fully,
-            // succeeded in part, or found no data.
+            // This is posted only when the try ran to its end, whether it restored data or found
+            // none.
             NotificationCenter.Instance.PostNotification(this, "GPLoadingSuccessful");
 
 		}
