@@ -153,6 +153,10 @@ public class ExhibitionFightResultScreen : MenuBaseScreen, IMenuScreen
         LoadOpponentRobot();
 
         m_isWatchVideoClicked = false;
+        m_facebookButton.controlIsEnabled = true;
+        m_facebookButton.SetColor(new Color(m_facebookButton.color.r, m_facebookButton.color.g, m_facebookButton.color.b, 1f));
+        m_twitterButton.controlIsEnabled = true;
+        m_twitterButton.SetColor(new Color(m_twitterButton.color.r, m_twitterButton.color.g, m_twitterButton.color.b, 1f));
         if (!CustomHeyzap.RewardedVideoAdAvailable())
         {
             m_earnGem.SetActive(false);

@@ -23,6 +23,21 @@ public class DeveloperToolsTests
 	}
 
 	[Fact]
+	public void ACheatWinAfterASharedResultCanBeSharedAgain()
+	{
+		string social = "ExhibitionFightResultScreen/fightresult/panel_3/social/";
+		string win = "tap MapScreen/BR/exhibition_button; wait 2; tap ExhibitionFightPopUpScreen/fightinfo/fightType/default_fight; wait 5; ";
+		string output = Game.Play("wait 10; press Play Without FTUE; wait 3; tap Google Play Menu/first_time_screen/new_user; wait 5; "
+			+ "tap GarageScreen/BC/bottom_bar/play_button; wait 3; " + win + "tap " + social + "facebook_button; wait 1; tap " + social
+			+ "facebook_button; wait 1; tap ExhibitionFightResultScreen/fightresult/continue_button; wait 3; " + win + "show",
+			Game.Save(", \"TierUpdate\": 1"), null, "GAME_CHEATS", "1", "GAME_ONLINE", "1");
+
+		Assert.Contains("GOLD:FB Result Share", output);
+		Assert.Contains(social + "facebook_button (placeholder): button", Game.LastScreen(output));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
 	public void SimulationToATypedLeagueWritesItsCsvEndingInTheSummary()
 	{
 		string save = Directory.CreateTempSubdirectory("game-save").FullName;
