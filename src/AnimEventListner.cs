@@ -499,7 +499,12 @@ public class AnimEventListner : TorriMexBehaviour {
 
 		EffectType newEffect	= new EffectType();
 		
-		// The bone is looked up with the name taken after '~'; without a '~', that name is empty.
+		// The bone is looked up with the name taken after '~'; without a '~', the effect's own
+		// boneReference is used.
+		if( l_effect != null && string.IsNullOrEmpty(boneName) == true )
+		{
+			boneName		= l_effect.boneReference;
+		}
 		Transform l_bone = EffectManagerHelper.getBone ( this.transform, boneName ); 
 
 		if (l_bone == null) {
@@ -507,10 +512,6 @@ public class AnimEventListner : TorriMexBehaviour {
 			if(l_effect != null)
 			{
 				if (l_effect.assetBundleReference != null) {
-					if( string.IsNullOrEmpty(boneName) == true )
-					{
-						boneName		= l_effect.boneReference;
-					}
 					newEffect.effectName = l_effect.effectName;
 					GameObject newEffectObject =
 						Instantiate (l_effect.assetBundleReference, l_bone.transform.position, l_bone.transform.rotation) as GameObject;
@@ -535,7 +536,7 @@ public class AnimEventListner : TorriMexBehaviour {
 	private void EffectOnRobotName(string effectName)
 	{
 		// With a '~', the text after it is ignored and the bone named after the robot is used;
-		// without a '~', the bone name stays empty.
+		// without a '~', the effect's own boneReference is used.
 		if(m_effectManager == null)
 			return;
 		
@@ -552,6 +553,10 @@ public class AnimEventListner : TorriMexBehaviour {
 
 		EffectType newEffect = new EffectType();
 		
+		if( l_effect != null && string.IsNullOrEmpty(boneName) == true )
+		{
+			boneName		= l_effect.boneReference;
+		}
 		Transform l_bone = EffectManagerHelper.getBone ( this.transform, boneName ); 
 
 		if (l_bone == null) {
@@ -559,10 +564,6 @@ public class AnimEventListner : TorriMexBehaviour {
 			if(l_effect != null)
 			{
 				if (l_effect.assetBundleReference != null) {
-					if( string.IsNullOrEmpty(boneName) == true )
-					{
-						boneName		= l_effect.boneReference;
-					}
 					newEffect.effectName = l_effect.effectName;
 					GameObject newEffectObject =
 						Instantiate (l_effect.assetBundleReference, l_bone.transform.position, l_bone.transform.rotation) as GameObject;
