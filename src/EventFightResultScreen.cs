@@ -13,6 +13,8 @@ public class EventFightResultScreen : MenuBaseScreen, IMenuScreen
 		private UIButton m_continue2Button;
 		private UIButton m_facebookButton;
 		private UIButton m_twitterButton;
+		private Color m_facebookButtonColor;
+		private Color m_twitterButtonColor;
 		private UIButton m_everyplay_share_button;
 		
 		private SpriteText m_shareRewardText;	// holds the share reward amount
@@ -115,6 +117,8 @@ public class EventFightResultScreen : MenuBaseScreen, IMenuScreen
 				m_retryButton.SetValueChangedDelegate(RetryButtonDelegate);
 				m_facebookButton.SetValueChangedDelegate(FacebookButtonDelegate);
 				m_twitterButton.SetValueChangedDelegate(TwitterButtonDelegate);
+				m_facebookButtonColor = m_facebookButton.color;
+				m_twitterButtonColor = m_twitterButton.color;
 				
 				// Adjust the side buttons by 1 unit to the right inorder to open space for Share Text beside them
 				m_facebookButton.transform.position = new Vector3(m_facebookButton.transform.position.x + 1f, m_facebookButton.transform.position.y, m_facebookButton.transform.position.z);
@@ -140,9 +144,9 @@ public class EventFightResultScreen : MenuBaseScreen, IMenuScreen
 				m_bIsTransitionComplete = false;
 				m_isWatchVideoClicked = false;
 				m_facebookButton.controlIsEnabled = true;
-				m_facebookButton.SetColor(new Color(m_facebookButton.color.r, m_facebookButton.color.g, m_facebookButton.color.b, 1f));
+				m_facebookButton.SetColor(m_facebookButtonColor);
 				m_twitterButton.controlIsEnabled = true;
-				m_twitterButton.SetColor(new Color(m_twitterButton.color.r, m_twitterButton.color.g, m_twitterButton.color.b, 1f));
+				m_twitterButton.SetColor(m_twitterButtonColor);
 				ShowFightInfo();
 				
 				LoadMyRobot();

@@ -18,6 +18,8 @@ public class ExhibitionFightResultScreen : MenuBaseScreen, IMenuScreen
     private UIButton m_continueButton;
     private UIButton m_facebookButton;
     private UIButton m_twitterButton;
+    private Color m_facebookButtonColor;
+    private Color m_twitterButtonColor;
     private UIButton m_everyplay_share_button;
 
     //Text
@@ -123,6 +125,8 @@ public class ExhibitionFightResultScreen : MenuBaseScreen, IMenuScreen
         m_continueButton.SetValueChangedDelegate(ContinueButtonDelegate);
         m_facebookButton.SetValueChangedDelegate(FacebookButtonDelegate);
         m_twitterButton.SetValueChangedDelegate(TwitterButtonDelegate);
+        m_facebookButtonColor = m_facebookButton.color;
+        m_twitterButtonColor = m_twitterButton.color;
 
         m_facebookButton.transform.position = new Vector3(m_facebookButton.transform.position.x + 1f, m_facebookButton.transform.position.y,
             m_facebookButton.transform.position.z);
@@ -154,9 +158,9 @@ public class ExhibitionFightResultScreen : MenuBaseScreen, IMenuScreen
 
         m_isWatchVideoClicked = false;
         m_facebookButton.controlIsEnabled = true;
-        m_facebookButton.SetColor(new Color(m_facebookButton.color.r, m_facebookButton.color.g, m_facebookButton.color.b, 1f));
+        m_facebookButton.SetColor(m_facebookButtonColor);
         m_twitterButton.controlIsEnabled = true;
-        m_twitterButton.SetColor(new Color(m_twitterButton.color.r, m_twitterButton.color.g, m_twitterButton.color.b, 1f));
+        m_twitterButton.SetColor(m_twitterButtonColor);
         if (!CustomHeyzap.RewardedVideoAdAvailable())
         {
             m_earnGem.SetActive(false);

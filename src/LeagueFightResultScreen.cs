@@ -25,6 +25,8 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen {
 	UIButton m_continue2Button;
 	UIButton m_facebookButton;
 	UIButton m_twitterButton;
+	Color m_facebookButtonColor;
+	Color m_twitterButtonColor;
 	UIButton m_everyplay_share_button;
 	SpriteText m_shareRewardText;
 	
@@ -161,6 +163,8 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen {
 		m_retryButton.SetValueChangedDelegate(RetryButtonDelegate);
 		m_facebookButton.SetValueChangedDelegate(FacebookButtonDelegate);
 		m_twitterButton.SetValueChangedDelegate(TwitterButtonDelegate);
+		m_facebookButtonColor = m_facebookButton.color;
+		m_twitterButtonColor = m_twitterButton.color;
 		m_facebookButton.transform.position = new Vector3(m_facebookButton.transform.position.x + 1f, m_facebookButton.transform.position.y, m_facebookButton.transform.position.z);
 		m_twitterButton.transform.position = new Vector3(m_twitterButton.transform.position.x + 1f, m_twitterButton.transform.position.y, m_twitterButton.transform.position.z);
 		m_everyplay_share_button.gameObject.SetActive (false);
@@ -193,9 +197,9 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen {
 
 		m_bIsTransitionComplete = false;
 		m_facebookButton.controlIsEnabled = true;
-		m_facebookButton.SetColor(new Color(m_facebookButton.color.r, m_facebookButton.color.g, m_facebookButton.color.b, 1f));
+		m_facebookButton.SetColor(m_facebookButtonColor);
 		m_twitterButton.controlIsEnabled = true;
-		m_twitterButton.SetColor(new Color(m_twitterButton.color.r, m_twitterButton.color.g, m_twitterButton.color.b, 1f));
+		m_twitterButton.SetColor(m_twitterButtonColor);
 		
 		ShowFightInfo ();
 

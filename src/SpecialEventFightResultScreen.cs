@@ -17,6 +17,8 @@ public class SpecialEventFightResultScreen : MenuBaseScreen, IMenuScreen
     private UIButton m_continue2Button = null;
     private UIButton m_facebookButton = null;
     private UIButton m_twitterButton = null;
+    private Color m_facebookButtonColor;
+    private Color m_twitterButtonColor;
     private UIButton m_everyplay_share_button = null;
     private SpriteText m_shareRewardText = null;
     private RobotDataFightResult m_playerData = null;
@@ -114,6 +116,8 @@ public class SpecialEventFightResultScreen : MenuBaseScreen, IMenuScreen
         m_retryButton.SetValueChangedDelegate (RetryButtonDelegate); 
         m_facebookButton.SetValueChangedDelegate(FacebookButtonDelegate);
         m_twitterButton.SetValueChangedDelegate(TwitterButtonDelegate);
+        m_facebookButtonColor = m_facebookButton.color;
+        m_twitterButtonColor = m_twitterButton.color;
         m_facebookButton.transform.position = new Vector3(m_facebookButton.transform.position.x + 1, m_facebookButton.transform.position.y, m_facebookButton.transform.position.z);
         m_twitterButton.transform.position = new Vector3(m_twitterButton.transform.position.x + 1, m_twitterButton.transform.position.y, m_twitterButton.transform.position.z);
         // Everyplay-> not in special event
@@ -132,9 +136,9 @@ public class SpecialEventFightResultScreen : MenuBaseScreen, IMenuScreen
         m_bIsTransitionComplete = false;
         m_isWatchVideoClicked = false;
         m_facebookButton.controlIsEnabled = true;
-        m_facebookButton.SetColor(new Color(m_facebookButton.color.r, m_facebookButton.color.g, m_facebookButton.color.b, 1f));
+        m_facebookButton.SetColor(m_facebookButtonColor);
         m_twitterButton.controlIsEnabled = true;
-        m_twitterButton.SetColor(new Color(m_twitterButton.color.r, m_twitterButton.color.g, m_twitterButton.color.b, 1f));
+        m_twitterButton.SetColor(m_twitterButtonColor);
         m_watchVideoBtn.gameObject.SetActive(true);
         ShowFightInfo();
 
